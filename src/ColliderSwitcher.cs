@@ -1,0 +1,57 @@
+using System;
+using UnityEngine;
+using Boo.Lang;
+using UnityScript.Lang;
+
+/// <summary>
+/// Enables either the old or the new collider set depending on track type, or on the number leading
+/// the track name.
+/// </summary>
+[System.Serializable]
+public class ColliderSwitcher : MonoBehaviour
+{
+	public GameObject colliderOld;
+	public GameObject colliderNew;
+	public string childGenName;
+	public int numLimitOnline;
+	private int i;
+
+	public virtual void Start ()
+	{
+		ChangeChildren(colliderOld.transform, false);
+		ChangeChildren(colliderNew.transform, false);
+		if(GUISettingss.trackType == Track.CUSTOM_TYPE)
+			ChangeChildren(colliderNew.transform, true);
+		else if(GUISettingss.trackType == Track.ORIGINAL_TYPE)
+			ChangeChildren(colliderOld.transform, true);
+		else{
+			// A track name without a leading number throws, and the empty catch then leaves both
+			// sets disabled.
+			string[] tempTrack = GUISettingss.trackName.Split(' ');
+			try{
+				int num = UnityBuiltins.parseInt(tempTrack[0]);
+				if(num >= numLimitOnline){
+					ChangeChildren(colliderNew.transform, true);
+				}else{
+					ChangeChildren(colliderOld.transform, true);
+				}
+			}catch(Exception){}
+		}
+	}
+
+	public virtual void ChangeChildren (Transform trs, bool val)
+	{
+		trs.gameObject.active = val;
+		i = 1;
+		// Children must be named childGenName followed by 1..childCount; a gap makes Find return
+		// null and throws.
+		while(i <= trs.childCount){
+			trs.Find(this.childGenName + i.ToString()).gameObject.active = val;
+			i++;
+		}
+	}
+
+	public virtual void Main ()
+	{
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class Instructions : MonoBehaviour
+{
+    /// <summary>
+    /// Text shown by the in-app guide describing every editor tool.
+    /// </summary>
+    [NonSerialized]
+    public static string guideText = "The Track Editor is the same tool used internally at quabeTix to create all the original tracks. Using this editor you can easily create your own tracks or customize any existing track, and send your creations to quabeTix to include it as one of the Online tracks. You start by tracing the track's height, then you place all the obstacles you want into the track, and then you save it and share it.\n\nTRACING: The yellow pins represent the start and finish lines (left and right), slide them up and down before tracing, then trace the track's height from start to finish, if you want to trace it again just press the Reset button.\n\nLANDSCAPING: When you are OK with the track's height, press the button with the mountains icon to create the actual track. If you press it again it will alternate between different landscapes from Mountain to Desert to Coaster.\n\nEXPLORING: You can zoom in and out to get a better view by pinching with two fingers. And you can pan the camera around by sliding one finger on the screen.\n\nPLACING OBSTACLES: Located at the center of the tools bar, you will find all possible obstacles, each one represented with a button. Just tap and drag any obstacle button into the track, you will see the actual obstacle moving around with your finger. Just release to place it, tap to select, tap outside to deselect, tap and drag to move around, and drag down the toolbar to delete.\n\nOBSTACLE PROPERTIES: When you have one obstacle selected, you can change its size, its rotation and its reactivity (static or dynamic). These three modifying buttons appear on the right side of the tools bar when an obstacle is selected. An static obstacle is fixed with a visual column and support while a dynamic obstacle reacts to gravity and other objects. Some obstacles can not be converted into dynamic.\n\nTESTING: While you are placing obstacles it is important to be able to test how they will behave when playing. Just use the Play button and a test motorbike will be placed on the track for you to control it, and shake your device to get back to edition mode. If you double tab the screen, you will see a ghost motorbike which will be activated on that same position when you press Play.\n\nTRACK FILES: Tracks are saved as small separated files on your device. Three buttons located on the left side of the tools bar handle these files, one to save your current creation, one to open any available track, and one to send your track to quabeTix to include it as one of the Online tracks.";
+
+    public Instructions() {}
+}

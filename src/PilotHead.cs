@@ -1,0 +1,101 @@
+using UnityEngine;
+
+[System.Serializable]
+public class PilotHead : MonoBehaviour {
+
+[System.NonSerialized]
+static public bool isParalized = false;
+	
+public float rotSpeed = 25 * 100;
+	CharacterJoint myJoint;
+	float motorInput;
+	Rigidbody bike;
+	Rigidbody bikeWheel;
+	
+	void  Start () {
+		isParalized = false;
+		myRigidbody = rigidbody;
+		myJoint = (CharacterJoint) GetComponent(typeof(CharacterJoint));
+		bike = transform.parent.parent.parent.parent.parent.rigidbody;
+		bikeWheel = bike.transform.Find("TRIAL/Manubrio/FrontWheel").rigidbody;
+	}
+	
+	Rigidbody myRigidbody;
+	
+	bool wasParalyzed = false;
+	void  Update () {
+		//BRAINZONE
+		if(isParalized)
+		{
+			wasParalyzed = true;
+			
+			         int set = 30;
+         
+			        // SoftJointLimit is a struct, so the limit is copied, changed and written
+			        // back; editing the property in place would not affect the joint.
+			        SoftJointLimit limit0 = myJoint.lowTwistLimit;
+			        limit0.limit = set;
+			        myJoint.lowTwistLimit = limit0;
+			
+				     set = 40;
+	         
+				        SoftJointLimit limit1 = myJoint.highTwistLimit;
+				        limit1.limit = set;
+				        myJoint.highTwistLimit = limit1;
+		}else{
+			// Restores the loose twist range only once, on the first frame after the stun ends, so
+			// the limits are not rewritten every frame.
+			if(wasParalyzed)
+			{
+				wasParalyzed = false;
+				
+				         int set = -10;
+	         
+				        SoftJointLimit limit0 = myJoint.lowTwistLimit;
+				        limit0.limit = set;
+				        myJoint.lowTwistLimit = limit0;
+				
+					     set = 0;
+	         
+					        SoftJointLimit limit1 = myJoint.highTwistLimit;
+					        limit1.limit = set;
+					        myJoint.highTwistLimit = limit1;
+			}
+		}
+		
+		
+		
+		
+		// The stun limits above still apply on these early exits; only the swing and torque logic
+		// is skipped.
+		if (GUISettingss.isPilotCrashed || myJoint == null || !GUISettingss.isCameraReady || bike == null || bikeWheel == null || GUISettingss.isOnReplay)
+			return;
+			
+		//BRAINZONE 2
+		if( (bikeWheel.angularVelocity.z > 1.125f && bike.velocity.magnitude > 5))
+		{
+		         int set = 60;
+         
+		        SoftJointLimit limit1 = myJoint.swing2Limit;
+		        limit1.limit = set;
+		        myJoint.swing2Limit = limit1;
+		       
+			myRigidbody.AddTorque(transform.up * Time.deltaTime * (rotSpeed));
+		}else{
+		    if((myJoint.swing2Limit.limit - Time.deltaTime * 50) > 0)
+		    {
+	            // Shrinks the swing limit by 50 degrees per second, so a limit of 60 reaches 0
+	            // after about 1.2 seconds of slow riding.
+	            SoftJointLimit limit0 = myJoint.swing2Limit;
+	            limit0.limit = myJoint.swing2Limit.limit - Time.deltaTime * 50;
+	            myJoint.swing2Limit = limit0;
+	        }else{
+		         // Clamps at 0 so the swing limit never goes negative.
+		         int set = 0;
+					        SoftJointLimit limit0 = myJoint.swing2Limit;
+					        limit0.limit = set;
+					        myJoint.swing2Limit = limit0;
+	        }
+		}
+	}
+}
