@@ -491,7 +491,7 @@ public class GameGUI : MonoBehaviour
 				strTimes = strTimes + GUISettingss.trackTimeList[i];
 				if (i < GUISettingss.trackTimeList.length - 1)
 				{
-					strTimes = strTimes + "�";
+					strTimes = strTimes + "?";
 				}
 			}
 			PlayerPrefs.SetString("TrackTimes", strTimes);

@@ -7,6 +7,7 @@ public class PilotHead : MonoBehaviour {
 static public bool isParalized = false;
 	
 public float rotSpeed = 25 * 100;
+public AudioClip coughSound;
 	CharacterJoint myJoint;
 	float motorInput;
 	Rigidbody bike;
@@ -96,6 +97,26 @@ public float rotSpeed = 25 * 100;
 					        limit0.limit = set;
 					        myJoint.swing2Limit = limit0;
 	        }
+		}
+	}
+	// The gas messages arrive here, on the head "CABEZA": killer gas coughs then kills, the
+	// paralysing gas coughs at the start and end of the stun.
+	public void PlayCough () {
+		audio.PlayOneShot(coughSound, GUISettingss.volumeFX);
+	}
+
+	public void PlayCough2 () {
+		audio.PlayOneShot(coughSound, GUISettingss.volumeFX);
+	}
+
+	// Crashes the rider: the RiderAnimControl on the head's "Rider" ancestor is marked crashed.
+	public void DieFromGas () {
+		for (Transform t = transform.parent; t != null; t = t.parent) {
+			RiderAnimControl rider = (RiderAnimControl) t.GetComponent(typeof(RiderAnimControl));
+			if (rider != null) {
+				rider.isCrashed = true;
+				return;
+			}
 		}
 	}
 }

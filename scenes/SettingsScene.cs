@@ -1,0 +1,31 @@
+using UnityEngine;
+
+/// <summary>The menu: rider, bike, track and option choices, and the navigation bar.</summary>
+public static class SettingsScene
+{
+    public static void Build()
+    {
+        SceneList.MainCamera(new Vector3(0, 0, -10));
+        GameObject menu = new GameObject("Settings");
+        GUISettingss gui = (GUISettingss)menu.AddComponent(typeof(GUISettingss));
+        gui.skintop = SceneList.Skin("top");
+        gui.skinmiddle = SceneList.Skin("middle");
+        gui.skinbottom = SceneList.Skin("bottom");
+        gui.skinrest = SceneList.Skin("rest");
+        gui.skinleft = SceneList.Skin("left");
+        gui.skincenter = SceneList.Skin("center");
+        gui.skinright = SceneList.Skin("right");
+        gui.skinImage = SceneList.Skin("image");
+        gui.skinArrowLeft = SceneList.Skin("arrowLeft");
+        gui.skinArrowRight = SceneList.Skin("arrowRight");
+        gui.emptySkin = SceneList.Skin("empty");
+        gui.noImage = SceneList.Blank("NoImage", 200, 150);
+        gui.loadingImage = SceneList.Blank("Loading", 200, 150);
+        gui.checkedImage = SceneList.Blank("Checked", 20, 20);
+        gui.emptystar = SceneList.Blank("EmptyStar", 16, 16);
+        gui.halfstar = SceneList.Blank("HalfStar", 16, 16);
+        gui.fullstar = SceneList.Blank("FullStar", 16, 16);
+        gui.stars = new[] { gui.emptystar, gui.emptystar, gui.emptystar, gui.emptystar, gui.emptystar };
+        SceneList.AddNavigation(menu);
+    }
+}
