@@ -52,6 +52,7 @@ namespace UnityEngine
             if (client == null)
             {
                 string proxy = Environment.GetEnvironmentVariable("http_proxy");
+                if (string.IsNullOrEmpty(proxy)) proxy = null;
                 HttpClientHandler handler = new HttpClientHandler { UseProxy = proxy != null };
                 if (proxy != null) handler.Proxy = new WebProxy(proxy);
                 client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(15) };
