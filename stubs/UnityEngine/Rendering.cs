@@ -75,12 +75,13 @@ namespace UnityEngine
 			set { shared = value; owned = false; }
 		}
 
-		// This filter's own mesh: the shared one is copied on first access, as in Unity.
+		// This filter's own mesh: the shared one is copied on first access, or a new one made, as in Unity.
 		public Mesh mesh
 		{
 			get
 			{
-				if (!owned && shared != null) shared = (Mesh)shared.Duplicate();
+				if (shared == null) shared = new Mesh();
+				else if (!owned) shared = (Mesh)shared.Duplicate();
 				owned = true;
 				return shared;
 			}
