@@ -21,7 +21,11 @@ public static class SettingsScene
         gui.emptySkin = SceneList.Skin("empty");
         gui.noImage = SceneList.Blank("NoImage", 200, 150);
         gui.loadingImage = SceneList.Blank("Loading", 200, 150);
+        // The check mark placeholder is a white square, so a completed track's preview differs.
         gui.checkedImage = SceneList.Blank("Checked", 20, 20);
+        for (int x = 0; x < 20; x++)
+            for (int y = 0; y < 20; y++)
+                gui.checkedImage.SetPixel(x, y, Color.white);
         gui.emptystar = SceneList.Blank("EmptyStar", 16, 16);
         gui.halfstar = SceneList.Blank("HalfStar", 16, 16);
         gui.fullstar = SceneList.Blank("FullStar", 16, 16);

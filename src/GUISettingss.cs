@@ -29,7 +29,7 @@ public class GUISettingss : MonoBehaviour
 	[NonSerialized]
 	public static bool isLoadingFiles = false;
 	[NonSerialized]
-    public static Array selectedObjects;
+    public static Array selectedObjects = new Array();
 	[NonSerialized]
 	public static float maxCubeHeight = 1200;
 	[NonSerialized]

@@ -21,7 +21,8 @@ public class RecordedFirework : MonoBehaviour
 
 	public virtual void RecordData(sbyte index, Vector3 position)
 	{
-		times.Add(Time.time - Recorder.Instance.StartTime);
+		// Outside the Game scene there is no recorder; the shot is kept from time 0.
+		times.Add(Time.time - (Recorder.Instance != null ? Recorder.Instance.StartTime : 0));
 		indexes.Add(index);
 		positions.Add(position);
 	}
@@ -29,6 +30,8 @@ public class RecordedFirework : MonoBehaviour
 	public virtual void Update()
 	{
 		Recorder recorder = Recorder.Instance;
+		if (recorder == null)
+			return;
 		// A new recording forgets the shots of the one before.
 		if (recorder.IsRestart)
 		{

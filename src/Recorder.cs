@@ -63,6 +63,12 @@ public class Recorder : MonoBehaviour
 		Instance = this;
 	}
 
+	public virtual void OnDestroy()
+	{
+		if (Instance == this)
+			Instance = null;
+	}
+
 	/// <summary>
 	/// Registers an object whose pose is recorded each frame of a run. typeName names the script
 	/// that moves it in play, which is switched off during playback; isLocal records the local pose.

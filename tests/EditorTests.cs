@@ -1,0 +1,72 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// The Editor scene: tracing the line, the pins, the pencil and the camera. The camera starts at
+/// z -3000, where x -2000..2000 (the pins) spans pixels 68..955 and y -1200..1200 (the band)
+/// pixels 118..650; one pixel is about 4.5 units.
+/// </summary>
+public class EditorTests
+{
+    private static string[] Run(string pattern, params string[] commands)
+    {
+        using (GameRun game = new GameRun())
+        {
+            string output = game.Run(new[] { GameRun.ToSettings, "click Editor" }.Concat(commands).ToArray());
+            return Regex.Matches(output, pattern).Select(m => m.Groups[1].Value).ToArray();
+        }
+    }
+
+    [Fact]
+    public void TracingAddsAPointEvery40UnitsRefusesBadPointsAndEndsAtTheEndPin()
+    {
+        // Two vertices a point, one more point under the pointer while tracing.
+        string[] vertices = Run(@"mesh LineTracer: (\d+) vertices",
+            "mouse 200 384", "hold mouse0", "show LineTracer",  // x -1407: 15 points after the start pin
+            "mouse 400 384", "show LineTracer",                 // x -505: 23 more, up to -480
+            "mouse 500 700", "show LineTracer",                 // y 1425: above the band
+            "mouse 420 500", "show LineTracer",                 // 64 right, 523 up: too steep
+            "mouse 300 384", "show LineTracer",                 // behind the last point
+            "release mouse0", "show LineTracer");               // 62 points on to the end pin at 2000
+        Assert.Equal(new[] { "34", "80", "80", "80", "80", "202" }, vertices);
+    }
+
+    [Fact]
+    public void PinsMoveUpOrDownOnlyWithinMaxCubeHeight()
+    {
+        string[] positions = Run(@"Point position (\S+ \S+ \S+)",
+            "mouse 68 384", "hold mouse0", "mouse 68 600", "show StartPoint",
+            "mouse 300 760", "show StartPoint", "release mouse0",
+            "mouse 955 384", "hold mouse0", "mouse 900 10", "show EndPoint", "release mouse0");
+        Assert.Equal(new[] { "(-2000.0, 974.3, 0.0)", "(-2000.0, 1200.0, 0.0)", "(2000.0, -1200.0, 0.0)" }, positions);
+    }
+
+    [Fact]
+    public void PencilFollowsThePointerShowsTheGloveAtThePinsAndLeavesWhenTheLineEnds()
+    {
+        string[] shown = Run(@"(?:Cursor position|Glove_Open position \S+ \S+ \S+ rotation) (\S+ \S+ \S+)",
+            "mouse 640 480", "wait 1", "show Cursor",
+            "mouse 40 384", "wait 1", "show Glove_Open",
+            "mouse 1000 384", "wait 1", "show Glove_Open",
+            "mouse 300 384", "hold mouse0", "release mouse0", "show Cursor");
+        Assert.Equal("(577.3, 433.0, 0.0)", shown[0]);
+        Assert.Equal("(90.0, 180.0, 0.0)", shown[1]);
+        Assert.Equal("(90.0, 220.0, 0.0)", shown[2]);
+        Assert.EndsWith(", -50000.0)", shown[3]);
+    }
+
+    [Fact]
+    public void ArrowKeysPanAndAZZoomWithinTheLimits()
+    {
+        // Zoomed in to z -2587 the pan limit is 2250 * (3000 - 2587) / 2400 = 387.5; fully out it is 0.
+        string[] positions = Run(@"Main Camera position (\S+ \S+ \S+)",
+            "hold a", "wait 1", "release a", "hold left", "wait 2", "show Main Camera", "release left", "wait 4", "show Main Camera",
+            "hold a", "wait 10", "release a", "show Main Camera",
+            "hold z", "wait 10", "release z", "wait 4", "show Main Camera");
+        Assert.Equal("(-553.5, 0.0, -2586.7)", positions[0]);
+        Assert.Equal("(-387.5, 0.0, -2586.7)", positions[1]);
+        Assert.EndsWith(", -600.0)", positions[2]);
+        Assert.EndsWith("0.0, 0.0, -3000.0)", positions[3]);
+    }
+}
