@@ -42,7 +42,7 @@ public static class EditorScene
         blueprint.AddComponent(typeof(MeshFilter));
         ((MeshRenderer)blueprint.AddComponent(typeof(MeshRenderer))).material = Mat("Blueprint");
 
-        // The cursor on the line's plane; its children are a unit apart at this scale.
+        // The cursor on the line's plane, 100 units a unit: the glove goes 0.67 (67 units) beside it.
         GameObject cursor = new GameObject("Cursor");
         Part("Pencil", cursor, true);
         Part("Glove_Open", cursor, false);

@@ -86,7 +86,7 @@ public static class GameScene
         fps.AddComponent(typeof(FPS));
 
         GameObject fireworks = new GameObject("Fireworks");
-        ((RecordedFirework)fireworks.AddComponent(typeof(RecordedFirework))).fireworks = new GameObject[0];
+        ((RecordedFirework)fireworks.AddComponent(typeof(RecordedFirework))).fireworks = Obstacles.Fireworks();
     }
 
     /// <summary>
@@ -149,7 +149,7 @@ public static class GameScene
         control.lightPost = Engine.Prefab(Piece("LightPost")).transform;
         control.postHeight = 300;
         control.numOfPosts = 10;
-        control.obstaclesTerrain = new GameObject[0]; // until scenes/Obstacles.cs: Obstacles.Build()
+        control.obstaclesTerrain = Obstacles.Build();
         return control;
     }
 

@@ -36,7 +36,7 @@ public static class Obstacles
     // The piece: selection box on the root, its selection cube, one column under the anchor and
     // the obstacle body. Mechanisms are forever static: they stay where they are put, apart from
     // the merged static meshes, so their own renderers and lights live on.
-    static GameObject Piece(string name, int weight, bool foreverStatic, out GameObject obstacle)
+    static GameObject Piece(string name, int weight, bool foreverStatic, out GameObject obstacle, bool isBridge = false)
     {
         GameObject root = new GameObject(name) { tag = "TrackObject", layer = 8 };
         TrackElementControl control = (TrackElementControl)root.AddComponent(typeof(TrackElementControl));
@@ -51,9 +51,13 @@ public static class Obstacles
         anchor.transform.rotation = Quaternion.Euler(0, 90, 0);
         GameObject column1 = Part("Column1", anchor, Vector3.zero, 8);
         Look(column1, Mat("Post"));
-        GameObject column = Part("Column", column1, new Vector3(0, -0.5f, 0), 8);
-        column.transform.localScale = new Vector3(0.2f, 0.1f, 0.2f);
-        Look(column, Mat("Post"));
+        // A bridge's column is stretched itself; the others stretch the "Column" inside it.
+        if (!isBridge)
+        {
+            GameObject column = Part("Column", column1, new Vector3(0, -0.5f, 0), 8);
+            column.transform.localScale = new Vector3(0.2f, 0.1f, 0.2f);
+            Look(column, Mat("Post"));
+        }
 
         obstacle = Part("Obstacle", root, new Vector3(0, 0.5f, 0), 9);
         Look(obstacle, Mat(name));
@@ -231,9 +235,8 @@ public static class Obstacles
 
     static GameObject BridgeEnd(string name, out GameObject hinge)
     {
-        GameObject end = Piece(name, 3, true, out GameObject obstacle);
+        GameObject end = Piece(name, 3, true, out GameObject obstacle, true);
         ((TrackElementControl)end.GetComponent(typeof(TrackElementControl))).isConnecting = true;
-        end.transform.Find("Anchor/Column1/Column").parent = null;
         Look(Part("Base", end, Vector3.zero, 8), Mat("BridgeBase"));
         hinge = Part("Hinge", end, new Vector3(0, 1, 0), 12);
         Body(hinge, 50).isKinematic = true;
@@ -342,7 +345,7 @@ public static class Obstacles
 
         GameObject belt = Part("Belt", obstacle, new Vector3(0, 0.1f, 0), 12);
         belt.transform.localScale = new Vector3(2, 0.1f, 1);
-        belt.AddComponent(typeof(MeshFilter));
+        ((MeshFilter)belt.AddComponent(typeof(MeshFilter))).sharedMesh = cube;
         ((MeshRenderer)belt.AddComponent(typeof(MeshRenderer))).materials = new[] { Mat("Frame"), Mat("Belt") };
         belt.AddComponent(typeof(BoxCollider));
         belt.AddComponent(typeof(TreadmillHelper));
@@ -451,7 +454,7 @@ public static class Obstacles
         Checkpoint control = (Checkpoint)checkpoint.AddComponent(typeof(Checkpoint));
         control.offTexture = SceneList.Blank("CheckpointOff", 64, 64);
         control.onTexture = SceneList.Blank("CheckpointOn", 64, 64);
-        control.obstacleRenderer = obstacle.GetComponent<Renderer>();
+        control.obstacleRenderer = (Renderer)obstacle.GetComponent(typeof(Renderer));
         control.obstacleRenderer.material.mainTexture = control.offTexture;
         control.checkSound = Clip("Check");
         Sound(obstacle, "Checkpoint");
