@@ -174,8 +174,8 @@ public static class GameScene
         GameObject rider = Part("Rider", moto, Vector3.zero);
         rider.AddComponent(typeof(RiderAnimControl));
         StyleControlPilot style = (StyleControlPilot)rider.AddComponent(typeof(StyleControlPilot));
-        style.styles1 = Enumerable.Range(0, 4).Select(i => Mat("Rider" + pilot + "Style" + i)).ToArray();
-        style.styles2 = Enumerable.Range(0, 4).Select(i => Mat("Rider" + pilot + "Trim" + i)).ToArray();
+        style.styles1 = Enumerable.Range(0, 4).Select(i => Mat("Rider" + pilot + "Bike" + bike + "Style" + i)).ToArray();
+        style.styles2 = Enumerable.Range(0, 4).Select(i => Mat("Rider" + pilot + "Bike" + bike + "Trim" + i)).ToArray();
         GameObject hips = Part("CADERA", rider, new Vector3(0, 55, 0));
         Body(hips, 10, new Vector3(20, 15, 20));
         GameObject torso = Part("TORSO", hips, new Vector3(5, 20, 0));

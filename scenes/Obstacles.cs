@@ -33,6 +33,19 @@ public static class Obstacles
         return new[] { Engine.Prefab(Rocket(0)) };
     }
 
+    /// <summary>
+    /// The rider's outfit on a bike prefab: every renderer under "Rider" wears the first outfit of
+    /// its StyleControlPilot, the torso two materials (suit and trim), so that StyleControlPilot
+    /// dresses them in the outfit chosen in Settings when the bike appears.
+    /// </summary>
+    public static void AddRiderParts(GameObject moto)
+    {
+        Transform rider = moto.transform.Find("Rider");
+        StyleControlPilot style = (StyleControlPilot)rider.GetComponent(typeof(StyleControlPilot));
+        foreach (Renderer look in rider.gameObject.GetComponentsInChildren(typeof(Renderer)))
+            look.materials = look.name == "TORSO" ? new[] { style.styles1[0], style.styles2[0] } : new[] { style.styles1[0] };
+    }
+
     // The piece: selection box on the root, its selection cube, one column under the anchor and
     // the obstacle body. Mechanisms are forever static: they stay where they are put, apart from
     // the merged static meshes, so their own renderers and lights live on.

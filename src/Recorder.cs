@@ -82,7 +82,7 @@ public class Recorder : MonoBehaviour
 		{
 			if ((object)track.target == t)
 				return;
-			if (track.key == key && track.target == null)
+			if (track.key == key && Gone(track.target))
 			{
 				track.target = t;
 				return;
@@ -183,7 +183,7 @@ public class Recorder : MonoBehaviour
 			float timefr = Time.time - startTime;
 			foreach (RecordedTrack track in tracks)
 			{
-				if (track.target == null)
+				if (Gone(track.target))
 					continue;
 				track.times.Add(timefr);
 				track.positions.Add(track.isLocal ? track.target.localPosition : track.target.position);
@@ -240,7 +240,7 @@ public class Recorder : MonoBehaviour
 	{
 		foreach (RecordedTrack track in tracks)
 		{
-			if (track.target == null || track.times.Count == 0)
+			if (Gone(track.target) || track.times.Count == 0)
 				continue;
 			while (track.cursor + 1 < track.times.Count && track.times[track.cursor + 1] <= timefr)
 				track.cursor++;
@@ -259,7 +259,7 @@ public class Recorder : MonoBehaviour
 
 	private void StopDriver(RecordedTrack track)
 	{
-		if (track.target == null)
+		if (Gone(track.target))
 			return;
 		// Only a script of the game's own named type is switched off; "Rigidbody" names none.
 		Type type = Type.GetType(track.typeName);
@@ -279,6 +279,12 @@ public class Recorder : MonoBehaviour
 			if (b != null)
 				b.enabled = true;
 		track.stopped.Clear();
+	}
+
+	// A destroyed object's transform: the object is gone with it.
+	private static bool Gone(Transform t)
+	{
+		return t == null || t.gameObject == null;
 	}
 
 	private static string PathOf(Transform t)

@@ -15,7 +15,8 @@ namespace UnityEngine
 			Send(b, "OnTriggerEnter", ca);
 		}
 
-		// a and b hit each other at the given closing speed: Enter and Stay now, Exit next frame.
+		// a and b hit each other at the given closing speed: Enter and Stay now, Stay in the next
+		// frame and Exit in the one after, so contacts sent one frame apart overlap.
 		public static void Collide(GameObject a, GameObject b, float speed)
 		{
 			Collision toA = Contacts.Describe(b, a, speed);
@@ -24,21 +25,25 @@ namespace UnityEngine
 			Send(b, "OnCollisionEnter", toB);
 			Send(a, "OnCollisionStay", toA);
 			Send(b, "OnCollisionStay", toB);
-			Contacts.pending.Add((a, toA));
-			Contacts.pending.Add((b, toB));
+			Contacts.pending.Add((a, toA, 1));
+			Contacts.pending.Add((b, toB, 1));
 		}
 	}
 
 	internal static class Contacts
 	{
-		internal static List<(GameObject to, Collision what)> pending = new List<(GameObject, Collision)>();
+		internal static List<(GameObject to, Collision what, int frames)> pending = new List<(GameObject, Collision, int)>();
 
-		// Called by the frame loop: the contacts of the last frame end.
+		// Called by the frame loop: a contact stays for one more frame, then ends.
 		internal static void NextFrame()
 		{
-			var ended = pending;
-			pending = new List<(GameObject, Collision)>();
-			foreach (var (to, what) in ended) Engine.Send(to, "OnCollisionExit", what);
+			var last = pending;
+			pending = new List<(GameObject, Collision, int)>();
+			foreach (var (to, what, frames) in last)
+			{
+				Engine.Send(to, frames > 0 ? "OnCollisionStay" : "OnCollisionExit", what);
+				if (frames > 0) pending.Add((to, what, frames - 1));
+			}
 		}
 
 		// What receiver is told about other: the normal points from other towards receiver, and the

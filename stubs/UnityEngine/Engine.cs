@@ -189,6 +189,7 @@ namespace UnityEngine
                 foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
                 foreach (Component c in go.components.ToList()) DestroyNow(c);
                 if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
+                go.transform.destroyed = true;
                 objects.Remove(go);
             }
             else if (o is Component c)
