@@ -166,8 +166,8 @@ public static class GameScene
         GameObject trial = Part("TRIAL", moto, new Vector3(0, 30, 0));
         trial.AddComponent(typeof(BoxCollider));
         GameObject handlebar = Part("Manubrio", trial, new Vector3(35, 15, 0));
-        Wheel(Part("FrontWheel", handlebar, new Vector3(5, -30, 0)));
-        Wheel(Part("RearWheel", trial, new Vector3(-40, -15, 0)));
+        Wheel(Part("FrontWheel", handlebar, new Vector3(5, -30, 0)), typeof(SphereCollider));
+        Wheel(Part("RearWheel", trial, new Vector3(-40, -15, 0)), typeof(CapsuleCollider));
         Part("Colliders", moto, new Vector3(0, 30, 0)).AddComponent(typeof(BoxCollider));
         Part("COM", moto, new Vector3(0, 20, 0));
 
@@ -190,6 +190,7 @@ public static class GameScene
         head.AddComponent(typeof(MeshFilter));
         head.AddComponent(typeof(MeshRenderer));
         ((PilotHead)head.AddComponent(typeof(PilotHead))).coughSound = Clip("Cough");
+        Obstacles.AddRiderParts(moto);
         return Engine.Prefab(moto);
     }
 
@@ -269,10 +270,13 @@ public static class GameScene
         go.AddComponent(typeof(MeshRenderer));
     }
 
-    private static void Wheel(GameObject wheel)
+    // The front wheel has a sphere collider and the rear one a capsule, as SpikesControl expects.
+    private static void Wheel(GameObject wheel, System.Type colliderType)
     {
         ((Rigidbody)wheel.AddComponent(typeof(Rigidbody))).mass = 10;
-        ((SphereCollider)wheel.AddComponent(typeof(SphereCollider))).radius = 15;
+        Component collider = wheel.AddComponent(colliderType);
+        if (collider is SphereCollider sphere) sphere.radius = 15;
+        else ((CapsuleCollider)collider).radius = 15;
         wheel.AddComponent(typeof(MeshFilter));
         wheel.AddComponent(typeof(MeshRenderer));
     }
