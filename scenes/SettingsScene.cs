@@ -31,5 +31,10 @@ public static class SettingsScene
         gui.fullstar = SceneList.Blank("FullStar", 16, 16);
         gui.stars = new[] { gui.emptystar, gui.emptystar, gui.emptystar, gui.emptystar, gui.emptystar };
         SceneList.AddNavigation(menu);
+        // The ad board: its second material shows the ad.
+        GameObject board = new GameObject("AdBoard");
+        board.AddComponent(typeof(MeshFilter));
+        ((MeshRenderer)board.AddComponent(typeof(MeshRenderer))).materials = new[] { new Material { name = "Board" }, new Material { name = "Ad" } };
+        board.AddComponent(typeof(AdLoader));
     }
 }

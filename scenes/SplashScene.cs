@@ -15,5 +15,9 @@ public static class SplashScene
         intro.AddComponent(typeof(LicenseCheck));
         Splash splash = (Splash)intro.AddComponent(typeof(Splash));
         splash.tracks = SceneList.BundledTracks();
+        // The music lives across scene loads.
+        GameObject music = new GameObject("Music");
+        music.AddComponent(typeof(AudioSource));
+        music.AddComponent(typeof(MobileSoundController));
     }
 }
