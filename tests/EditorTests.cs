@@ -1,5 +1,7 @@
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -68,5 +70,34 @@ public class EditorTests
         Assert.Equal("(-387.5, 0.0, -2586.7)", positions[1]);
         Assert.EndsWith(", -600.0)", positions[2]);
         Assert.EndsWith("0.0, 0.0, -3000.0)", positions[3]);
+    }
+
+    [Fact]
+    public void SmoothingFillsTheTrackPointsWithTheMovingAverageOfTheTracedHeights()
+    {
+        using (GameRun game = new GameRun())
+        {
+            game.StartInProcess();
+            Engine.Click("Editor");
+            game.Frames(2);
+            // Flat to x -1000, then climbing, so the corner's average differs from its height.
+            foreach (var (x, y) in new[] { (300f, 384f), (320f, 384f), (420f, 420f), (520f, 456f) })
+            {
+                Engine.Mouse(x, y);
+                if (x == 300f) Engine.Hold("mouse0");
+                game.Frames(1);
+            }
+            Engine.Release("mouse0");
+            game.Frames(3);
+            LineTracer tracer = (LineTracer)GameObject.Find("LineTracer").GetComponent(typeof(LineTracer));
+            Vector3[] raw = (Vector3[])((UnityScript.Lang.Array)typeof(LineTracer).GetField("tempPoints", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tracer)).ToBuiltin(typeof(Vector3));
+            Vector3[] smooth = GUISettingss.currentTrackPoints;
+            Assert.Equal(raw.Length, smooth.Length);
+            Assert.Equal(raw[1].y, smooth[1].y);
+            int corner = System.Array.FindIndex(raw, p => p.y > raw[0].y + 1);
+            Assert.NotEqual(raw[corner].y, smooth[corner].y, 2);
+            for (int j = 2; j < raw.Length - 2; j++)
+                Assert.Equal((raw[j - 2].y + raw[j - 1].y + raw[j].y + raw[j + 1].y + raw[j + 2].y) / 5, smooth[j].y, 2);
+        }
     }
 }

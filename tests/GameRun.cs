@@ -39,6 +39,22 @@ public sealed class GameRun : IDisposable
         }
     }
 
+    /// <summary>Starts the game in this process, for what the host's output cannot show.</summary>
+    public void StartInProcess()
+    {
+        Environment.SetEnvironmentVariable("GAME_PERSISTENT_PATH", DataPath);
+        Environment.SetEnvironmentVariable("http_proxy", Proxy);
+        UnityEngine.Engine.Out = TextWriter.Null;
+        SceneList.Register();
+        UnityEngine.Engine.Start("Splash");
+        Frames(300);
+    }
+
+    public void Frames(int count)
+    {
+        for (int i = 0; i < count; i++) UnityEngine.Engine.Frame();
+    }
+
     public void Dispose()
     {
         if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);

@@ -75,10 +75,7 @@ public class TracksTests
         {
             System.Environment.SetEnvironmentVariable("GAME_PERSISTENT_PATH", game.DataPath);
             PlayerPrefs.SetString("TrackTimes", "02 - Rolling Hills|40.5?01 - Basics Bumps|30.25");
-            Engine.Out = TextWriter.Null;
-            SceneList.Register();
-            Engine.Start("Splash");
-            for (int i = 0; i < 300; i++) Engine.Frame();
+            game.StartInProcess();
             GUISettingss menu = (GUISettingss)GameObject.Find("Settings").GetComponent(typeof(GUISettingss));
             Texture2D preview = (Texture2D)typeof(GUISettingss).GetField("trackImage", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
             Assert.Equal(Color.white, preview.GetPixels()[129 * 200 + 179]);
