@@ -15,6 +15,7 @@ namespace UnityEngine
     {
         private static readonly List<WWW> pending = new List<WWW>();
         private static HttpClient client;
+        private static string clientProxy;
         private readonly Task fetch;
         private byte[] data;
         private string failure;
@@ -47,15 +48,17 @@ namespace UnityEngine
             catch (Exception e) { failure = e.GetBaseException().Message; }
         }
 
+        // One client for each proxy setting, read from http_proxy when a request starts.
         private static HttpClient Client()
         {
-            if (client == null)
+            string proxy = Environment.GetEnvironmentVariable("http_proxy");
+            if (string.IsNullOrEmpty(proxy)) proxy = null;
+            if (client == null || proxy != clientProxy)
             {
-                string proxy = Environment.GetEnvironmentVariable("http_proxy");
-                if (string.IsNullOrEmpty(proxy)) proxy = null;
                 HttpClientHandler handler = new HttpClientHandler { UseProxy = proxy != null };
                 if (proxy != null) handler.Proxy = new WebProxy(proxy);
                 client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(15) };
+                clientProxy = proxy;
             }
             return client;
         }
