@@ -45,6 +45,16 @@ public class EditorTests
     }
 
     [Fact]
+    public void HoldingAPinByTouchStopsTheTracingWhileTheMouseAloneTraces()
+    {
+        string[] vertices = Run(@"mesh LineTracer: (\d+) vertices",
+            "mouse 68 384", "hold touch", "mouse 68 450", "mouse 300 450", "mouse 600 450", "show LineTracer", "release touch",
+            "frames 2", "mouse 68 450", "hold mouse0", "mouse 300 450", "mouse 600 450", "show LineTracer");
+        Assert.Equal("0", vertices[0]);
+        Assert.NotEqual("0", vertices[1]);
+    }
+
+    [Fact]
     public void PencilFollowsThePointerShowsTheGloveAtThePinsAndLeavesWhenTheLineEnds()
     {
         string[] shown = Run(@"(?:Cursor position|Glove_Open position \S+ \S+ \S+ rotation) (\S+ \S+ \S+)",

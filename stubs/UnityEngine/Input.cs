@@ -43,13 +43,21 @@ namespace UnityEngine
 		static HashSet<string> up = new HashSet<string>();
 		static readonly HashSet<string> pressedLastFrame = new HashSet<string>();
 		static readonly List<KeyValuePair<Op, string>> pending = new List<KeyValuePair<Op, string>>();
-		static Vector3 pointer;
+		static Vector3 pointer, lastPointer;
 		static Vector3? pendingPointer;
 
 		public static Vector3 mousePosition { get { return pointer; } }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
-		public static int touchCount { get { return 0; } }
-		public static Touch GetTouch(int index) { return new Touch(); }
+		// The host's "touch" is one finger on the screen at the pointer; as on the phone, it also
+		// works the mouse button.
+		public static int touchCount { get { return held.Contains("touch") || up.Contains("touch") ? 1 : 0; } }
+
+		public static Touch GetTouch(int index)
+		{
+			TouchPhase phase = down.Contains("touch") ? TouchPhase.Began : up.Contains("touch") ? TouchPhase.Ended
+				: pointer != lastPointer ? TouchPhase.Moved : TouchPhase.Stationary;
+			return new Touch { phase = phase, position = new Vector2(pointer.x, pointer.y), deltaPosition = new Vector2(pointer.x - lastPointer.x, pointer.y - lastPointer.y) };
+		}
 
 		public static bool GetKey(string name) { return held.Contains(KeyName(name)); }
 		public static bool GetKey(KeyCode key) { return held.Contains(KeyName(key)); }
@@ -93,8 +101,14 @@ namespace UnityEngine
 
 		// Host side: queued for the next frame.
 		internal static void Press(string name) { pending.Add(new KeyValuePair<Op, string>(Op.Press, KeyName(name))); }
-		internal static void Hold(string name) { pending.Add(new KeyValuePair<Op, string>(Op.Hold, KeyName(name))); }
-		internal static void Release(string name) { pending.Add(new KeyValuePair<Op, string>(Op.Release, KeyName(name))); }
+		internal static void Hold(string name) { Add(Op.Hold, KeyName(name)); }
+		internal static void Release(string name) { Add(Op.Release, KeyName(name)); }
+
+		static void Add(Op op, string name)
+		{
+			pending.Add(new KeyValuePair<Op, string>(op, name));
+			if (name == "touch") pending.Add(new KeyValuePair<Op, string>(op, "mouse 0"));
+		}
 		internal static void Point(float x, float y) { pendingPointer = new Vector3(x, y, 0f); }
 
 		// Frame start: the host's queued changes become this frame's state.
@@ -124,6 +138,7 @@ namespace UnityEngine
 			down.UnionWith(again);			// pressed again right after a one-frame press
 			up = new HashSet<string>(before);
 			up.ExceptWith(held);
+			lastPointer = pointer;
 			if (pendingPointer.HasValue) { pointer = pendingPointer.Value; pendingPointer = null; }
 		}
 	}
