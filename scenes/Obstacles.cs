@@ -260,7 +260,8 @@ public static class Obstacles
     static GameObject Plank()
     {
         GameObject plank = new GameObject("Plank") { layer = 12 };
-        plank.transform.localScale = new Vector3(0.5f, 0.05f, 1);
+        // About one step of the bridge (52 units) long once put under PointA, whose scale is 50.
+        plank.transform.localScale = new Vector3(50, 2.5f, 50);
         Look(plank, Mat("Plank"));
         Body(plank, 2).isKinematic = true;
         plank.AddComponent(typeof(BoxCollider));
