@@ -8,32 +8,20 @@ using UnityEngine;
 
 public class Mp3Player
 {
-	public enum PlayerState { Stopped, Playing, Paused }
+	private enum PlayerState { Stopped, Playing, Paused }
 
-	// The GameObject the native player would call back by name, and the caller's flag (true on
-	// Android, false on the iOS thread).
-	public string GameObjectName { get; private set; }
-	public bool Flag { get; private set; }
-
-	public string FilePath { get; private set; }
-	public int FileLength { get; private set; }
-	public PlayerState State { get; private set; }
-	public float Volume { get; private set; }
-	public bool IsDestroyed { get; private set; }
+	private string filePath;
+	private PlayerState state = PlayerState.Stopped;
+	private bool released;
 
 	public Mp3Player(string gameObjectName, bool flag)
 	{
-		GameObjectName = gameObjectName;
-		Flag = flag;
-		Volume = 1f;
-		State = PlayerState.Stopped;
 		Log("created for " + (gameObjectName ?? "(null)") + ", " + flag);
 	}
 
 	public void SetVolume(float volume)
 	{
 		if (Released()) return;
-		Volume = volume;
 		Log("volume " + volume.ToString(System.Globalization.CultureInfo.InvariantCulture));
 	}
 
@@ -41,45 +29,35 @@ public class Mp3Player
 	public void ReadMp3File(string path)
 	{
 		if (Released()) return;
-		State = PlayerState.Stopped;
-		if (path != null && File.Exists(path))
-		{
-			FilePath = path;
-			FileLength = File.ReadAllBytes(path).Length;
-			Log("read " + path + " (" + FileLength + " bytes)");
-		}
-		else
-		{
-			FilePath = null;
-			FileLength = 0;
-			Log("cannot read " + path);
-		}
+		state = PlayerState.Stopped;
+		filePath = path != null && File.Exists(path) ? path : null;
+		Log(filePath != null ? "read " + path + " (" + new FileInfo(path).Length + " bytes)" : "cannot read " + path);
 	}
 
 	public void Play()
 	{
 		if (Released()) return;
-		if (FilePath == null)
+		if (filePath == null)
 		{
 			Log("play: no file");
 			return;
 		}
-		State = PlayerState.Playing;
-		Log("play " + FilePath);
+		state = PlayerState.Playing;
+		Log("play " + filePath);
 	}
 
 	public void Pause()
 	{
 		if (Released()) return;
-		if (State == PlayerState.Playing)
-			State = PlayerState.Paused;
+		if (state == PlayerState.Playing)
+			state = PlayerState.Paused;
 		Log("pause");
 	}
 
 	public void Stop()
 	{
 		if (Released()) return;
-		State = PlayerState.Stopped;
+		state = PlayerState.Stopped;
 		Log("stop");
 	}
 
@@ -87,18 +65,17 @@ public class Mp3Player
 	public void Destroy()
 	{
 		if (Released()) return;
-		State = PlayerState.Stopped;
-		FilePath = null;
-		FileLength = 0;
-		IsDestroyed = true;
+		state = PlayerState.Stopped;
+		filePath = null;
+		released = true;
 		Log("released");
 	}
 
 	private bool Released()
 	{
-		if (IsDestroyed)
+		if (released)
 			Log("call after release ignored");
-		return IsDestroyed;
+		return released;
 	}
 
 	private static void Log(string text)
