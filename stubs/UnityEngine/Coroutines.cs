@@ -50,9 +50,11 @@ namespace UnityEngine
                 if (!r.done && (!r.owner || !r.owner.gameObject.activeInHierarchy)) r.done = true;
                 if (!r.done && r.Ready()) r.Advance();
             }
-            running.RemoveAll(r => r.done);
-            foreach (Routine r in running.Select(x => x.owner).Distinct().SelectMany(o => o.routines).ToList())
-                if (r.done) r.owner.routines.Remove(r);
+            foreach (Routine r in running.Where(r => r.done).ToList())
+            {
+                running.Remove(r);
+                r.owner.routines.Remove(r);
+            }
         }
 
         private bool Ready()
