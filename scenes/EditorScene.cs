@@ -9,6 +9,11 @@ public static class EditorScene
 {
     public static void Build()
     {
+        // Editing from the start, whatever a game or a finished line left in the shared flags.
+        GUISettingss.isLineEdit = true;
+        GUISettingss.lineEnded = GUISettingss.retrace = false;
+        GUISettingss.isPlayStarted = GUISettingss.isCameraReady = GUISettingss.isTerrainLoaded = false;
+
         // Fully zoomed out, the whole line (x -2000 to 2000) in view; CameraControl keeps it there.
         Camera camera = SceneList.MainCamera(new Vector3(0, 0, GUISettingss.maxCamPosZ));
         camera.gameObject.AddComponent(typeof(CameraControl));

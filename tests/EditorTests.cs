@@ -83,6 +83,21 @@ public class EditorTests
     }
 
     [Fact]
+    public void TheEditorOpensReadyToTraceAfterAGameOrAFinishedLine()
+    {
+        using (GameRun game = new GameRun())
+        {
+            string output = game.Run(GameRun.ToSettings, "click Game", "wait 20", "click Editor",
+                "hold a", "wait 1", "release a", "hold left", "wait 1", "release left", "show Main Camera",
+                "mouse 200 384", "hold mouse0", "mouse 400 384", "release mouse0", "show LineTracer",
+                "click Settings", "wait 1", "click Editor", "mouse 200 384", "hold mouse0", "mouse 400 384", "show LineTracer");
+            Assert.Contains("Main Camera position (-409.3, 0.0, -2586.7)", output);
+            // The first line traced to the end pin, then a new one after Settings.
+            Assert.Equal(new[] { "202", "80" }, Regex.Matches(output, @"mesh LineTracer: (\d+)").Select(m => m.Groups[1].Value));
+        }
+    }
+
+    [Fact]
     public void SmoothingFillsTheTrackPointsWithTheMovingAverageOfTheTracedHeights()
     {
         using (GameRun game = new GameRun())
