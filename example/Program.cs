@@ -36,7 +36,11 @@ public static class Program
         {
             case "frames": Frames(int.Parse(args[0])); break;
             case "wait": Frames((int)Math.Ceiling(Number(args[0]) / Engine.Step)); break;
-            case "gui": foreach (string control in Engine.GuiListing()) Console.WriteLine(control); break;
+            case "gui":
+                foreach (string control in Engine.GuiListing()) Console.WriteLine(control);
+                foreach (GUIText text in Engine.SceneObjects().Select(go => (GUIText)go.GetComponent(typeof(GUIText))).Where(t => t && t.enabled))
+                    Console.WriteLine("GUIText " + text.name + " '" + text.text + "'");
+                break;
             case "click":
                 if (!Engine.Click(rest)) Console.WriteLine("no control " + rest);
                 Frames(1);
@@ -86,6 +90,10 @@ public static class Program
         Console.WriteLine(go.name + " position " + t.position + " rotation " + t.eulerAngles + " scale " + t.localScale + " active " + go.active);
         Console.WriteLine("  children: " + string.Join(", ", Enumerable.Range(0, t.childCount).Select(i => Engine.ChildName(t, i))));
         Console.WriteLine("  components: " + string.Join(", ", go.GetComponentsInChildren(typeof(Component)).Where(c => c.gameObject == go).Select(c => c.GetType().Name)));
+        if (go.renderer)
+            Console.WriteLine("  materials: " + string.Join(", ", go.renderer.sharedMaterials.Select(m => m == null ? "none" : m.name
+                + (m.mainTexture != null ? " (" + m.mainTexture.name + " " + m.mainTexture.width + "x" + m.mainTexture.height + ")" : ""))));
+        if (go.rigidbody) Console.WriteLine("  velocity " + go.rigidbody.velocity + " angular velocity " + go.rigidbody.angularVelocity);
         foreach (MeshFilter filter in go.GetComponentsInChildren(typeof(MeshFilter)))
             if (filter.sharedMesh != null)
                 Console.WriteLine("  mesh " + filter.gameObject.name + ": " + filter.sharedMesh.vertices.Length + " vertices, " + filter.sharedMesh.triangles.Length / 3 + " triangles");

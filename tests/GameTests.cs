@@ -64,6 +64,7 @@ public class GameTests
             Assert.Equal(0f, times[0]);
             Assert.InRange(times[1], 1f, 5f);
             Assert.Equal(1f, times[2] - times[1], 2);
+            Assert.Contains("GUIText FPS '30.00'", runs[1]);
 
             // 11 (from storage, MountainPath): 101 points and 30 rows at each end; 26 columns.
             Assert.Contains("mesh MountainPath: 4186 vertices", runs[2]);

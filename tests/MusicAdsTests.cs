@@ -66,11 +66,10 @@ public class MusicAdsTests
         return new byte[] { 0xFF, 0xD8, 0xFF, 0xC0, 0, 11, 8, 0, (byte)height, 0, (byte)width, 1, 1, 0x11, 0, 0xFF, 0xD9 };
     }
 
-    private static int AdWidth(GameRun game)
+    // The image on the ad board's second material, as the host shows it.
+    private static string Ad(GameRun game)
     {
-        game.StartInProcess();
-        Texture shown = GameObject.Find("AdBoard").renderer.materials[1].mainTexture;
-        return shown == null ? 0 : shown.width;
+        return Regex.Match(game.Run(GameRun.ToSettings, "show AdBoard"), @"materials: Board, Ad \((.*)\)").Groups[1].Value;
     }
 
     [Fact]
@@ -88,17 +87,17 @@ public class MusicAdsTests
             using (StandIn server = new StandIn(root))
             {
                 game.Proxy = server.Proxy;
-                Assert.Equal(60, AdWidth(game));
+                Assert.Equal("a.jpg 60x30", Ad(game));
                 Assert.Equal(File.ReadAllBytes(Path.Combine(ads, "ads.txt")), File.ReadAllBytes(Path.Combine(cache, "ads.txt")));
                 Assert.Equal(Jpeg(60, 30), File.ReadAllBytes(Path.Combine(cache, "a.jpg")));
                 File.WriteAllBytes(Path.Combine(cache, "a.jpg"), Jpeg(50, 25));
-                Assert.Equal(50, AdWidth(game));
+                Assert.Equal("a.jpg 50x25", Ad(game));
                 // An image the server lacks, a name that is not a plain file name, no list.
                 foreach (string list in new[] { "b.jpg|u", "../c.jpg|u", null })
                 {
                     if (list != null) File.WriteAllText(Path.Combine(ads, "ads.txt"), list);
                     else File.Delete(Path.Combine(ads, "adsurl.txt"));
-                    Assert.Equal(50, AdWidth(game));
+                    Assert.Equal("a.jpg 50x25", Ad(game));
                 }
                 Assert.Equal(new[] { Path.Combine(cache, "a.jpg") }, Directory.GetFiles(game.DataPath, "*.jpg", SearchOption.AllDirectories).Where(f => !f.StartsWith(root)));
             }

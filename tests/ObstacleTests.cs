@@ -102,13 +102,15 @@ public class ObstacleTests
             string bar = "ExplosiveBar-4/Obstacle";
             string output = game.Run(GameRun.ToSettings, "slide #15 2", "frames 2", "click Game", "wait 1", "move " + Moto + " 1160 20 0",
                 "show " + bar, "collide " + bar + " " + Front + " 5", "show " + bar, "collide " + bar + " " + Rear + " 5", "show " + bar,
-                "wait 2.5", "show " + Moto, "wait 1", "show " + Moto, "show " + bar);
+                "show " + Moto + "/Rider/CADERA", "wait 2.5", "show " + Moto, "wait 1", "show " + Moto, "show " + bar);
             string[] shown = Regex.Matches(output, @"position \((\S+ \S+ \S+)\)").Select(m => m.Groups[1].Value).ToArray();
             Assert.Equal(shown[0], shown[1]);
             Assert.Equal("1160.9, 36.6, -100.0", shown[2]);
-            Assert.Equal("1160.0, 20.0, 0.0", shown[3]);
-            Assert.Equal("-2100.0, -58.0, 0.0", shown[4]);
-            Assert.Equal(shown[0], shown[5]);
+            // The blast under the bike pushes the rider's hips up.
+            Assert.True(float.Parse(Regex.Match(output, @"CADERA position (?:.*\n)*?  velocity \(\S+ (\S+),").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture) > 0);
+            Assert.Equal("1160.0, 20.0, 0.0", shown[4]);
+            Assert.Equal("-2100.0, -58.0, 0.0", shown[5]);
+            Assert.Equal(shown[0], shown[6]);
         }
     }
 

@@ -51,7 +51,7 @@ namespace UnityEngine
 		}
 
 		// The materials as assigned, without making copies.
-		internal Material[] sharedMaterials { get { return slots; } }
+		public Material[] sharedMaterials { get { return slots; } }
 
 		protected internal override Component CloneComponent()
 		{

@@ -23,6 +23,7 @@ namespace UnityEngine
 
         public WWW(string url)
         {
+            this.url = url;
             if (url.StartsWith("file://"))
             {
                 string path = url.Substring("file://".Length);
@@ -73,6 +74,7 @@ namespace UnityEngine
             pending.Clear();
         }
 
+        public string url { get; }
         public bool isDone { get { return done; } }
         public string error { get { return done ? failure : null; } }
         public byte[] bytes { get { return done && data != null ? data : new byte[0]; } }
@@ -92,6 +94,7 @@ namespace UnityEngine
             {
                 Texture2D t = new Texture2D(2, 2);
                 t.LoadImage(bytes);
+                t.name = Path.GetFileName(url);
                 return t;
             }
         }
