@@ -109,6 +109,12 @@ public AudioClip coughSound;
 		audio.PlayOneShot(coughSound, GUISettingss.volumeFX);
 	}
 
+	// A hit on the head by anything that is not part of the bike crashes the rider.
+	public void OnCollisionEnter (Collision collision) {
+		if (collision.transform.root != transform.root)
+			DieFromGas();
+	}
+
 	// Crashes the rider: the RiderAnimControl on the head's "Rider" ancestor is marked crashed.
 	public void DieFromGas () {
 		for (Transform t = transform.parent; t != null; t = t.parent) {

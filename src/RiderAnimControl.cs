@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Sits on the bike's "Rider". Explosions and gas mark it crashed through isCrashed; the next
+/// Sits on the bike's "Rider". Explosions, gas and head hits mark it crashed through isCrashed; the next
 /// Update turns that into the pilot crash, which starts LevelControl's timed restart.
 /// </summary>
 [Serializable]

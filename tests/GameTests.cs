@@ -157,6 +157,18 @@ public class GameTests
     }
 
     [Fact]
+    public void AHitOnTheHeadCrashesTheRiderAndTheBikeComesBackButTheBikesOwnFrameDoesNot()
+    {
+        using (GameRun game = new GameRun())
+        {
+            string[] bike = All(@"Moto\(Clone\) position (\(\S+ \S+ \S+\))", game.Run(GameRun.ToSettings, "click Game", "wait 20",
+                "move Moto(Clone) 500 40 0", "collide CABEZA TRIAL 10", "wait 3.5", "show Moto(Clone)",
+                "collide CABEZA CubeCollider(Clone) 10", "wait 2.5", "show Moto(Clone)", "wait 1", "show Moto(Clone)"));
+            Assert.Equal(new[] { "(500.0, 40.0, 0.0)", "(500.0, 40.0, 0.0)", "(-2100.0, 2.0, 0.0)" }, bike);
+        }
+    }
+
+    [Fact]
     public void ATrackWithAnUnknownObstacleAsksForANewVersionAndOkReturnsToSettings()
     {
         using (GameRun game = new GameRun())

@@ -35,6 +35,7 @@ namespace UnityEngine
         }
 
         internal Transform Root() { return parentTransform == null ? this : parentTransform.Root(); }
+        public Transform root { get { return Root(); } }
 
         public Vector3 position
         {
