@@ -224,6 +224,8 @@ public static class Obstacles
         BridgeBuilder builder = (BridgeBuilder)bridge.AddComponent(typeof(BridgeBuilder));
         builder.enabled = false;
         builder.pointA = Part("PointA", hingeA, Vector3.zero, 12).transform;
+        // The planks are laid along PointA's x: turned so, under the hinge's turn, x runs along the span.
+        builder.pointA.localRotation = Quaternion.Euler(0, -90, 0);
         builder.anchorA = Part("AnchorA", hingeA, Vector3.zero, 12).transform;
         builder.pointB = Part("PointB", hingeB, Vector3.zero, 12).transform;
         builder.anchorB = Part("AnchorB", hingeB, Vector3.zero, 12).transform;
