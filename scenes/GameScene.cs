@@ -270,13 +270,15 @@ public static class GameScene
         go.AddComponent(typeof(MeshRenderer));
     }
 
-    // The front wheel has a sphere collider and the rear one a capsule, as SpikesControl expects.
+    // The front wheel has a sphere collider and the rear one a capsule, as SpikesControl expects:
+    // a radius a little over its popped 0.8 and 0.82, scaled up to 15.
     private static void Wheel(GameObject wheel, System.Type colliderType)
     {
+        wheel.transform.localScale = new Vector3(18, 18, 18);
         ((Rigidbody)wheel.AddComponent(typeof(Rigidbody))).mass = 10;
         Component collider = wheel.AddComponent(colliderType);
-        if (collider is SphereCollider sphere) sphere.radius = 15;
-        else ((CapsuleCollider)collider).radius = 15;
+        if (collider is SphereCollider sphere) sphere.radius = 15f / 18;
+        else ((CapsuleCollider)collider).radius = 15f / 18;
         wheel.AddComponent(typeof(MeshFilter));
         wheel.AddComponent(typeof(MeshRenderer));
     }

@@ -158,6 +158,16 @@ public class ObstacleTests
             Assert.NotEqual(planks[0], planks[1]);
             Assert.Equal(planks[0], planks[2]);
         }
+        // The host shows only the first plank: all of them run in a chain from PointA at x -400
+        // towards PointB at x -113.4, in the track's plane.
+        using (GameRun game = Load(4))
+        {
+            game.Frames(75);
+            Vector3[] planks = All("Plank(Clone)").Select(p => p.transform.position).ToArray();
+            Assert.Equal(-400, planks[0].x, 1);
+            for (int i = 1; i < planks.Length; i++)
+                Assert.True(planks[i].x - planks[i - 1].x > 20 && planks[i].x < -113.4f && Mathf.Abs(planks[i].z) < 1, planks[i].ToString());
+        }
     }
 
     [Fact]
@@ -293,6 +303,10 @@ public class ObstacleTests
         using (GameRun game = Load(5))
         {
             game.Frames(10);
+            // Whole tyres: a little over the popped radii in the wheels' own units, 15 in the world.
+            float whole = Get<SphereCollider>(Front).radius;
+            Assert.True(whole > 0.82f && whole < 0.9f && Get<CapsuleCollider>(Rear).radius == whole);
+            Assert.Equal(15, whole * Find(Front).transform.localScale.x, 3);
             GameObject points = Find("Spikes-13/Obstacle/Points");
             Engine.Trigger(points, Find(Front));
             Engine.Trigger(points, Find(Front));
