@@ -40,23 +40,28 @@ public class MusicAdsTests
             Assert.Contains("Mp3Player: play " + played, output);
             Assert.Contains(File.ReadAllBytes(played), new[] { song, other }.Select(File.ReadAllBytes));
 
-            // Each song that ends is followed by one not yet played until all four have played, and
-            // again after that; the seed keeps a broken choice from passing by luck.
+            // Each song ends after its playing time and is followed by one not yet played until all
+            // four have played, and again after that; the seed keeps a broken choice from passing by luck.
             game.Proxy = server.Proxy;
             UnityEngine.Random.seed = 2;
             game.StartInProcess();
             StringWriter heard = new StringWriter();
             Engine.Out = heard;
             long first = new FileInfo(played).Length;
-            for (int i = 0; i < 7; i++)
-            {
-                Engine.Send(GameObject.Find("Music"), "SongEnded");
-                game.Frames(150);
-            }
+            game.Frames(650);
             long[] sizes = Regex.Matches(heard.ToString(), @"read .* \((\d+) bytes\)").Select(m => long.Parse(m.Groups[1].Value)).Prepend(first).ToArray();
             long[] all = files.Select(f => new FileInfo(f).Length).OrderBy(n => n).ToArray();
             Assert.Equal(all, sizes.Take(4).OrderBy(n => n));
             Assert.Equal(all, sizes.Skip(4).OrderBy(n => n));
+
+            // A paused song does not end; once resumed it does.
+            heard.GetStringBuilder().Clear();
+            while (!heard.ToString().Contains("play ")) game.Frames(1);
+            Engine.SendToAll("OnApplicationPause", true);
+            game.Frames(60);
+            Engine.SendToAll("OnApplicationPause", false);
+            game.Frames(10);
+            Assert.EndsWith("pause\nMp3Player: play " + played + "\nMp3Player: song ended\nMp3Player: stop\n", heard.ToString());
         }
     }
 
