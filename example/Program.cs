@@ -46,6 +46,7 @@ public static class Program
             case "hold": Engine.Hold(rest); Frames(1); break;
             case "release": Engine.Release(rest); Frames(1); break;
             case "mouse": Engine.Mouse(Number(args[0]), Number(args[1])); Frames(1); break;
+            case "tilt": Engine.Tilt(Number(args[0]), Number(args[1]), Number(args[2])); Frames(1); break;
             case "move":
                 GameObject moved = Find(args[0]);
                 if (moved) moved.transform.position = new Vector3(Number(args[1]), Number(args[2]), Number(args[3]));
@@ -86,6 +87,7 @@ public static class Program
         Console.WriteLine(go.name + " position " + t.position + " rotation " + t.eulerAngles + " scale " + t.localScale + " active " + go.active);
         Console.WriteLine("  children: " + string.Join(", ", Enumerable.Range(0, t.childCount).Select(i => Engine.ChildName(t, i))));
         Console.WriteLine("  components: " + string.Join(", ", go.GetComponentsInChildren(typeof(Component)).Where(c => c.gameObject == go).Select(c => c.GetType().Name)));
+        if (go.rigidbody) Console.WriteLine("  angular velocity " + go.rigidbody.angularVelocity);
         foreach (MeshFilter filter in go.GetComponentsInChildren(typeof(MeshFilter)))
             if (filter.sharedMesh != null)
                 Console.WriteLine("  mesh " + filter.gameObject.name + ": " + filter.sharedMesh.vertices.Length + " vertices, " + filter.sharedMesh.triangles.Length / 3 + " triangles");

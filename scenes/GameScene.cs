@@ -162,7 +162,10 @@ public static class GameScene
     {
         GameObject moto = new GameObject("Moto");
         Body(moto, 100, new Vector3(80, 30, 20));
-        moto.AddComponent(typeof(Moto2));
+        Moto2 controls = (Moto2)moto.AddComponent(typeof(Moto2));
+        controls.motorTorque = 600;
+        controls.brakeTorque = 300;
+        controls.leanTorque = 3000;
         GameObject trial = Part("TRIAL", moto, new Vector3(0, 30, 0));
         trial.AddComponent(typeof(BoxCollider));
         GameObject handlebar = Part("Manubrio", trial, new Vector3(35, 15, 0));

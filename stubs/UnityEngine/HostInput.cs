@@ -24,5 +24,8 @@ namespace UnityEngine
 
 		// The pointer's position in screen pixels, origin bottom-left.
 		public static void Mouse(float x, float y) { Input.Point(x, y); }
+
+		// The device's tilt (its acceleration in g).
+		public static void Tilt(float x, float y, float z) { Input.acceleration = new Vector3(x, y, z); }
 	}
 }

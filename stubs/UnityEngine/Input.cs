@@ -7,6 +7,8 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
+		UpArrow = 273,
+		DownArrow = 274,
 		RightArrow = 275,
 		LeftArrow = 276,
 		RightShift = 303,
@@ -47,6 +49,8 @@ namespace UnityEngine
 		static Vector3? pendingPointer;
 
 		public static Vector3 mousePosition { get { return pointer; } }
+		// The device's tilt, as the host sets it.
+		public static Vector3 acceleration { get; internal set; }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
 		// The host's "touch" is one finger on the screen at the pointer; as on the phone, it also
 		// works the mouse button.
@@ -86,6 +90,8 @@ namespace UnityEngine
 		{
 			switch (key)
 			{
+				case KeyCode.UpArrow: return "up";
+				case KeyCode.DownArrow: return "down";
 				case KeyCode.RightArrow: return "right";
 				case KeyCode.LeftArrow: return "left";
 				case KeyCode.RightShift: return "right shift";

@@ -15,7 +15,7 @@ namespace UnityEngine
 			this.x = x; this.y = y; this.width = width; this.height = height;
 		}
 
-		internal bool Contains(Vector2 p)
+		public bool Contains(Vector2 p)
 		{
 			return p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
 		}
