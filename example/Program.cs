@@ -50,6 +50,7 @@ public static class Program
             case "hold": Engine.Hold(rest); Frames(1); break;
             case "release": Engine.Release(rest); Frames(1); break;
             case "mouse": Engine.Mouse(Number(args[0]), Number(args[1])); Frames(1); break;
+            case "tilt": Engine.Tilt(Number(args[0]), Number(args[1]), Number(args[2])); Frames(1); break;
             case "move":
                 GameObject moved = Find(args[0]);
                 if (moved) moved.transform.position = new Vector3(Number(args[1]), Number(args[2]), Number(args[3]));
