@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input: key, mouse button and pointer state that the host sets for the
-// next frame (see HostInput.cs). No touches come from the host.
+// next frame (see HostInput.cs): keys, the pointer, one finger on the screen and the device's tilt.
 using System;
 using System.Collections.Generic;
 
