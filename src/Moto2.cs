@@ -133,9 +133,8 @@ public class Moto2 : MonoBehaviour
         // Throttle above brake, or beside it on the outer side with horizontal controls.
         Rect upper = GUISettingss.horizControls ? new Rect(right, bottom, size, size) : new Rect(right, bottom - size, size, size);
         Rect lower = GUISettingss.horizControls ? new Rect(right - size, bottom, size, size) : new Rect(right, bottom, size, size);
-        if (GUISettingss.invertControls)
-            return new Rect[] { lower, upper, new Rect(0, bottom, size, size), new Rect(size, bottom, size, size) };
-        return new Rect[] { upper, lower, new Rect(0, bottom, size, size), new Rect(size, bottom, size, size) };
+        return new Rect[] { GUISettingss.invertControls ? lower : upper, GUISettingss.invertControls ? upper : lower,
+            new Rect(0, bottom, size, size), new Rect(size, bottom, size, size) };
     }
 
     public virtual void Main()
