@@ -134,7 +134,7 @@ public class AdLoader : MonoBehaviour
 
 		    yield return request;
 		 
-		    if (!string.IsNullOrEmpty(request.error) || adstext.Contains("<HEAD>") || adstext.Contains("<head>")) {
+		    if (!string.IsNullOrEmpty(request.error) || request.text.Contains("<HEAD>") || request.text.Contains("<head>")) {
 		        StartCoroutine(LoadLocalImage());
 		    	yield break;
 		    }
