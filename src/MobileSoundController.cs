@@ -392,23 +392,28 @@ public class MobileSoundController : MonoBehaviour
 		}
 		// Each line of the list is one song, with comma-separated fields. Field 0 is the path or
 		// name and field 2 is the duration. For example, "dir/My Song,x,200" gives "MySong.mp3"
-		// with a duration of 200.
-		string[] songsarray = songs.Split("\n"[0]);
+		// with a duration of 200. Empty lines (a blank line, or the end of a last line) are no songs.
+		string[] songsarray = songs.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
 		string choosesong = songsarray[UnityEngine.Random.Range(0, songsarray.Length)];
 		string[] songparam = choosesong.Split(","[0]);
 		string thename = SongFileName(songparam[0].Replace(" ", String.Empty));
 		songfilename = thename + ".mp3";
 		// Picks again while the line was already played, or, when offline, while it has no cached
-		// file. The yield lets a frame pass between attempts.
+		// file. A line without a cached file counts as played, so the history also clears once
+		// every cached song has played. The yield lets a frame pass between attempts.
 		while (played(choosesong) || offline && (Application.platform != RuntimePlatform.OSXDashboardPlayer && !File.Exists(songspath + separator + songfilename)))
 		{
+			if (!played(choosesong))
+				playedSongs.Add(choosesong);
+			if (songsarray.Length == playedSongs.length)
+				playedSongs.Clear();
 			choosesong = songsarray[UnityEngine.Random.Range(0, songsarray.Length)];
 			songparam = choosesong.Split(","[0]);
 			thename = SongFileName(songparam[0].Replace(" ", String.Empty));
 			songfilename = thename + ".mp3";
 			yield return null;
 		}
-		// Once every line has been played, the history is cleared so songs can repeat.
+		// Once every line has been played (or skipped), the history is cleared so songs can repeat.
 		playedSongs.Add(choosesong);
 		if (songsarray.Length == playedSongs.length)
 		{
@@ -520,7 +525,7 @@ public class MobileSoundController : MonoBehaviour
 		}
 		if (Application.platform != RuntimePlatform.IPhonePlayer && Application.platform != RuntimePlatform.Android)
 		{
-			audio.clip = www.GetAudioClip(false, true, AudioType.AUDIOQUEUE);
+			audio.clip = www.GetAudioClip(false, true, AudioType.MPEG);
 			audio.volume = GUISettingss.volumeBG;
 			status = "downloading";
 		}

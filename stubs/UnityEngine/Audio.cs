@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum AudioType { AUDIOQUEUE = 13 }
+	public enum AudioType { MPEG = 13 }
 
 	public sealed class AudioClip : Object
 	{
