@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Array = UnityScript.Lang.Array;
 
 [Serializable]
@@ -539,8 +540,8 @@ public class GUISettingss : MonoBehaviour
 		if (GUI.Button(new Rect(wind - 270, height * 0.5f - 5, 70, 150), string.Empty) && isImageLoaded)									//Arrow left button
 		{
 			listIndex--;
-			// Set before the load starts and cleared by UpdateTrackImage or GetRating, so Update
-			// does not also treat the new slider position as a drag.
+			// Set before the load starts and cleared by UpdateTrackImage or GetRating (or at once
+			// at the end of the list), so Update does not also treat the new slider position as a drag.
 			isButtonPressed = true;
 			if (listIndex >= 0)
 			{
@@ -550,7 +551,10 @@ public class GUISettingss : MonoBehaviour
 					StartCoroutine(GetRating());
 			}
 			else
+			{
 				listIndex = 0;
+				isButtonPressed = false;
+			}
 
 		}
 
@@ -582,6 +586,7 @@ public class GUISettingss : MonoBehaviour
 
 				trackSliderPos = listIndex;
 				prevTrackSliderPos = trackSliderPos;
+				isButtonPressed = false;
 			}
 
 		}
@@ -690,6 +695,7 @@ public class GUISettingss : MonoBehaviour
 				track = new Track(innerTName, TrackDownloader.GetInstance().trackData);
 				if (track.LoadOnlineTrack())
 				{													//If succesfully loaded load the track image
+					Destroy(trackImage);
 					trackImage = new Texture2D(200, 150, TextureFormat.ARGB32, false);
 					trackImage.LoadImage(track.imageData);
 					isImageLoaded = true;
@@ -716,6 +722,7 @@ public class GUISettingss : MonoBehaviour
 				if (track.LoadOfflineTrack())											//If there is a previous version we will use that one
 				{
 					trackAuthor = "by: " + track.author;
+					Destroy(trackImage);
 					trackImage = new Texture2D(200, 150, TextureFormat.ARGB32, false);
 					trackImage.LoadImage(track.imageData);
 					isImageLoaded = true;
@@ -739,6 +746,7 @@ public class GUISettingss : MonoBehaviour
 
 					if (track.LoadTrack())
 					{
+						Destroy(trackImage);
 						trackImage = new Texture2D(200, 150, TextureFormat.ARGB32, false);
 						trackImage.LoadImage(track.imageData);					//Get the images
 						trackAuthor = "by: " + track.author;
@@ -928,7 +936,10 @@ public class GUISettingss : MonoBehaviour
 					}
 				}
 				else									//We set the no image
+				{
+					Destroy(trackImage);
 					trackImage = (Texture2D)Instantiate(noImage);
+				}
 			}
 		}
 		else if (trackType == Track.ORIGINAL_TYPE)				//For the original tracks there is no doubt we have the files inside the resources
@@ -955,6 +966,7 @@ public class GUISettingss : MonoBehaviour
 
 			// A fresh texture is created before the load, so if LoadTrack fails the preview stays
 			// blank and isImageLoaded stays false.
+			Destroy(trackImage);
 			trackImage = new Texture2D(200, 150, TextureFormat.ARGB32, false);
 			if (track.LoadTrack())
 			{
@@ -993,6 +1005,7 @@ public class GUISettingss : MonoBehaviour
 				track.trackType = trackType;
 			}
 
+			Destroy(trackImage);
 			trackImage = new Texture2D(200, 150, TextureFormat.ARGB32, false);
 			if (track.LoadCustomTrack())
 			{
@@ -1102,13 +1115,12 @@ public class GUISettingss : MonoBehaviour
 		// value if the user has moved to another track meanwhile.
 		trackRanking = onlineTrackList[listIndex].Replace(" ", "_");
 		hash = Md5.Md5Sum(trackRanking + "RATING_SALT_PLACEHOLDER");
-		getrating = new WWW("http://www.ratings.example/Motorbike/GetRating.php?Track=" + trackRanking + "&Hash=" + hash);
+		getrating = new WWW("http://www.ratings.example/Motorbike/GetRating.php?Track=" + Uri.EscapeDataString(trackRanking) + "&Hash=" + hash);
 		yield return getrating;
-		// Throws if listIndex is out of range or the list has been replaced by a shorter one.
-		// float.Parse also throws on a non-numeric response, which would leave isDownloadingRating
-		// true.
+		// Throws if listIndex is out of range or the list has been replaced by a shorter one. The
+		// server writes the rating with a decimal point; a response that is no number counts as none.
 		if (trackRanking.Equals(onlineTrackList[listIndex].Replace(" ", "_")))
-			rating = getrating.error != null?-1:float.Parse(getrating.text);
+			rating = getrating.error != null || !float.TryParse(getrating.text, NumberStyles.Float, CultureInfo.InvariantCulture, out float parsed)?-1:parsed;
 		else
 			rating = -1;
 		RatingToStars();
