@@ -11,6 +11,7 @@ public sealed class GameRun : IDisposable
 {
     public readonly string DataPath = Path.Combine(Path.GetTempPath(), "trials-test-" + Guid.NewGuid().ToString("N"));
     public string Proxy;
+    public string Locale;
 
     /// <summary>The start-up until the Settings scene is shown.</summary>
     public const string ToSettings = "wait 10";
@@ -28,6 +29,7 @@ public sealed class GameRun : IDisposable
         start.Environment.Remove("HTTP_PROXY");
         start.Environment.Remove("http_proxy");
         if (Proxy != null) start.Environment["http_proxy"] = Proxy;
+        if (Locale != null) start.Environment["LC_ALL"] = Locale;
         using (Process p = Process.Start(start))
         {
             Task<string> output = p.StandardOutput.ReadToEndAsync();

@@ -36,9 +36,11 @@ public class MusicAdsTests
             Assert.DoesNotContain("Exception", output);
             string other = files.First(f => f != song);
             File.WriteAllBytes(Path.Combine(cache, Path.GetFileName(other)), Inverted(other));
-            output = game.Run(GameRun.ToSettings, "wait 2");
+            output = game.Run(GameRun.ToSettings, "wait 8");
             Assert.Contains("Mp3Player: play " + played, output);
             Assert.Contains(File.ReadAllBytes(played), new[] { song, other }.Select(File.ReadAllBytes));
+            // Both cached songs played, the history clears and the music goes on.
+            Assert.True(Regex.Matches(output, "Mp3Player: play ").Count >= 3, output);
 
             // Each song ends after its playing time and is followed by one not yet played until all
             // four have played, and again after that; the seed keeps a broken choice from passing by luck.
@@ -62,6 +64,25 @@ public class MusicAdsTests
             Engine.SendToAll("OnApplicationPause", false);
             game.Frames(10);
             Assert.EndsWith("pause\nMp3Player: play " + played + "\nMp3Player: song ended\nMp3Player: stop\n", heard.ToString());
+        }
+    }
+
+    [Fact]
+    public void ASongListEndingInANewlineKeepsPlaying()
+    {
+        using (GameRun game = new GameRun())
+        {
+            string root = Path.Combine(game.DataPath, "www"), audio = Path.Combine(root, "www.game-audio.example", "audio");
+            Directory.CreateDirectory(Path.Combine(audio, "songs"));
+            File.Copy(Path.Combine(Songs, "mmotorbikeurl.txt"), Path.Combine(audio, "mmotorbikeurl.txt"));
+            File.Copy(Path.Combine(Songs, "songs", "DesertRide.mp3"), Path.Combine(audio, "songs", "DesertRide.mp3"));
+            File.WriteAllText(Path.Combine(audio, "motorbikesongs.txt"), "songs/Desert Ride,x,180\n");
+            using (StandIn server = new StandIn(root))
+            {
+                game.Proxy = server.Proxy;
+                string output = game.Run(GameRun.ToSettings, "wait 8");
+                Assert.True(Regex.Matches(output, "Mp3Player: play ").Count >= 3, output);
+            }
         }
     }
 
@@ -89,6 +110,7 @@ public class MusicAdsTests
             File.WriteAllText(Path.Combine(ads, "ads.txt"), "a.jpg|http://www.studiogames.example/");
             File.WriteAllBytes(Path.Combine(ads, "a.jpg"), Jpeg(60, 30));
             File.WriteAllBytes(Path.Combine(ads, "..", "c.jpg"), Jpeg(40, 20));
+            File.WriteAllText(Path.Combine(ads, "d.jpg"), "<html><head><title>Error</title></head></html>");
             using (StandIn server = new StandIn(root))
             {
                 game.Proxy = server.Proxy;
@@ -97,8 +119,9 @@ public class MusicAdsTests
                 Assert.Equal(Jpeg(60, 30), File.ReadAllBytes(Path.Combine(cache, "a.jpg")));
                 File.WriteAllBytes(Path.Combine(cache, "a.jpg"), Jpeg(50, 25));
                 Assert.Equal("a.jpg 50x25", Ad(game));
-                // An image the server lacks, a name that is not a plain file name, no list.
-                foreach (string list in new[] { "b.jpg|u", "../c.jpg|u", null })
+                // An image the server lacks, an error page served as the image, a name that is not a
+                // plain file name, no list.
+                foreach (string list in new[] { "b.jpg|u", "d.jpg|u", "../c.jpg|u", null })
                 {
                     if (list != null) File.WriteAllText(Path.Combine(ads, "ads.txt"), list);
                     else File.Delete(Path.Combine(ads, "adsurl.txt"));

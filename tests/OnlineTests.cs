@@ -97,6 +97,19 @@ public class OnlineTests
     }
 
     [Fact]
+    public void ARatingReadsTheSameWhereTheLocaleWritesADecimalComma()
+    {
+        using (StandIn server = new StandIn())
+        using (GameRun game = new GameRun { Proxy = server.Proxy, Locale = "de_DE.UTF-8" })
+        {
+            server.Get("http://www.tracks.example/Motorbike/SetRating.php?Track=M_-_Canyon_Drop&Rating=4");
+            server.Get("http://www.tracks.example/Motorbike/SetRating.php?Track=M_-_Canyon_Drop&Rating=3");
+            string output = game.Run(GameRun.ToSettings, "click Online", "key left", "wait 2", "gui");
+            Assert.Equal("FullStar FullStar FullStar HalfStar EmptyStar", string.Join(" ", Regex.Matches(output, @"Label '(\w+Star)'").Select(m => m.Groups[1].Value)));
+        }
+    }
+
+    [Fact]
     public void AnOnlineTrackInTheGameIsDownloadedAndSavedOrLoadedFromItsLocalCopy()
     {
         using (StandIn server = new StandIn())

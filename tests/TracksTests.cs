@@ -36,7 +36,7 @@ public class TracksTests
         using (GameRun game = new GameRun())
         {
             string output = game.Run(GameRun.ToSettings, "click #14", "frames 2", "gui", "key left", "key left", "frames 2", "gui",
-                "slide #15 11", "frames 2", "key right", "frames 2", "gui");
+                "click #13", "slide #15 11", "frames 2", "key right", "frames 2", "gui");
             string[] passes = output.Split("#1 Button 'Rider'");
             Assert.Contains("Label '02 - Rolling Hills'", passes[passes.Length - 3]);
             Assert.Contains("Grid 'Summer' (selected)", passes[passes.Length - 3]);
