@@ -288,8 +288,8 @@ public class GUISettingss : MonoBehaviour
 
 		// The image reloads only after the slider has held still for a frame and nothing is loaded
 		// for the current position, so dragging does not start a load per frame. isButtonPressed
-		// stays set until a load or rating coroutine clears it, which keeps this path and the
-		// arrow path from both firing.
+		// stays set until a load or rating coroutine clears it (an arrow at the end of the list
+		// starts none and clears it itself), which keeps this path and the arrow path from both firing.
 		if ((prevTrackSliderPos - trackSliderPos == 0) && !isImageLoaded && !isButtonPressed)						//If we have to slide the list ; we need to be careful if the user is touching the list
 		{
 			// While an online list is being dragged, only a lightweight local preview is shown
