@@ -326,6 +326,7 @@ public class LineTracer : MonoBehaviour
     {
         GUISettingss.lineEnded = true;
         points = new Array();
+        tempPoints = new Array();
         // Matching the stored length keeps SmoothCurve from re-smoothing the loaded points.
         prevMovAvgLength = movAvgLength;
         num = 0;
@@ -334,6 +335,7 @@ public class LineTracer : MonoBehaviour
             tempPoint = new LineSection();
             tempPoint.point = GUISettingss.currentTrackPoints[num];
             tempPoint.upDir = Vector3.up;
+            tempPoints.Push(tempPoint.point);
             points.Push(tempPoint);
             num = num + 1;
         }

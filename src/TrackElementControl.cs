@@ -171,9 +171,9 @@ public class TrackElementControl : MonoBehaviour
                     innerCube.GetComponent<Renderer>().material.color = cubeColor;
                 }
             }
-            // Each column is reparented to the piece itself, so the loop stops at the reduced
-            // childCount. With an odd count, roughly half of the columns stay under the anchor.
-            for (int i = 1; i <= innerAnchor.childCount; i++) {
+            // Each column is reparented to the piece itself, so the count is taken before the
+            // anchor's childCount shrinks.
+            for (int i = 1, columns = innerAnchor.childCount; i <= columns; i++) {
                 innerAnchor.Find("Column" + i).parent = myTransform;
             }
         }
@@ -826,13 +826,13 @@ public class TrackElementControl : MonoBehaviour
                 if (myTransform.localPosition.x >= 0) {
                     newLocalPos.x -= diffPosX;
                 } else {
-                    newLocalPos.x += scale - diffPosX;
+                    newLocalPos.x -= diffPosX;
                 }
             } else {
                 if (myTransform.localPosition.x >= 0) {
                     newLocalPos.x += scale - diffPosX;
                 } else {
-                    newLocalPos.x -= diffPosX;
+                    newLocalPos.x -= scale + diffPosX;
                 }
             }
             myTransform.localPosition = newLocalPos;
@@ -843,13 +843,13 @@ public class TrackElementControl : MonoBehaviour
                 if (myTransform.localPosition.y >= 0) {
                     newLocalPos.y -= diffPosY;
                 } else {
-                    newLocalPos.y += scale - diffPosY;
+                    newLocalPos.y -= diffPosY;
                 }
             } else {
                 if (myTransform.localPosition.y >= 0) {
                     newLocalPos.y += scale - diffPosY;
                 } else {
-                    newLocalPos.y -= diffPosY;
+                    newLocalPos.y -= scale + diffPosY;
                 }
             }
             myTransform.localPosition = newLocalPos;

@@ -123,6 +123,39 @@ public class EditorTests
             Assert.NotEqual(raw[corner].y, smooth[corner].y, 2);
             for (int j = 2; j < raw.Length - 2; j++)
                 Assert.Equal((raw[j - 2].y + raw[j - 1].y + raw[j].y + raw[j + 1].y + raw[j + 2].y) / 5, smooth[j].y, 2);
+            // A stored track loaded over it, then smoothed with a 3-point window, averages its own heights.
+            Vector3[] stored = Enumerable.Range(0, 9).Select(i => new Vector3(-2000 + 500 * i, i % 3 * 100, 0)).ToArray();
+            GUISettingss.currentTrackPoints = stored;
+            tracer.SetPoints();
+            tracer.movAvgLength = 1;
+            game.Frames(2);
+            Assert.Equal(stored.Length, GUISettingss.currentTrackPoints.Length);
+            for (int j = 1; j < stored.Length - 1; j++)
+                Assert.Equal((stored[j - 1].y + stored[j].y + stored[j + 1].y) / 3, GUISettingss.currentTrackPoints[j].y, 2);
+        }
+    }
+
+    [Fact]
+    public void CtrlSnapsAPieceToTheNearestGridCellAndABridgeEndTakesAllItsColumns()
+    {
+        using (GameRun game = new GameRun())
+        {
+            game.StartInProcess();
+            Engine.Click("Editor");
+            game.Frames(2);
+            GameObject[] prefabs = ((TerrainControl)GameObject.Find("Terrains").GetComponent(typeof(TerrainControl))).obstaclesTerrain;
+            GameObject rock = (GameObject)Object.Instantiate(prefabs[0], new Vector3(-12, -13, 0), Quaternion.identity);
+            ((TrackElementControl)rock.GetComponent(typeof(TrackElementControl))).FixObjectIntoGrid(25);
+            Assert.Equal("(0.0, -25.0, 0.0)", rock.transform.localPosition.ToString());
+            // A bridge end whose anchor holds two columns.
+            Transform anchor = prefabs[7].transform.Find("Anchor");
+            GameObject column2 = (GameObject)Object.Instantiate(anchor.Find("Column1").gameObject);
+            column2.name = "Column2";
+            column2.transform.parent = anchor;
+            Engine.Prefab(column2);
+            GameObject bridge = (GameObject)Object.Instantiate(prefabs[7]);
+            Assert.Equal(0, bridge.transform.Find("Anchor").childCount);
+            Assert.NotNull(bridge.transform.Find("Column2"));
         }
     }
 }
