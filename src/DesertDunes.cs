@@ -114,6 +114,7 @@ public class DesertDunes : MonoBehaviour {
 			((MeshFilter)GetComponent(typeof(MeshFilter))).mesh.Clear();
 			((MeshFilter)myTrackObj.GetComponent(typeof(MeshFilter))).mesh.Clear();
 			Destroy(myColliderObj.gameObject);
+			Destroy(((MeshFilter)collider2.GetComponent(typeof(MeshFilter))).sharedMesh);
 			Destroy(collider2);
 		} else {
 			Init();
@@ -148,7 +149,7 @@ public class DesertDunes : MonoBehaviour {
 				// track columns and leave the rest at 0.
 				if (row < sideOffset) {
 					((Array)data[row])[col] = innerArray[0].y;
-				} else if (row >= (arrayLength - sideOffset - 2)) {
+				} else if (row >= (arrayLength - sideOffset)) {
 					((Array)data[row])[col] = innerArray[(innerArray.Length - 1)].y;
 				} else if (col >= baseSideOffset && col <= (baseSideOffset + 2) && row >= sideOffset) {
 					((Array)data[row])[col] = innerArray[row - sideOffset].y;

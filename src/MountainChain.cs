@@ -81,6 +81,7 @@ public class MountainChain : MonoBehaviour
 			(GetComponent (typeof(MeshFilter)) as MeshFilter).mesh.Clear ();
 			(myTrackObj.GetComponent (typeof(MeshFilter)) as MeshFilter).mesh.Clear ();
 			UnityEngine.Object.Destroy (myColliderObj.gameObject);
+			UnityEngine.Object.Destroy ((collider2.GetComponent (typeof(MeshFilter)) as MeshFilter).sharedMesh);
 			UnityEngine.Object.Destroy (collider2);
 		} else
 			Init ();
@@ -107,11 +108,9 @@ public class MountainChain : MonoBehaviour
 				(temp [i] as UnityScript.Lang.Array) [j] = 0f;
 				
 				// Leading padding rows copy the first track height and trailing rows the last one.
-				// The trailing band also covers two extra rows, so the last two track points are
-				// overwritten by the end height.
 				if (i < sideOffset)
 					(temp [i] as UnityScript.Lang.Array) [j] = GUISettingss.currentTrackPoints [0].y; 
-				else if (i >= arrayLength - sideOffset - 2)
+				else if (i >= arrayLength - sideOffset)
 					(temp [i] as UnityScript.Lang.Array) [j] = GUISettingss.currentTrackPoints [GUISettingss.currentTrackPoints.Length - 1].y; 
 				else if (j == baseSideOffset || j == baseSideOffset + 1 || j == baseSideOffset + 2)
 					if (i >= sideOffset)

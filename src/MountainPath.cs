@@ -98,6 +98,7 @@ public class MountainPath : MonoBehaviour
             DestroyImmediate(blendTexture);
             DestroyImmediate(trackTexture);
             DestroyImmediate(myColliderObj.gameObject);
+            DestroyImmediate(((collider2.GetComponent(typeof(MeshFilter))) as MeshFilter).sharedMesh);
             DestroyImmediate(collider2);
         }
         else
@@ -129,7 +130,7 @@ public class MountainPath : MonoBehaviour
                 if (x < sideOffset)
                     ((returnArray[x]) as UnityScript.Lang.Array)[y] = GUISettingss.currentTrackPoints[0].y;
                 else
-                    if (x >= arrayLength - sideOffset - 2)
+                    if (x >= arrayLength - sideOffset)
                         ((returnArray[x]) as UnityScript.Lang.Array)[y] = GUISettingss.currentTrackPoints[GUISettingss.currentTrackPoints.Length - 1].y;
                     else
                         if ((y == baseSideOffset) || (y == baseSideOffset + 1) || (y == baseSideOffset + 2))
@@ -289,7 +290,7 @@ public class MountainPath : MonoBehaviour
             }
         }
         float uScale = 1f / (length - 1);
-        float vScale = 1f / (baseSideOffset + 3 - 1);
+        float vScale = 1f / (3 - 1);
         for (int i = myColliderOffset; i < (arrayLength - myColliderOffset); i++)
         {
             for (int y = baseSideOffset; y < (baseSideOffset + 3); y++)

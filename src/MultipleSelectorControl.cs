@@ -47,16 +47,23 @@ public class MultipleSelectorControl : MonoBehaviour
 			if(GUISettingss.selectedObjects.length != prevSize){
 				distX = (GUISettingss.selectedObjects[0] as GameObject).transform.position.x;
 				distY = (GUISettingss.selectedObjects[0] as GameObject).transform.position.y;
+				// distX and distY first take the largest x and y, minX and minY the smallest.
+				float minX = distX;
+				float minY = distY;
 				origin = Vector3.zero;
 				foreach(object tempItem in GUISettingss.selectedObjects){
 					GameObject tempObject = tempItem as GameObject;
 					// Pieces are detached while the centre is moved, so they stay in place when it
 					// shifts.
 					tempObject.transform.parent = null;
-					if(Mathf.Abs(distX) < Mathf.Abs(tempObject.transform.position.x))
+					if(distX < tempObject.transform.position.x)
 						distX = tempObject.transform.position.x;
-					if(Mathf.Abs(distY) < Mathf.Abs(tempObject.transform.position.y))
+					if(minX > tempObject.transform.position.x)
+						minX = tempObject.transform.position.x;
+					if(distY < tempObject.transform.position.y)
 						distY = tempObject.transform.position.y;
+					if(minY > tempObject.transform.position.y)
+						minY = tempObject.transform.position.y;
 					origin.x += tempObject.transform.position.x;
 					origin.y += tempObject.transform.position.y;
 				}
@@ -68,6 +75,10 @@ public class MultipleSelectorControl : MonoBehaviour
 				Vector3 boxSize = myCollider.size;
 				// Size is twice the distance from the centre to the farthest piece, then at least
 				// 600 on each side.
+				if(transform.position.x - minX > distX - transform.position.x)
+					distX = minX;
+				if(transform.position.y - minY > distY - transform.position.y)
+					distY = minY;
 				boxSize.x = Mathf.Abs(distX - transform.position.x) * 2;
 				boxSize.y = Mathf.Abs(distY - transform.position.y) * 2;
 				myCollider.size = boxSize;
