@@ -85,7 +85,10 @@ public class PlayIntroSound1 : MonoBehaviour
         {
             GUISettingss.analogControl = false;
         }
-        GUISettingss.fastRender = !SystemInfo.supportsShadows;
+        if (PlayerPrefs.GetInt("FastRender", -1) == -1)             //No saved choice: render fast where the device has no shadows
+        {
+            GUISettingss.fastRender = !SystemInfo.supportsShadows;
+        }
         GUIAbout.unlocked = !lite;
         GUIAbout.amznVersion = amzn;
         sLite = lite;
