@@ -85,10 +85,12 @@ public class BridgeBuilder : MonoBehaviour
 
 	/// <summary>
 	/// Builds immediately without the one-frame wait, recomputing the span and parent rotations
-	/// itself because Update may not have run.
+	/// itself because Update may not have run. A bridge already built is taken away first.
 	/// </summary>
 	public virtual void ForceBuild ()
 	{	
+		if(joints != null)
+			DestroyBridge();
 		Prepare();
 		dirVect = pointB.position - pointA.position;
 		bridgeDetail = Mathf.FloorToInt(dirVect.magnitude / 51.5f);

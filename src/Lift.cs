@@ -141,8 +141,8 @@ public class Lift : MonoBehaviour {
 		
 		colliderLocalPos = myTransform.InverseTransformPoint(collision.gameObject.transform.position);
 		
-		// Only a collider whose local y is above the lift's own local position starts the cycle.
-		if (colliderLocalPos.y>myTransform.localPosition.y)
+		// Only a collider above the lift, in the lift's own space, starts the cycle.
+		if (colliderLocalPos.y>0)
 		{
 			isWaiting=true;
 			isSounding=false;

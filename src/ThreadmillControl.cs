@@ -38,14 +38,14 @@ public  class ThreadmillControl : MonoBehaviour
         // The sound source is on the grandparent, so every roller under it shares one AudioSource.
         myAudio = ((AudioSource)(((myTransform.parent.parent).gameObject).GetComponent(typeof(AudioSource))) as AudioSource);
         myAnchor = Vector3.zero;
+        timesSoundedArray = new UnityScript.Lang.Array();
+        // Index 0 is a placeholder at time 0; playback begins from latestFrame + 1.
+        timesSoundedArray.Add((QuickSoundData)(new QuickSoundData(0, 0, 0)));
         // Objects with a rigidbody are driven by torque; those without simply rotate at rotSpeed
         // degrees per second once play starts.
         if (((bool)myRigidbody))
         {
             myJoint = ((HingeJoint)(((this).gameObject).GetComponent(typeof(HingeJoint))) as HingeJoint);
-            timesSoundedArray = new UnityScript.Lang.Array();
-            // Index 0 is a placeholder at time 0; playback begins from latestFrame + 1.
-            timesSoundedArray.Add((QuickSoundData)(new QuickSoundData(0, 0, 0)));
             timesSounded = null;
             myPos = myTransform.localPosition;
             // Caps the spin at 6.1 rad/s; FixedUpdate keeps adding torque, so this cap sets the

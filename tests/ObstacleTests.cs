@@ -169,6 +169,10 @@ public class ObstacleTests
             Assert.Equal(-400, planks[0].x, 1);
             for (int i = 1; i < planks.Length; i++)
                 Assert.True(planks[i].x - planks[i - 1].x > 20 && planks[i].x < -113.4f && Mathf.Abs(planks[i].z) < 1, planks[i].ToString());
+            // Built again, it takes its old planks away.
+            Get<BridgeBuilder>("Bridge-7*-113.4*16.73*0*0").ForceBuild();
+            game.Frames(1);
+            Assert.Equal(planks.Length, All("Plank(Clone)").Length);
         }
     }
 
@@ -296,6 +300,10 @@ public class ObstacleTests
             Assert.Equal("RollerHit", Shots(Find("Treadmill-12/Obstacle").transform));
             game.Frames(3);
             Assert.Equal(0, wheel.angularDrag);
+            // The gear, turned without a body, takes a hit too.
+            Engine.Out = new System.IO.StringWriter();
+            Engine.Collide(gear.gameObject, wheel.gameObject, 35);
+            Assert.Equal("", Engine.Out.ToString());
         }
     }
 
@@ -349,6 +357,21 @@ public class ObstacleTests
             game.Frames(4);
             Assert.True(GUISettingss.isPilotCrashed);
             Assert.Equal("Cough,Cough,Cough", Shots(head));
+        }
+    }
+
+    [Fact]
+    public void TheEmittersGasLetsARiderGoWhoseFormerHeadWasGone()
+    {
+        using (GameRun game = Load(7))
+        {
+            game.Frames(10);
+            Engine.Trigger(Find("GasEmitter-15/Obstacle/Cloud"), Find(Head));
+            game.Frames(30);
+            // r brings a new bike while the old head still coughs.
+            Engine.Key("r");
+            game.Frames(700);
+            Assert.False(PilotHead.isParalized);
         }
     }
 
