@@ -25,8 +25,8 @@ public class ColliderSwitcher : MonoBehaviour
 		else if(GUISettingss.trackType == Track.ORIGINAL_TYPE)
 			ChangeChildren(colliderOld.transform, true);
 		else{
-			// A track name without a leading number throws, and the empty catch then leaves both
-			// sets disabled.
+			// A track name without a leading number throws, and the catch then takes the new set,
+			// as for custom tracks.
 			string[] tempTrack = GUISettingss.trackName.Split(' ');
 			try{
 				int num = UnityBuiltins.parseInt(tempTrack[0]);
@@ -35,7 +35,9 @@ public class ColliderSwitcher : MonoBehaviour
 				}else{
 					ChangeChildren(colliderOld.transform, true);
 				}
-			}catch(Exception){}
+			}catch(Exception){
+				ChangeChildren(colliderNew.transform, true);
+			}
 		}
 	}
 

@@ -288,7 +288,11 @@ public class LevelControl : MonoBehaviour
                         tmpObj.transform.parent = staticObjCollector;
                     }
                     else
+                    {
                         tmpObj.transform.parent = dynamicObjCollector;
+                        if (!(tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
+                            dynamicArr.Add(tmpObj.transform.Find("Obstacle").rigidbody);
+                    }
                 }
 
                 Moto2.dinamicObjs = (Rigidbody[])dynamicArr.ToBuiltin(typeof(Rigidbody));
@@ -352,7 +356,11 @@ public class LevelControl : MonoBehaviour
                                 tmpObj.transform.parent = staticObjCollector;
                             }
                             else
+                            {
                                 tmpObj.transform.parent = dynamicObjCollector;
+                                if (!(tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
+                                    dynamicArr.Add(tmpObj.transform.Find("Obstacle").rigidbody);
+                            }
                         }
 
                         Moto2.dinamicObjs = (Rigidbody[])dynamicArr.ToBuiltin(typeof(Rigidbody));

@@ -104,10 +104,12 @@ public class OnlineTests
         {
             game.StartInProcess();
             Assert.Equal("-1240 560", PlayOnline(game, "N - Iron Steps"));
+            Assert.Equal("Car-2 Tire-1 True", Pieces());
             string copy = Online(game, "N_-_Iron_Steps");
             Assert.StartsWith("Jon Baker\n", File.ReadAllText(copy));
             File.WriteAllText(copy, File.ReadAllText(copy).Replace("Car-2|-1240", "Car-2|-1111"));
             Assert.Equal("-1111 560", PlayOnline(game, "N - Iron Steps"));
+            Assert.Equal("Car-2 Tire-1 True", Pieces());
             Assert.Single(Regex.Matches(server.Requests, "Tracks/N_-_Iron_Steps.trk"));
         }
     }
@@ -122,6 +124,12 @@ public class OnlineTests
         Engine.Click("Game");
         game.Frames(30);
         return string.Join(" ", Engine.SceneObjects().Where(o => o.name == "Car-2").Select(o => Math.Round(o.transform.position.x)).OrderBy(x => x));
+    }
+
+    // The falling pieces handed to the bike, and whether the bus has its new colliders on.
+    private static string Pieces()
+    {
+        return string.Join(" ", Moto2.dinamicObjs.Select(b => b.transform.parent.name)) + " " + GameObject.Find("Bus-3/Obstacle").transform.Find("CollidersNew/Col1").gameObject.active;
     }
 
     [Fact]
