@@ -69,7 +69,8 @@ public class GasEmitterController : MonoBehaviour
 	{
 		go.SendMessage("PlayCough");
 		yield return new WaitForSeconds(2f);
-		go.SendMessage("DieFromGas");
+		if (go)
+			go.SendMessage("DieFromGas");
 	}
 	public virtual IEnumerator ParalizeRider(GameObject go)
 	{
@@ -78,7 +79,8 @@ public class GasEmitterController : MonoBehaviour
 		PilotHead.isParalized = true;
 		// Paralysis lasts 21 seconds after the 2-second cough.
 		yield return new WaitForSeconds(21f);
-		go.SendMessage("PlayCough2");
+		if (go)
+			go.SendMessage("PlayCough2");
 		PilotHead.isParalized = false;
 	}
 }

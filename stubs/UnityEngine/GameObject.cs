@@ -78,7 +78,12 @@ namespace UnityEngine
             foreach (Transform child in transform.children) child.gameObject.Collect(type, found);
         }
 
-        public void SendMessage(string methodName) { Engine.Send(this, methodName); }
+        // Like the engine's: a destroyed object takes no more messages.
+        public void SendMessage(string methodName)
+        {
+            if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
+            Engine.Send(this, methodName);
+        }
 
         /// <summary>The active scene object of that name, or the one at the end of a path "a/b".</summary>
         public static GameObject Find(string name)
