@@ -33,7 +33,7 @@ public class ElementDetonator : MonoBehaviour
 		isIngame = Application.loadedLevelName.Equals("Game");
 		j = 0;
 		while(j < otherRenderers.Length){
-			if(otherRenderers[j].enabled){
+			if(otherRenderers[j] != null && otherRenderers[j].enabled){
 				wereEnabled = true;
 				break;
 			}

@@ -146,8 +146,13 @@ public class GameGUI : MonoBehaviour
 
 	public virtual IEnumerator TimedTitleChange(string newTitle, float waitTime)
 	{
+		string oldTitle = titlestate;
 		yield return new WaitForSeconds(waitTime);
-		titlestate = newTitle;
+		// A title set meanwhile, such as GO, is not replaced.
+		if (titlestate == oldTitle)
+		{
+			titlestate = newTitle;
+		}
 	}
 
 	public virtual void Update()

@@ -76,6 +76,9 @@ public class GasControl : MonoBehaviour
 		if(go)
 			go.SendMessage("PlayCough2");
 		yield return new WaitForSeconds(2);
+		// A second entry during the cough leaves the paralysis to the first one.
+		if(PilotHead.isParalized)
+			yield break;
 		PilotHead.isParalized = true;
 		// Paralysis lasts 21 seconds after the two-second delay, then is cleared even if the head
 		// is gone.

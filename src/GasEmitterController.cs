@@ -76,6 +76,9 @@ public class GasEmitterController : MonoBehaviour
 	{
 		go.SendMessage("PlayCough2");
 		yield return new WaitForSeconds(2f);
+		// A second entry during the cough leaves the paralysis to the first one.
+		if (PilotHead.isParalized)
+			yield break;
 		PilotHead.isParalized = true;
 		// Paralysis lasts 21 seconds after the 2-second cough.
 		yield return new WaitForSeconds(21f);

@@ -129,8 +129,7 @@ public class Guillotine : MonoBehaviour {
 		{
 			timer=Time.time-offsetTime;
 			
-			// The wait timer also uses modulo 60, so waits of a minute or more wrap.
-			if (timer%60 > innerWaitTime)
+			if (timer > innerWaitTime)
 			{
 				isWating=false;
 				if (state==2) myAudio.PlayOneShot(risingSound, GUISettingss.volumeFX);

@@ -83,10 +83,7 @@ public class LevelControl : MonoBehaviour
 
             timer = Time.time - offsetTime;
 
-            // The modulo on the elapsed time means the restart only fires if the threshold is
-            // crossed within a 60-second window; a timeBeforeRestart of 60 or more after scaling
-            // would never trigger.
-            if (timer%60 > timeBeforeRestart)
+            if (timer > timeBeforeRestart)
             {
                 StartCoroutine_Auto(RestartLevel(false));
                 // The latch is cleared right after starting the restart so the next crash records

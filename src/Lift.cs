@@ -99,13 +99,12 @@ public class Lift : MonoBehaviour {
 		
 		if (isWaiting)
 		{
-			// Seconds since landing. The modulo 60 wraps after a minute, so a very long wait would
-			// restart the delay.
+			// Seconds since landing.
 			timer= (Time.time-offsetTime);
 		
 			// Push up only after delayTime has passed; isSounding keeps the rise sound to one play
 			// per landing.
-			if (timer%60>delayTime)
+			if (timer>delayTime)
 			{
 				myRigidbody.AddForce(Vector3.up * (pushForce));
 				if (!isSounding)
@@ -114,7 +113,7 @@ public class Lift : MonoBehaviour {
 					isSounding=true;
 				}
 			}
-			if (timer%60>(delayTime+waitTime))
+			if (timer>(delayTime+waitTime))
 			{
 				isWaiting=false;
 					myAudio.PlayOneShot(downLiftSound, GUISettingss.volumeFX);

@@ -151,8 +151,8 @@ public  class ThreadmillControl : MonoBehaviour
                 myAudio.PlayOneShot(mySound, theVolume);
                 if (isInGame)
                 {
-                    // Pitch and volume are saved as bytes of hundredths, capped at 1, so a pitch
-                    // of 1.3 is replayed as 1.0.
+                    // Pitch and volume are saved as bytes of hundredths, capped at 2.55, the most
+                    // a byte holds.
                     tempSoundData = new QuickSoundData(Time.time - Recorder.Instance.StartTime, FloatToByte(myAudio.pitch), FloatToByte(theVolume));
                     timesSoundedArray.Add((object)tempSoundData);
                 }
@@ -195,9 +195,8 @@ public  class ThreadmillControl : MonoBehaviour
 
     public  virtual byte FloatToByte(float thePitch)
     {
-        tempPitch = ((System.Math.Min(thePitch, 1)));
-        // Values under 1 lose anything past hundredths; 0.456 becomes 45, which is read back as
-        // 0.45.
+        tempPitch = ((System.Math.Min(thePitch, 2.55f)));
+        // Values lose anything past hundredths; 0.456 becomes 45, which is read back as 0.45.
         return ((byte)((tempPitch * 100)));
     }
 
