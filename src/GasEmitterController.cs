@@ -69,16 +69,21 @@ public class GasEmitterController : MonoBehaviour
 	{
 		go.SendMessage("PlayCough");
 		yield return new WaitForSeconds(2f);
-		go.SendMessage("DieFromGas");
+		if (go)
+			go.SendMessage("DieFromGas");
 	}
 	public virtual IEnumerator ParalizeRider(GameObject go)
 	{
 		go.SendMessage("PlayCough2");
 		yield return new WaitForSeconds(2f);
+		// A second entry during the cough leaves the paralysis to the first one.
+		if (PilotHead.isParalized)
+			yield break;
 		PilotHead.isParalized = true;
 		// Paralysis lasts 21 seconds after the 2-second cough.
 		yield return new WaitForSeconds(21f);
-		go.SendMessage("PlayCough2");
+		if (go)
+			go.SendMessage("PlayCough2");
 		PilotHead.isParalized = false;
 	}
 }

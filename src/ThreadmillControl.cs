@@ -38,14 +38,14 @@ public  class ThreadmillControl : MonoBehaviour
         // The sound source is on the grandparent, so every roller under it shares one AudioSource.
         myAudio = ((AudioSource)(((myTransform.parent.parent).gameObject).GetComponent(typeof(AudioSource))) as AudioSource);
         myAnchor = Vector3.zero;
+        timesSoundedArray = new UnityScript.Lang.Array();
+        // Index 0 is a placeholder at time 0; playback begins from latestFrame + 1.
+        timesSoundedArray.Add((QuickSoundData)(new QuickSoundData(0, 0, 0)));
         // Objects with a rigidbody are driven by torque; those without simply rotate at rotSpeed
         // degrees per second once play starts.
         if (((bool)myRigidbody))
         {
             myJoint = ((HingeJoint)(((this).gameObject).GetComponent(typeof(HingeJoint))) as HingeJoint);
-            timesSoundedArray = new UnityScript.Lang.Array();
-            // Index 0 is a placeholder at time 0; playback begins from latestFrame + 1.
-            timesSoundedArray.Add((QuickSoundData)(new QuickSoundData(0, 0, 0)));
             timesSounded = null;
             myPos = myTransform.localPosition;
             // Caps the spin at 6.1 rad/s; FixedUpdate keeps adding torque, so this cap sets the
@@ -151,8 +151,8 @@ public  class ThreadmillControl : MonoBehaviour
                 myAudio.PlayOneShot(mySound, theVolume);
                 if (isInGame)
                 {
-                    // Pitch and volume are saved as bytes of hundredths, capped at 1, so a pitch
-                    // of 1.3 is replayed as 1.0.
+                    // Pitch and volume are saved as bytes of hundredths, capped at 2.55, the most
+                    // a byte holds.
                     tempSoundData = new QuickSoundData(Time.time - Recorder.Instance.StartTime, FloatToByte(myAudio.pitch), FloatToByte(theVolume));
                     timesSoundedArray.Add((object)tempSoundData);
                 }
@@ -195,9 +195,8 @@ public  class ThreadmillControl : MonoBehaviour
 
     public  virtual byte FloatToByte(float thePitch)
     {
-        tempPitch = ((System.Math.Min(thePitch, 1)));
-        // Values under 1 lose anything past hundredths; 0.456 becomes 45, which is read back as
-        // 0.45.
+        tempPitch = ((System.Math.Min(thePitch, 2.55f)));
+        // Values lose anything past hundredths; 0.456 becomes 45, which is read back as 0.45.
         return ((byte)((tempPitch * 100)));
     }
 
