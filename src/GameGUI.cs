@@ -479,7 +479,7 @@ public class GameGUI : MonoBehaviour
 			if (GUISettingss.trackType != Track.CUSTOM_TYPE)
 			{
 				string hash = Md5.Md5Sum(timer.ToString() + "HASH_SALT_PLACEHOLDER");
-				WWW gettime = new WWW("http://www.tracks.example/Motorbike/GetTime.php?Track=" + GUISettingss.trackName.Replace(" ", "_") + "&Time=" + timer + "&Hash=" + hash);
+				WWW gettime = new WWW("http://www.tracks.example/Motorbike/GetTime.php?Track=" + Uri.EscapeDataString(GUISettingss.trackName.Replace(" ", "_")) + "&Time=" + timer + "&Hash=" + hash);
 				yield return gettime;
 				if (gettime.error != null)
 				{
@@ -533,7 +533,7 @@ public class GameGUI : MonoBehaviour
 	{
 		string track = GUISettingss.trackName.Replace(" ", "_");
 		string hash = Md5.Md5Sum(track + "HASH_SALT_PLACEHOLDER");
-		WWW getrating = new WWW("http://www.tracks.example/Motorbike/GetRating.php?Track=" + track + "&Hash=" + hash);
+		WWW getrating = new WWW("http://www.tracks.example/Motorbike/GetRating.php?Track=" + Uri.EscapeDataString(track) + "&Hash=" + hash);
 		yield return getrating;
 		if (getrating.error != null)
 		{
@@ -550,7 +550,7 @@ public class GameGUI : MonoBehaviour
 	{
 		string track = GUISettingss.trackName.Replace(" ", "_");
 		string hash = Md5.Md5Sum(track + "HASH_SALT_PLACEHOLDER");
-		WWW getrating = new WWW("http://www.tracks.example/Motorbike/SetRating.php?Track=" + track + "&Rating=" + myRating + "&Hash=" + hash);
+		WWW getrating = new WWW("http://www.tracks.example/Motorbike/SetRating.php?Track=" + Uri.EscapeDataString(track) + "&Rating=" + myRating + "&Hash=" + hash);
 		yield return getrating;
 		if (getrating.error != null)
 		{
