@@ -43,7 +43,7 @@ public class MountainChain : MonoBehaviour
 
 	public virtual void Init ()
 	{
-		myTrackObj = (transform.Find ("Collider") as Transform).gameObject;
+		myTrackObj = transform.Find ("Collider").gameObject;
 		gameObject.AddComponent (typeof(MeshFilter));
 		gameObject.AddComponent ("MeshRenderer");
 		myTrackObj.AddComponent (typeof(MeshFilter));
@@ -89,7 +89,7 @@ public class MountainChain : MonoBehaviour
 
 	public virtual void Create2DArray ()
 	{
-		UnityScript.Lang.Array temp = new UnityScript.Lang.Array ();
+		UnityScript.Lang.Array grid = new UnityScript.Lang.Array ();
 		
 		// One row per track point plus sideOffset padding rows at each end. For example, 100 track
 		// points and sideOffset 20 give 140 rows.
@@ -103,24 +103,24 @@ public class MountainChain : MonoBehaviour
 		float slopeEnd = GUISettingss.currentTrackPoints [GUISettingss.currentTrackPoints.Length - 4].y - GUISettingss.currentTrackPoints [GUISettingss.currentTrackPoints.Length - 5].y;
 		
 		for (int i = 0; i < arrayLength; i++) {
-			temp [i] = new UnityScript.Lang.Array ();
+			grid [i] = new UnityScript.Lang.Array ();
 			for (int j = 0; j < arrayWidth + 2 + 1; j++) {
-				(temp [i] as UnityScript.Lang.Array) [j] = 0f;
+				(grid [i] as UnityScript.Lang.Array) [j] = 0f;
 				
 				// Leading padding rows copy the first track height and trailing rows the last one.
 				if (i < sideOffset)
-					(temp [i] as UnityScript.Lang.Array) [j] = GUISettingss.currentTrackPoints [0].y; 
+					(grid [i] as UnityScript.Lang.Array) [j] = GUISettingss.currentTrackPoints [0].y; 
 				else if (i >= arrayLength - sideOffset)
-					(temp [i] as UnityScript.Lang.Array) [j] = GUISettingss.currentTrackPoints [GUISettingss.currentTrackPoints.Length - 1].y; 
+					(grid [i] as UnityScript.Lang.Array) [j] = GUISettingss.currentTrackPoints [GUISettingss.currentTrackPoints.Length - 1].y; 
 				else if (j == baseSideOffset || j == baseSideOffset + 1 || j == baseSideOffset + 2)
 					if (i >= sideOffset)
-						(temp [i] as UnityScript.Lang.Array) [j] = GUISettingss.currentTrackPoints [i - sideOffset].y; 				
+						(grid [i] as UnityScript.Lang.Array) [j] = GUISettingss.currentTrackPoints [i - sideOffset].y; 				
 				
 			}
 			
 		}
 		
-		mountainData = temp;
+		mountainData = grid;
 	}
 
 	public virtual void SmoothCurve ()
@@ -133,7 +133,7 @@ public class MountainChain : MonoBehaviour
 		float leftWallHeight = 2.5f;
 		float parabolaFactor = -leftWallHeight / (leftWallDist * leftWallDist);
 		
-		float aux = 0;
+		float farRise = 0;
 		
 		// The side passes work on rows from sideDownOffset (sideOffset - 10) to the same distance
 		// from the far end. The end-cap passes below rebuild the outer rows.
@@ -151,14 +151,14 @@ public class MountainChain : MonoBehaviour
 					
 					(mountainData [i] as UnityScript.Lang.Array) [j] = UnityScript.Lang.UnityBuiltins.parseFloat (((mountainData [i] as UnityScript.Lang.Array) [baseSideOffset]).ToString ()) + curveHeight * Mathf.Pow (baseSideOffset - j - 0.25f, 2);
 				} else if (j > baseSideOffset + 2) {
-					aux = GUISettingss.maxLineHeight * 0.25f - UnityScript.Lang.UnityBuiltins.parseFloat (((mountainData [i] as UnityScript.Lang.Array) [baseSideOffset]).ToString ());
+					farRise = GUISettingss.maxLineHeight * 0.25f - UnityScript.Lang.UnityBuiltins.parseFloat (((mountainData [i] as UnityScript.Lang.Array) [baseSideOffset]).ToString ());
 					// The noise is sampled at Time.time, so every activation produces a different
 					// right-hand slope.
-					aux += 100 * (fractal.HybridMultifractal (i * scale + Time.time, j * scale + Time.time, offset));
+					farRise += 100 * (fractal.HybridMultifractal (i * scale + Time.time, j * scale + Time.time, offset));
 					// Parabola coefficient for the far side: the slope rises from the track edge
-					// (column baseSideOffset + 2) by aux * ((j - baseSideOffset - 2) /
+					// (column baseSideOffset + 2) by farRise * ((j - baseSideOffset - 2) /
 					// baseSideOffset)^2.
-					parabolaFactor = aux / Mathf.Pow (baseSideOffset, 2);
+					parabolaFactor = farRise / Mathf.Pow (baseSideOffset, 2);
 					
 					(mountainData [i] as UnityScript.Lang.Array) [j] = UnityScript.Lang.UnityBuiltins.parseFloat (((mountainData [i] as UnityScript.Lang.Array) [baseSideOffset]).ToString ()) + parabolaFactor * Mathf.Pow (j - baseSideOffset - 2, 2);
 				}
@@ -233,7 +233,7 @@ public class MountainChain : MonoBehaviour
 		}
 		
 		
-		float average = 0;
+		float ridgeHeight = 0;
 		
 		i = 0;
 		while (i < arrayLength) {
@@ -242,16 +242,16 @@ public class MountainChain : MonoBehaviour
 			j = arrayWidth;
 			while (j < (arrayWidth + 2 + 1)) {
 				if (j == arrayWidth) {
-					average = UnityScript.Lang.UnityBuiltins.parseFloat (((mountainData [i] as UnityScript.Lang.Array) [arrayWidth - 1]).ToString ()) + 150;
-					(mountainData [i] as UnityScript.Lang.Array) [j] = average;
+					ridgeHeight = UnityScript.Lang.UnityBuiltins.parseFloat (((mountainData [i] as UnityScript.Lang.Array) [arrayWidth - 1]).ToString ()) + 150;
+					(mountainData [i] as UnityScript.Lang.Array) [j] = ridgeHeight;
 					
 				} else if (j == arrayWidth + 1) {
-					average = UnityScript.Lang.UnityBuiltins.parseFloat (((mountainData [i] as UnityScript.Lang.Array) [arrayWidth - 1]).ToString ()) + 250;
-					(mountainData [i] as UnityScript.Lang.Array) [j] = average;
+					ridgeHeight = UnityScript.Lang.UnityBuiltins.parseFloat (((mountainData [i] as UnityScript.Lang.Array) [arrayWidth - 1]).ToString ()) + 250;
+					(mountainData [i] as UnityScript.Lang.Array) [j] = ridgeHeight;
 					
 				} else if (j == arrayWidth + 2) {
-					average = UnityScript.Lang.UnityBuiltins.parseFloat (((mountainData [i] as UnityScript.Lang.Array) [arrayWidth - 1]).ToString ()) + 150;
-					(mountainData [i] as UnityScript.Lang.Array) [j] = average;
+					ridgeHeight = UnityScript.Lang.UnityBuiltins.parseFloat (((mountainData [i] as UnityScript.Lang.Array) [arrayWidth - 1]).ToString ()) + 150;
+					(mountainData [i] as UnityScript.Lang.Array) [j] = ridgeHeight;
 				}
 				
 				j++;
@@ -316,12 +316,12 @@ public class MountainChain : MonoBehaviour
 			}
 		}
 		
-		float myx = 1.0f / (arrayLength - 1);
-		float myy = 1.0f / (arrayWidth + 2 + 1 - 1);
+		float uStep = 1.0f / (arrayLength - 1);
+		float vStep = 1.0f / (arrayWidth + 2 + 1 - 1);
 		
 		for (int i = 0; i < arrayLength; i++) {
 			for (int j = 0; j < (arrayWidth + 2 + 1); j++) {
-				uvs [(j * arrayLength + i)] = new Vector2 (i * myx, j * myy);
+				uvs [(j * arrayLength + i)] = new Vector2 (i * uStep, j * vStep);
 			}
 		}
 		
@@ -344,18 +344,18 @@ public class MountainChain : MonoBehaviour
 		int myColLength = arrayLength - myColliderOffset * 2;
 		
 		Mesh mesh = (myTrackObj.GetComponent (typeof(MeshFilter)) as MeshFilter).mesh;
-		Vector3[] myMeshVertices = new Vector3 [(myColLength) * (2 + 1)];
+		Vector3[] trackVertices = new Vector3 [(myColLength) * (2 + 1)];
 		int[] triangles = new int[(myColLength - 1) * (2) * 6];
 		Vector2[] uvs = new Vector2 [(myColLength) * (2 + 1)];
 		
-		//generate local myMeshVertices
+		//generate local trackVertices
 		float slopeFactor = GUISettingss.currentTrackPoints [1].x - GUISettingss.currentTrackPoints [0].x;
 		
 		for (int i = myColliderOffset; i < arrayLength - myColliderOffset; i++) {
 			for (int j = baseSideOffset; j < baseSideOffset + 3; j++) {
 				// Copies the three track columns from the terrain vertices, so GenerateMesh must
 				// run first.
-				myMeshVertices [(j - baseSideOffset) * myColLength + i - myColliderOffset] = this.myMeshVertices [j * arrayLength + i];
+				trackVertices [(j - baseSideOffset) * myColLength + i - myColliderOffset] = myMeshVertices [j * arrayLength + i];
 			}
 		}
 		
@@ -375,19 +375,19 @@ public class MountainChain : MonoBehaviour
 		}
 		
 		//generate uvs
-		float myx = 1.0f / (myColLength - 1);
+		float uStep = 1.0f / (myColLength - 1);
 		// With three columns, v runs 0, 0.5 and 1 across the track.
-		float myy = 0.5f;
+		float vStep = 0.5f;
 		
 		//generate UVs
 		for (int i = myColliderOffset; i < arrayLength - myColliderOffset; i++) {
 			for (int j = baseSideOffset; j < baseSideOffset + 3; j++) {
-				uvs [(j - baseSideOffset) * myColLength + i - myColliderOffset] = new Vector2 ((i - myColliderOffset) * myx,
-			(j - baseSideOffset) * myy);
+				uvs [(j - baseSideOffset) * myColLength + i - myColliderOffset] = new Vector2 ((i - myColliderOffset) * uStep,
+			(j - baseSideOffset) * vStep);
 			}
 		}
 		
-		mesh.vertices = myMeshVertices;
+		mesh.vertices = trackVertices;
 		mesh.triangles = triangles;
 		mesh.uv = uvs;
 		mesh.RecalculateNormals ();
@@ -436,7 +436,7 @@ public class MountainChain : MonoBehaviour
 	
 	public virtual void CreateSecondBlendmap ()
 	{
-		// Each grid cell becomes a 3 x 6 pixel block; x2 and y2 step by the block size.
+		// Each grid cell becomes a 3 x 6 pixel block; blockX and blockY step by the block size.
 		blendTexture = new Texture2D (arrayLength * 3, (arrayWidth + 2) * 6);
 		
 		float aux = 0;
@@ -454,15 +454,15 @@ public class MountainChain : MonoBehaviour
 		float heightDifference = 0;
 		float averageHD = 0;
 		
-		int a = 0;
-		int b = 0;
+		int pixelX = 0;
+		int pixelY = 0;
 		
-		int y2 = 0;
-		int x2 = 0;
+		int blockY = 0;
+		int blockX = 0;
 		
 		Color col = new Color (1, 1, 1, 1);
 		
-		float al = 0;
+		float alpha = 0;
 		
 		int i = 0;
 		while (i < arrayLength) {
@@ -474,67 +474,67 @@ public class MountainChain : MonoBehaviour
 					// Steep steps of 200 or more get a fixed 0.6 alpha; flatter ones get noise
 					// plus a term that grows with the step height and the pixel row.
 					if (!(Mathf.Abs (heightDifference) < 200)) {
-						a = x2;
-						while (a < x2 + 3) {
-							b = y2;
-							while (b < y2 + 6) {
+						pixelX = blockX;
+						while (pixelX < blockX + 3) {
+							pixelY = blockY;
+							while (pixelY < blockY + 6) {
 								col = new Color (1, 1, 1, 0.6f);
-								blendTexture.SetPixel (a, b, col);
-								b++;
+								blendTexture.SetPixel (pixelX, pixelY, col);
+								pixelY++;
 							}
-							a++;
+							pixelX++;
 						}
 					} else {
-						a = x2;
-						while (a < x2 + 3) {
-							b = y2;
-							while (b < y2 + 6) {
+						pixelX = blockX;
+						while (pixelX < blockX + 3) {
+							pixelY = blockY;
+							while (pixelY < blockY + 6) {
 								var delta = Time.deltaTime;
 								
-								al = fractal.HybridMultifractal(a * scale + delta * 0.6f, b * scale + delta * 0.6f, offset) * 0.3f + 0.005f * Mathf.Abs (heightDifference) * 0.05f * (b - y2);
+								alpha = fractal.HybridMultifractal(pixelX * scale + delta * 0.6f, pixelY * scale + delta * 0.6f, offset) * 0.3f + 0.005f * Mathf.Abs (heightDifference) * 0.05f * (pixelY - blockY);
 								
-								col = new Color (1, 1, 1, al);
-								blendTexture.SetPixel (a, b, col);
-								b++;
+								col = new Color (1, 1, 1, alpha);
+								blendTexture.SetPixel (pixelX, pixelY, col);
+								pixelY++;
 							}
-							a++;
+							pixelX++;
 						}
 					}
 				}
 
 				else if (j < baseSideOffset) {
-					a = x2;
-					while (a < x2 + 3) {
-						b = y2;
-						while (b < y2 + 6) {
+					pixelX = blockX;
+					while (pixelX < blockX + 3) {
+						pixelY = blockY;
+						while (pixelY < blockY + 6) {
 							var delta = Time.deltaTime;
 							
-							al = fractal.HybridMultifractal(a * scale + delta * 0.6f, b * scale + delta * 0.6f, offset) * 0.3f;
+							alpha = fractal.HybridMultifractal(pixelX * scale + delta * 0.6f, pixelY * scale + delta * 0.6f, offset) * 0.3f;
 							
-							col = new Color (1, 1, 1, al);
-							blendTexture.SetPixel (a, b, col);
-							b++;
+							col = new Color (1, 1, 1, alpha);
+							blendTexture.SetPixel (pixelX, pixelY, col);
+							pixelY++;
 						}
-						a++;
+						pixelX++;
 					}
 				} else {
-					a = x2;
-					while (a < x2 + 3) {
-						b = y2;
-						while (b < y2 + 6) {
+					pixelX = blockX;
+					while (pixelX < blockX + 3) {
+						pixelY = blockY;
+						while (pixelY < blockY + 6) {
 							col = new Color (1, 1, 1, 1);
-							blendTexture.SetPixel (a, b, col);
-							b++;
+							blendTexture.SetPixel (pixelX, pixelY, col);
+							pixelY++;
 						}
-						a++;
+						pixelX++;
 					}
 
 				}
-				y2 += 6;
+				blockY += 6;
 			}
 			
-			x2 += 3;
-			y2 = 0;
+			blockX += 3;
+			blockY = 0;
 			
 			i++;
 		}
@@ -547,18 +547,18 @@ public class MountainChain : MonoBehaviour
 	{
 		trackTexture = new Texture2D (arrayLength, arrayWidth + 2);
 		
-		float a = 0;
+		float alpha = 0;
 		
 		for (int i = 0; i < arrayLength; i++) {
 			for (int j = 0; j < arrayWidth + 2; j++) {
 				
-				a = 1;
+				alpha = 1;
 				// Only two of the three track columns are masked with alpha 0, because the mask is
 				// one pixel per grid vertex and the track spans two cells.
 				if (j == baseSideOffset || j == baseSideOffset + 1)
-					a = 0;
+					alpha = 0;
 				
-				Color col = new Color (1, 1, 1, a);
+				Color col = new Color (1, 1, 1, alpha);
 				trackTexture.SetPixel (i, j, col);
 			}
 		}
@@ -573,7 +573,7 @@ public class MountainChain : MonoBehaviour
 		collider2.transform.localPosition = Vector3.zero;
 		
 		Mesh mesh = new Mesh ();
-		Vector3[] myMeshVertices = new Vector3 [(arrayLength) * (2)];
+		Vector3[] stripVertices = new Vector3 [(arrayLength) * (2)];
 		int[] triangles = new int[(arrayLength - 1) * (1) * 6];
 		Vector2[] uvs = new Vector2 [(arrayLength) * (2)];
 		
@@ -585,12 +585,12 @@ public class MountainChain : MonoBehaviour
 			j = 0;
 			while (j < 2) {
 				if (j == 0) {
-					myMeshVertices [k] = this.myMeshVertices [k];
+					stripVertices [k] = myMeshVertices [k];
 					// Row 0 of the grid is column 0's x and height, moved to the track's z, so the
 					// strip is a vertical wall under the track's first column.
-					myMeshVertices [k].z = this.myMeshVertices [baseSideOffset * arrayLength + k].z;
+					stripVertices [k].z = myMeshVertices [baseSideOffset * arrayLength + k].z;
 				} else
-					myMeshVertices [(arrayLength + k)] = this.myMeshVertices [baseSideOffset * arrayLength + k];
+					stripVertices [(arrayLength + k)] = myMeshVertices [baseSideOffset * arrayLength + k];
 				j++;
 			}
 			k++;
@@ -615,8 +615,8 @@ public class MountainChain : MonoBehaviour
 			i++;
 		}
 		
-		float myx = 1.0f / (arrayLength - 1);
-		float myy = 1.0f;
+		float uStep = 1.0f / (arrayLength - 1);
+		float vStep = 1.0f;
 		
 		g = 0;
 		j = 0;
@@ -624,23 +624,23 @@ public class MountainChain : MonoBehaviour
 		while (g < arrayLength) {
 			j = 0;
 			while (j < 2) {
-				uvs [(j * arrayLength + g)] = new Vector2 (g * myx, j * myy);
+				uvs [(j * arrayLength + g)] = new Vector2 (g * uStep, j * vStep);
 				j++;
 			}
 			g++;
 		}
 		
-		mesh.vertices  = myMeshVertices ;
+		mesh.vertices  = stripVertices ;
 		mesh.triangles = triangles ;
 		mesh.uv = uvs ;
 		mesh.RecalculateNormals ();
 		mesh.RecalculateBounds ();
 		(collider2.AddComponent (typeof(MeshFilter)) as MeshFilter).mesh = mesh;
 		
-		MeshRenderer renderer = (collider2.AddComponent (typeof(MeshRenderer)) as MeshRenderer);
-		renderer.material = MeshMaterial;
-		renderer.castShadows = false;
-		renderer.receiveShadows = false;
+		MeshRenderer stripRenderer = (collider2.AddComponent (typeof(MeshRenderer)) as MeshRenderer);
+		stripRenderer.material = MeshMaterial;
+		stripRenderer.castShadows = false;
+		stripRenderer.receiveShadows = false;
 	}
 
 	public virtual void Main ()
