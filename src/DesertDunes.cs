@@ -28,8 +28,8 @@ public class DesertDunes : MonoBehaviour {
 	private bool isActive;
 	private int arrayLength;
 	private int arrayWidth;
-	private int origVal1;
-	private int origVal2;
+	private int savedBaseSideOffset;
+	private int savedSideOffset;
 	private float TerrainAmplitude;
 	private int sideDownOffset;
 	private Perlin perlin;
@@ -59,8 +59,8 @@ public class DesertDunes : MonoBehaviour {
 		}
 		// Keeps the inspector values so DeactivateTerrain can undo the scaling done in
 		// Create2DArray.
-		origVal1 = baseSideOffset;
-		origVal2 = sideOffset;
+		savedBaseSideOffset = baseSideOffset;
+		savedSideOffset = sideOffset;
 		// Width scale in GenerateMesh uses the unscaled offset plus one, for example 5 becomes 6.
 		origBaseOffset = baseSideOffset + 1;
 		// Requires a child named "Collider" for the track mesh.
@@ -106,8 +106,8 @@ public class DesertDunes : MonoBehaviour {
 	public virtual void DeactivateTerrain () {
 		if (isActive) {
 			if (hasChanged) {
-				sideOffset = origVal2;
-				baseSideOffset = origVal1;
+				sideOffset = savedSideOffset;
+				baseSideOffset = savedBaseSideOffset;
 			}
 			hasChanged = false;
 			isActive = false;
@@ -480,7 +480,7 @@ public class DesertDunes : MonoBehaviour {
 		angle = 0f;
 		float length;
 		length = 0f;
-		myColliderObj = (Transform)new GameObject("ColliderContainer").transform;
+		myColliderObj = new GameObject("ColliderContainer").transform;
 		myColliderObj.parent = transform.parent;
 		myColliderObj.position = Vector3.zero;
 		// One box per segment along the baseSideOffset column, starting one row before the trimmed
@@ -495,7 +495,7 @@ public class DesertDunes : MonoBehaviour {
 			// Z is overwritten after the length is taken, so the box centre sits 100 units forward
 			// in Z.
 			segment.z = 200f;
-			angle = 57.29578f * Mathf.Atan2(segment.y, segment.x);
+			angle = Mathf.Rad2Deg * Mathf.Atan2(segment.y, segment.x);
 			segment = start + segment * 0.5f;
 			intCubeCol = (GameObject)Instantiate(cubeCol, segment, Quaternion.Euler(0f, 0f, angle));
 			// Moves the box down along its own up axis by 12.5, so its top surface lines up with
