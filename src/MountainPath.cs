@@ -43,7 +43,7 @@ public class MountainPath : MonoBehaviour
     public virtual void Init()
     {
         {
-            myTrackObj = ((gameObject.transform.Find("Collider")) as Transform).gameObject;
+            myTrackObj = gameObject.transform.Find("Collider").gameObject;
             myTrackObj.AddComponent(typeof(MeshFilter));
         }
         gameObject.AddComponent(typeof(MeshFilter));
@@ -111,34 +111,32 @@ public class MountainPath : MonoBehaviour
     /// </summary>
     public virtual void Create2DArray()
     {
-        UnityScript.Lang.Array returnArray = new UnityScript.Lang.Array();
-        int newArrayLength = GUISettingss.currentTrackPoints.Length + sideOffset * 2;
-        arrayLength = newArrayLength;
-        int newArrayWidth = baseSideOffset * 2 + 3;
-        arrayWidth = newArrayWidth;
+        UnityScript.Lang.Array grid = new UnityScript.Lang.Array();
+        arrayLength = GUISettingss.currentTrackPoints.Length + sideOffset * 2;
+        arrayWidth = baseSideOffset * 2 + 3;
         // This step height and the one below are computed but not used afterwards.
         float newStepHeight = GUISettingss.currentTrackPoints[1].y - GUISettingss.currentTrackPoints[0].y;
         float newLastStepHeight = GUISettingss.currentTrackPoints[GUISettingss.currentTrackPoints.Length - 4].y - GUISettingss.currentTrackPoints[GUISettingss.currentTrackPoints.Length - 5].y;
         for (int x = 0; x < arrayLength; x++)
         {
-            returnArray[x] = new UnityScript.Lang.Array();
+            grid[x] = new UnityScript.Lang.Array();
             for (int y = 0; y < arrayWidth + 2 + 1; y++)
             {
-                ((returnArray[x]) as UnityScript.Lang.Array)[y] = 0f;
+                ((grid[x]) as UnityScript.Lang.Array)[y] = 0f;
                 // Padding rows before the track take the first point's height, and those after it
                 // take the last point's, so the ground stays level past both ends.
                 if (x < sideOffset)
-                    ((returnArray[x]) as UnityScript.Lang.Array)[y] = GUISettingss.currentTrackPoints[0].y;
+                    ((grid[x]) as UnityScript.Lang.Array)[y] = GUISettingss.currentTrackPoints[0].y;
                 else
                     if (x >= arrayLength - sideOffset)
-                        ((returnArray[x]) as UnityScript.Lang.Array)[y] = GUISettingss.currentTrackPoints[GUISettingss.currentTrackPoints.Length - 1].y;
+                        ((grid[x]) as UnityScript.Lang.Array)[y] = GUISettingss.currentTrackPoints[GUISettingss.currentTrackPoints.Length - 1].y;
                     else
                         if ((y == baseSideOffset) || (y == baseSideOffset + 1) || (y == baseSideOffset + 2))
                             if (x >= sideOffset)
-                                ((returnArray[x]) as UnityScript.Lang.Array)[y] = GUISettingss.currentTrackPoints[x - sideOffset].y;
+                                ((grid[x]) as UnityScript.Lang.Array)[y] = GUISettingss.currentTrackPoints[x - sideOffset].y;
             }
         }
-        mountainData = returnArray;
+        mountainData = grid;
     }
 
     /// <summary>
@@ -188,7 +186,7 @@ public class MountainPath : MonoBehaviour
                 // The parabola reaches the centre row's height at sideDownOffset and drops by
                 // backHeight at row 0, so the ends sink to -maxLineHeight - downHeight before
                 // noise.
-                backCurve = -backHeight / (float)(Mathf.Pow(sideDownOffset, 2f));
+                backCurve = -backHeight / Mathf.Pow(sideDownOffset, 2f);
                 ((mountainData[i]) as UnityScript.Lang.Array)[y] = (UnityBuiltins.parseFloat((((mountainData[sideDownOffset]) as UnityScript.Lang.Array)[y]).ToString()) + backCurve * Mathf.Pow(sideDownOffset - i, 2f) + UnityEngine.Random.Range(-noiseAmplitude, noiseAmplitude) * 100);
             }
         }
@@ -197,7 +195,7 @@ public class MountainPath : MonoBehaviour
             for (int i = (arrayLength - sideDownOffset); i < arrayLength; i++)
             {
                 backHeight = UnityBuiltins.parseFloat((((mountainData[arrayLength - sideDownOffset - 1]) as UnityScript.Lang.Array)[y]).ToString()) + GUISettingss.maxLineHeight + downHeight;
-                backCurve = -backHeight / (float)(Mathf.Pow(sideDownOffset, 2f));
+                backCurve = -backHeight / Mathf.Pow(sideDownOffset, 2f);
                 ((mountainData[i]) as UnityScript.Lang.Array)[y] = (UnityBuiltins.parseFloat((((mountainData[arrayLength - sideDownOffset - 1]) as UnityScript.Lang.Array)[y]).ToString()) + backCurve * Mathf.Pow(i - (arrayLength - sideDownOffset), 2f) + UnityEngine.Random.Range(-noiseAmplitude, noiseAmplitude) * 100);
             }
         }
@@ -313,7 +311,7 @@ public class MountainPath : MonoBehaviour
     {
         Vector3 point1 = new Vector3();
         Vector3 point2 = new Vector3();
-        Vector3 localPoint2 = new Vector3();
+        Vector3 segment = new Vector3();
         float angle = 0f;
         float scaleX = 0f;
         myColliderObj = new GameObject("ColliderContainer").transform;
@@ -325,14 +323,14 @@ public class MountainPath : MonoBehaviour
         {
             point1 = myMeshVertices[baseSideOffset * arrayLength + i];
             point2 = myMeshVertices[baseSideOffset * arrayLength + i + 1];
-            localPoint2 = point2 - point1;
-            scaleX = localPoint2.magnitude;
+            segment = point2 - point1;
+            scaleX = segment.magnitude;
             // z is set after the magnitude is taken, so segment length ignores depth. The 200 only
             // offsets the midpoint by 100 in z.
-            localPoint2.z = 200f;
-            angle = 180 / Mathf.PI * Mathf.Atan2(localPoint2.y, localPoint2.x);
-            localPoint2 = point1 + localPoint2 * 0.5f;
-            intCubeCol = (GameObject) Instantiate(cubeCol, localPoint2, Quaternion.Euler(0, 0, angle));
+            segment.z = 200f;
+            angle = 180 / Mathf.PI * Mathf.Atan2(segment.y, segment.x);
+            segment = point1 + segment * 0.5f;
+            intCubeCol = (GameObject) Instantiate(cubeCol, segment, Quaternion.Euler(0, 0, angle));
             intCubeCol.transform.position = intCubeCol.transform.position - intCubeCol.transform.up * 12.5f;
             intCubeCol.transform.parent = myColliderObj.transform;
             intCubeCol.transform.localScale = new Vector3(scaleX, intCubeCol.transform.localScale.y, intCubeCol.transform.localScale.z);
@@ -348,7 +346,7 @@ public class MountainPath : MonoBehaviour
         // Blend map for the ground material. Values below 0.3 become 0 and values above 0.6 become
         // 1, which gives hard patches with a soft band between them.
         blendTexture = new Texture2D(256, 256);
-        float frequency = 0.0f;
+        float delta = 0.0f;
         float lacu = 6.280000f;
         float h1 = 0.5800f;
         float octa = 8.319f;
@@ -361,8 +359,8 @@ public class MountainPath : MonoBehaviour
         {
             for (int y = 0; y < 256; y++)
             {
-                frequency = Time.deltaTime;
-                value = fractal.HybridMultifractal((x * scale + frequency * 0.6f), (y * scale + frequency * 0.6f), off);
+                delta = Time.deltaTime;
+                value = fractal.HybridMultifractal((x * scale + delta * 0.6f), (y * scale + delta * 0.6f), off);
                 if (value < 0.3f)
                     value = 0f;
                 if (value > 0.6f)
@@ -380,15 +378,15 @@ public class MountainPath : MonoBehaviour
         // Alpha is 0 in the two road columns and 1 elsewhere, which marks the road in the shader's
         // _TrackMap.
         trackTexture = new Texture2D(arrayLength, arrayWidth + 2);
-        float a = 0f;
+        float alpha = 0f;
         for (int x = 0; x < arrayLength; x++)
         {
             for (int y = 0; y < (arrayWidth + 2); y++)
             {
-                a = 1;
+                alpha = 1;
                 if ((y == baseSideOffset) || (y == baseSideOffset + 1))
-                    a = 0;
-                Color c = new Color(1f, 1f, 1f, a);
+                    alpha = 0;
+                Color c = new Color(1f, 1f, 1f, alpha);
                 trackTexture.SetPixel(x, y, c);
             }
         }
@@ -409,32 +407,32 @@ public class MountainPath : MonoBehaviour
         Vector3[] vertices = new Vector3[arrayLength * 2];
         int[] triangles = new int[(arrayLength - 1) * 1 * 6];
         Vector2[] uv = new Vector2[arrayLength * 2];
-        int lCounter = 0;
-        int aux = 0;
-        for (lCounter = 0; lCounter < arrayLength; lCounter++)
+        int row = 0;
+        int side = 0;
+        for (row = 0; row < arrayLength; row++)
         {
-            for (aux = 0; aux < 2; aux++)
-                if (aux == 0)
+            for (side = 0; side < 2; side++)
+                if (side == 0)
                 {
-                    vertices[lCounter] = myMeshVertices[lCounter];
-                    vertices[lCounter].z = myMeshVertices[baseSideOffset * arrayLength + lCounter].z;
+                    vertices[row] = myMeshVertices[row];
+                    vertices[row].z = myMeshVertices[baseSideOffset * arrayLength + row].z;
                 }
                 else
-                    vertices[arrayLength + lCounter] = myMeshVertices[baseSideOffset * arrayLength + lCounter];
+                    vertices[arrayLength + row] = myMeshVertices[baseSideOffset * arrayLength + row];
         }
-        int y = 0;
+        int index = 0;
         int i = 0;
         int k = 0;
         for (i = 0; i < (arrayLength - 1); i++)
         {
             for (k = 0; k < 1; k++)
             {
-                triangles[y++] = k * arrayLength + i;
-                triangles[y++] = (k + 1) * arrayLength + i;
-                triangles[y++] = k * arrayLength + i + 1;
-                triangles[y++] = (k + 1) * arrayLength + i;
-                triangles[y++] = (k + 1) * arrayLength + i + 1;
-                triangles[y++] = k * arrayLength + i + 1;
+                triangles[index++] = k * arrayLength + i;
+                triangles[index++] = (k + 1) * arrayLength + i;
+                triangles[index++] = k * arrayLength + i + 1;
+                triangles[index++] = (k + 1) * arrayLength + i;
+                triangles[index++] = (k + 1) * arrayLength + i + 1;
+                triangles[index++] = k * arrayLength + i + 1;
             }
         }
         float uScale = 1f / (arrayLength - 1);
