@@ -148,7 +148,7 @@ public class WoodTrack : MonoBehaviour
         for (int i = 0; i < deckPoints.Length - 1; i++)
         {
             Vector3 segment = deckPoints[i + 1] - deckPoints[i];
-            float angle = 57.29578f * Mathf.Atan2(segment.y, segment.x);
+            float angle = Mathf.Rad2Deg * Mathf.Atan2(segment.y, segment.x);
             intCubeCol = (GameObject) Instantiate(cubeCol, deckPoints[i] + segment * 0.5f, Quaternion.Euler(0f, 0f, angle));
             intCubeCol.transform.position = intCubeCol.transform.position - intCubeCol.transform.up * 12.5f;
             intCubeCol.transform.parent = myColliderObj;
