@@ -68,13 +68,13 @@ public class TerrainControl : MonoBehaviour
             GameObject endPoint = GameObject.Find("EndPoint");
             Destroy(GameObject.Find(startPointName));
             Destroy(GameObject.Find(endPointName));
-            GameObject intcubecol = ((GameObject) Instantiate(starterPoint, startPoint.transform.position, Quaternion.identity));
-            intcubecol.name = startPointName;
+            GameObject goalMarker = ((GameObject) Instantiate(starterPoint, startPoint.transform.position, Quaternion.identity));
+            goalMarker.name = startPointName;
             startPoint.renderer.enabled = false;
-            intcubecol.transform.position = intcubecol.transform.position = new Vector3((intcubecol.transform.position.x - 100f), intcubecol.transform.position.y, intcubecol.transform.position.z);
-            intcubecol = ((GameObject) Instantiate(enderPoint, endPoint.transform.position, Quaternion.identity));
-            intcubecol.name = endPointName;
-            intcubecol.transform.position = intcubecol.transform.position = new Vector3(intcubecol.transform.position.x + 100f, intcubecol.transform.position.y, intcubecol.transform.position.z);
+            goalMarker.transform.position = goalMarker.transform.position = new Vector3((goalMarker.transform.position.x - 100f), goalMarker.transform.position.y, goalMarker.transform.position.z);
+            goalMarker = ((GameObject) Instantiate(enderPoint, endPoint.transform.position, Quaternion.identity));
+            goalMarker.name = endPointName;
+            goalMarker.transform.position = goalMarker.transform.position = new Vector3(goalMarker.transform.position.x + 100f, goalMarker.transform.position.y, goalMarker.transform.position.z);
             endPoint.renderer.enabled = false;
             GameObject[] birdsRemaining = GameObject.FindGameObjectsWithTag("Bird");
             foreach (GameObject bird in birdsRemaining)
@@ -82,14 +82,14 @@ public class TerrainControl : MonoBehaviour
             if ((!GUISettingss.fastRender) && (Application.loadedLevelName == "Game"))
             {
                 int numBirds = UnityEngine.Random.Range(10, 30);
-                for (int bb = 0; bb < numBirds; bb++)
+                for (int birdIndex = 0; birdIndex < numBirds; birdIndex++)
                 {
-                    GameObject intbird = (GameObject) Instantiate(birds[index], new Vector3(UnityEngine.Random.Range((-GUISettingss.birdLimitX * 0.800000011920929f), (GUISettingss.birdLimitX * 0.800000011920929f)), (GUISettingss.birdLimitY * 1.5f), UnityEngine.Random.Range((-GUISettingss.birdLimitZ * 0.699999988079071f), (GUISettingss.birdLimitZ * 0.699999988079071f))), Quaternion.identity);
+                    GameObject newBird = (GameObject) Instantiate(birds[index], new Vector3(UnityEngine.Random.Range((-GUISettingss.birdLimitX * 0.8f), (GUISettingss.birdLimitX * 0.8f)), (GUISettingss.birdLimitY * 1.5f), UnityEngine.Random.Range((-GUISettingss.birdLimitZ * 0.7f), (GUISettingss.birdLimitZ * 0.7f))), Quaternion.identity);
                     // Only the first bird keeps its AudioSource, so 10 to 29 birds give a single
                     // sound.
-                    if (bb > 0)
+                    if (birdIndex > 0)
                     {
-                        AudioSource audios = ((AudioSource) intbird.GetComponentInChildren(typeof(AudioSource)));
+                        AudioSource audios = ((AudioSource) newBird.GetComponentInChildren(typeof(AudioSource)));
                         Destroy(audios);
                     }
                 }
