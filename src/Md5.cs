@@ -7,9 +7,9 @@ using System.Text;
 public static class Md5
 {
     /// <summary>Lower-case hex MD5 of the UTF-8 bytes of the string.</summary>
-    public static string Md5Sum(string strToEncrypt)
+    public static string Md5Sum(string text)
     {
-        byte[] hashBytes = MD5.HashData(Encoding.UTF8.GetBytes(strToEncrypt));
+        byte[] hashBytes = MD5.HashData(Encoding.UTF8.GetBytes(text));
         StringBuilder hashString = new StringBuilder();
         foreach (byte b in hashBytes)
             hashString.Append(b.ToString("x2"));
