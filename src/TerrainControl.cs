@@ -71,10 +71,10 @@ public class TerrainControl : MonoBehaviour
             GameObject goalMarker = ((GameObject) Instantiate(starterPoint, startPoint.transform.position, Quaternion.identity));
             goalMarker.name = startPointName;
             startPoint.renderer.enabled = false;
-            goalMarker.transform.position = goalMarker.transform.position = new Vector3((goalMarker.transform.position.x - 100f), goalMarker.transform.position.y, goalMarker.transform.position.z);
+            goalMarker.transform.position = new Vector3((goalMarker.transform.position.x - 100f), goalMarker.transform.position.y, goalMarker.transform.position.z);
             goalMarker = ((GameObject) Instantiate(enderPoint, endPoint.transform.position, Quaternion.identity));
             goalMarker.name = endPointName;
-            goalMarker.transform.position = goalMarker.transform.position = new Vector3(goalMarker.transform.position.x + 100f, goalMarker.transform.position.y, goalMarker.transform.position.z);
+            goalMarker.transform.position = new Vector3(goalMarker.transform.position.x + 100f, goalMarker.transform.position.y, goalMarker.transform.position.z);
             endPoint.renderer.enabled = false;
             GameObject[] birdsRemaining = GameObject.FindGameObjectsWithTag("Bird");
             foreach (GameObject bird in birdsRemaining)
