@@ -47,7 +47,7 @@ public  class TeslaCoil : MonoBehaviour
         myAudio = (audio);
         myEmiter = (particleEmitter);
         // With 100 zigs each particle moves the lerp forward by 0.01 along the arc.
-        invZigs = 1f / ((float)zigs);
+        invZigs = 1f / zigs;
         myEmiter.emit = false;
         // Emits a fixed set of zigs once with emission off; from then on those particles are moved
         // by hand.
@@ -147,9 +147,9 @@ public  class TeslaCoil : MonoBehaviour
                                 // Each particle lies at its own fraction of the way from coil to
                                 // bike; the noise is scaled by the same fraction, so the arc is
                                 // fixed at the coil and wider near the bike.
-                                mergedPos = Vector3.Lerp(transform.position, moto.position, (invZigs * ((float)index)));
+                                mergedPos = Vector3.Lerp(transform.position, moto.position, (invZigs * index));
                                 zigOffset = new Vector3(noise.Noise(timex + mergedPos.x, timex + mergedPos.y, timex + mergedPos.z), noise.Noise(timey + mergedPos.x, timey + mergedPos.y, timey + mergedPos.z), noise.Noise(timez + mergedPos.x, timez + mergedPos.y, timez + mergedPos.z));
-                                mergedPos += zigOffset * scale * (((float)index) * invZigs);
+                                mergedPos += zigOffset * scale * (index * invZigs);
                                 particles[index].position = mergedPos;
                                 particles[index].color = Color.white;
                                 particles[index].energy = 1;
@@ -158,7 +158,7 @@ public  class TeslaCoil : MonoBehaviour
                             myEmiter.particles = particles;
                             if (myEmiter.particleCount >= 2 && endLight)
                             {
-                                ((endLight).transform).position = particles[(((System.Array)particles).Length - 1)].position;
+                                ((endLight).transform).position = particles[(particles.Length - 1)].position;
                             }
                             if (!(Time.time - offsetTime <= shotTime))
                             {
