@@ -180,12 +180,12 @@ public class BarDetonator : MonoBehaviour {
 		
 		myAudio.PlayOneShot(sndExplosion, GUISettingss.volumeFX);
 		
-		Vector3 localPos;
-		localPos=myTransform.parent.position;
+		Vector3 parentPos;
+		parentPos=myTransform.parent.position;
 		// Moving the parent to z=-100 takes the bar out of the play plane right away; layer 8 is
 		// set only after the wait.
-		localPos.z=-100;
-		myTransform.parent.position=localPos;
+		parentPos.z=-100;
+		myTransform.parent.position=parentPos;
 		
 		
 		gameObject.renderer.enabled= false;
