@@ -36,16 +36,16 @@ public  class ThreadmillControl : MonoBehaviour
         myTransform = transform;
         isInGame = Application.loadedLevelName.Equals("Game");
         // The sound source is on the grandparent, so every roller under it shares one AudioSource.
-        myAudio = ((AudioSource)(((myTransform.parent.parent).gameObject).GetComponent(typeof(AudioSource))) as AudioSource);
+        myAudio = ((((myTransform.parent.parent).gameObject).GetComponent(typeof(AudioSource))) as AudioSource);
         myAnchor = Vector3.zero;
         timesSoundedArray = new UnityScript.Lang.Array();
         // Index 0 is a placeholder at time 0; playback begins from latestFrame + 1.
-        timesSoundedArray.Add((QuickSoundData)(new QuickSoundData(0, 0, 0)));
+        timesSoundedArray.Add(new QuickSoundData(0, 0, 0));
         // Objects with a rigidbody are driven by torque; those without simply rotate at rotSpeed
         // degrees per second once play starts.
-        if (((bool)myRigidbody))
+        if (myRigidbody)
         {
-            myJoint = ((HingeJoint)(((this).gameObject).GetComponent(typeof(HingeJoint))) as HingeJoint);
+            myJoint = ((((this).gameObject).GetComponent(typeof(HingeJoint))) as HingeJoint);
             timesSounded = null;
             myPos = myTransform.localPosition;
             // Caps the spin at 6.1 rad/s; FixedUpdate keeps adding torque, so this cap sets the
@@ -53,15 +53,15 @@ public  class ThreadmillControl : MonoBehaviour
             myRigidbody.maxAngularVelocity = 6.1f;
         }
         else
-            GetComponent<Renderer>().material = ((TerrainControl)(GameObject.Find("Terrains") as GameObject).GetComponent(typeof(TerrainControl)) as TerrainControl).GetMaterial();
+            GetComponent<Renderer>().material = (GameObject.Find("Terrains").GetComponent(typeof(TerrainControl)) as TerrainControl).GetMaterial();
         bigParent = (((myTransform.parent.parent).parent));
     }
 
     public  virtual void Update()
     {
-        if (!((bool)myRigidbody) && GUISettingss.isPlayStarted)
+        if (!myRigidbody && GUISettingss.isPlayStarted)
             myTransform.Rotate(axisVect * Time.deltaTime * rotSpeed);
-        else if (((bool)myRigidbody))
+        else if (myRigidbody)
             if (!GUISettingss.isPlayStarted)
             {
                 myRigidbody.isKinematic = true;
@@ -90,7 +90,7 @@ public  class ThreadmillControl : MonoBehaviour
                 if (isInGame && Recorder.Instance.IsRestart)
                 {
                     timesSoundedArray.Clear();
-                    timesSoundedArray.Add((QuickSoundData)(new QuickSoundData(0, 0, 0)));
+                    timesSoundedArray.Add(new QuickSoundData(0, 0, 0));
                     timesSounded = null;
                     latestFrame = 0;
                 }
@@ -121,7 +121,7 @@ public  class ThreadmillControl : MonoBehaviour
 
     public  virtual void FixedUpdate()
     {
-        if (((bool)myRigidbody) && !myRigidbody.isKinematic && GUISettingss.isPlayStarted)
+        if (myRigidbody && !myRigidbody.isKinematic && GUISettingss.isPlayStarted)
             myRigidbody.AddTorque(axisVect * torqueForce, ForceMode.VelocityChange);
     }
 
@@ -143,18 +143,18 @@ public  class ThreadmillControl : MonoBehaviour
         if (other.contacts.Length > 0)
         {
             ContactPoint contact = other.contacts[0];
-            float val = Vector3.Dot(other.relativeVelocity, contact.normal.normalized);
-            if (val > 10)
+            float impactVel = Vector3.Dot(other.relativeVelocity, contact.normal.normalized);
+            if (impactVel > 10)
             {
                 myAudio.pitch = UnityEngine.Random.Range(0.7f, 1.4f);
-                theVolume = GUISettingss.volumeFX * ((val - 10) * 0.02f);
+                theVolume = GUISettingss.volumeFX * ((impactVel - 10) * 0.02f);
                 myAudio.PlayOneShot(mySound, theVolume);
                 if (isInGame)
                 {
                     // Pitch and volume are saved as bytes of hundredths, capped at 2.55, the most
                     // a byte holds.
                     tempSoundData = new QuickSoundData(Time.time - Recorder.Instance.StartTime, FloatToByte(myAudio.pitch), FloatToByte(theVolume));
-                    timesSoundedArray.Add((object)tempSoundData);
+                    timesSoundedArray.Add(tempSoundData);
                 }
             }
         }
@@ -203,6 +203,6 @@ public  class ThreadmillControl : MonoBehaviour
     public  virtual float ByteToFloat(byte thePitch)
     {
         tempPitch = thePitch;
-        return ((float)(tempPitch * 0.01f));
+        return ((tempPitch * 0.01f));
     }
 }
