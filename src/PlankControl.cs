@@ -17,7 +17,7 @@ public  class PlankControl : MonoBehaviour
         // Waits one frame before reading the terrain material, so the lookup runs after every
         // Start has finished.
         yield return null;
-        renderer.material = ((TerrainControl)(GameObject.Find("Terrains") as GameObject).GetComponent(typeof(TerrainControl)) as TerrainControl).GetMaterial();
+        renderer.material = (GameObject.Find("Terrains").GetComponent(typeof(TerrainControl)) as TerrainControl).GetMaterial();
         myTransform = transform;
         myRigidbody = rigidbody;
         origPos = myTransform.localPosition;
