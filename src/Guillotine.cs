@@ -82,15 +82,15 @@ public class Guillotine : MonoBehaviour {
 		}
 		
 		
-		SoftJointLimit l;
+		SoftJointLimit linearLimit;
 		// Scale crossing 90 switches the joint limit (80 or 150) and triples the forces. Forces
 		// come from the base values, so repeated switches don't compound.
 		if (myTransform.parent.parent.localScale.x <90 && isBig)
 		{
 			myJoint.anchor=myAnchor;
-			l=myJoint.linearLimit;
-			l.limit=80;
-			myJoint.linearLimit=l;
+			linearLimit=myJoint.linearLimit;
+			linearLimit.limit=80;
+			myJoint.linearLimit=linearLimit;
 			
 			innerFallForce=fallForce;
 			innerUpForce=upForce;
@@ -101,9 +101,9 @@ public class Guillotine : MonoBehaviour {
 		{
 			myJoint.anchor=myAnchor;
 			
-			l=myJoint.linearLimit;
-			l.limit=150;
-			myJoint.linearLimit=l;
+			linearLimit=myJoint.linearLimit;
+			linearLimit.limit=150;
+			myJoint.linearLimit=linearLimit;
 			
 			innerFallForce=fallForce*3;
 			innerUpForce=upForce*3;
