@@ -69,9 +69,9 @@ public class Lift : MonoBehaviour {
 			
 			pushForce*=0.5f;
 			
-			SoftJointLimit l=myJoint.linearLimit;
-			l.limit=10;
-			myJoint.linearLimit=l;
+			SoftJointLimit linearLimit=myJoint.linearLimit;
+			linearLimit.limit=10;
+			myJoint.linearLimit=linearLimit;
 			
 			isBig=false;
 		}else if (myTransform.parent.parent.localScale.x >90 && !isBig)
@@ -80,9 +80,9 @@ public class Lift : MonoBehaviour {
 			
 			pushForce*=2;
 			
-			SoftJointLimit l=myJoint.linearLimit;
-			l.limit=11.45f;
-			myJoint.linearLimit=l;
+			SoftJointLimit linearLimit=myJoint.linearLimit;
+			linearLimit.limit=11.45f;
+			myJoint.linearLimit=linearLimit;
 			
 			isBig=true;
 			
