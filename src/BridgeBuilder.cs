@@ -13,14 +13,14 @@ public class BridgeBuilder : MonoBehaviour
 	public Transform anchorB;
 	public GameObject refPlank;
 	public bool isDown = true;
-	private UnityScript.Lang.Array joints;
+	private UnityScript.Lang.Array planks;
 	private HingeJoint hJoint;
 	private GameObject intPlank;
 	private Transform parentA;
 	private Transform parentB;
 	private Transform myTransform;
 	private Vector3 dirVect;
-	private Vector3 dirVect2;
+	private Vector3 stepVect;
 	private float bridgeWidth = 0.3f;
 	private float maxBreakDistence;
 	private float pAngle;
@@ -39,7 +39,7 @@ public class BridgeBuilder : MonoBehaviour
 	public virtual void Prepare ()
 	{
 		myTransform = transform;
-		joints = new UnityScript.Lang.Array();
+		planks = new UnityScript.Lang.Array();
 		parentA = pointA.parent;
 		parentB = pointB.parent;
 		// Anchors are reparented onto the point parents so they follow the rotation applied to
@@ -89,7 +89,7 @@ public class BridgeBuilder : MonoBehaviour
 	/// </summary>
 	public virtual void ForceBuild ()
 	{	
-		if(joints != null)
+		if(planks != null)
 			DestroyBridge();
 		Prepare();
 		dirVect = pointB.position - pointA.position;
@@ -106,20 +106,20 @@ public class BridgeBuilder : MonoBehaviour
 		// Zero segments would divide by zero on the next line, so short spans get no bridge.
 		if(bridgeDetail < 1)
 			return;
-		dirVect2 = dirVect / bridgeDetail;
+		stepVect = dirVect / bridgeDetail;
 		i = 0;
 		while(i < (bridgeDetail+1)){
-			joints[i] = (GameObject)Instantiate(refPlank, Vector3.zero, Quaternion.identity);
-			((GameObject)joints[i]).transform.position = pointA.position + dirVect2 * i + new Vector3(0, 0.025f, 0);
-			((GameObject)joints[i]).transform.parent = pointA;
-			((GameObject)joints[i]).transform.LookAt(pointB);
+			planks[i] = (GameObject)Instantiate(refPlank, Vector3.zero, Quaternion.identity);
+			((GameObject)planks[i]).transform.position = pointA.position + stepVect * i + new Vector3(0, 0.025f, 0);
+			((GameObject)planks[i]).transform.parent = pointA;
+			((GameObject)planks[i]).transform.LookAt(pointB);
 			if(i == 0){
-				Vector3 plankAngles = ((GameObject)joints[i]).transform.localRotation.eulerAngles;
+				Vector3 plankAngles = ((GameObject)planks[i]).transform.localRotation.eulerAngles;
 				// The first plank is tilted 60 degrees down, or up when isDown is false.
 				plankAngles.x = plankAngles.x + (60 * (!isDown? -1 : 1));
-				((GameObject)joints[i]).transform.localRotation = Quaternion.Euler(plankAngles);
+				((GameObject)planks[i]).transform.localRotation = Quaternion.Euler(plankAngles);
 			}else{	
-				Vector3 plankPos = ((GameObject)joints[i]).transform.localPosition;
+				Vector3 plankPos = ((GameObject)planks[i]).transform.localPosition;
 				if(i == 1)
 					plankPos.x = 0.55f;
 				else
@@ -127,24 +127,24 @@ public class BridgeBuilder : MonoBehaviour
 				// 0.866 matches sin 60, placing later planks at the height reached by the tilted
 				// first plank.
 				plankPos.y = -0.866f * (!isDown? -1 : 1);
-				((GameObject)joints[i]).transform.localPosition = plankPos;
-				(((GameObject)joints[i])).transform.localRotation = Quaternion.Euler(0, 90, 0);
+				((GameObject)planks[i]).transform.localPosition = plankPos;
+				(((GameObject)planks[i])).transform.localRotation = Quaternion.Euler(0, 90, 0);
 			}
 			if(i == bridgeDetail)
-				(((GameObject)joints[i])).transform.LookAt(pointB);
-			hJoint = (HingeJoint)((GameObject)joints[i]).AddComponent(typeof(HingeJoint));
+				(((GameObject)planks[i])).transform.LookAt(pointB);
+			hJoint = (HingeJoint)((GameObject)planks[i]).AddComponent(typeof(HingeJoint));
 			hJoint.anchor = new Vector3(0, -0.025f, -0.025f);
 			// Each plank hinges to the one before it, the first to pointA's parent, forming a
 			// chain.
 			if(i == 0)
 				hJoint.connectedBody = parentA.rigidbody;
 			else
-				hJoint.connectedBody = ((GameObject)joints[i - 1]).rigidbody;
+				hJoint.connectedBody = ((GameObject)planks[i - 1]).rigidbody;
 			i++;
 		}
 		// A second hinge on the last plank ties the far end of the chain to pointB's parent.
-		if(joints.length > 0){
-			hJoint = (HingeJoint)((GameObject)joints[joints.length - 1]).AddComponent(typeof(HingeJoint));
+		if(planks.length > 0){
+			hJoint = (HingeJoint)((GameObject)planks[planks.length - 1]).AddComponent(typeof(HingeJoint));
 			hJoint.anchor = new Vector3(0, -0.025f, 1);
 			hJoint.connectedBody = parentB.rigidbody;
 		}
@@ -153,12 +153,12 @@ public class BridgeBuilder : MonoBehaviour
 	public virtual void DestroyBridge ()
 	{
 		i = 0;
-		while(i < joints.length){
-			Destroy(joints[i] as GameObject);
+		while(i < planks.length){
+			Destroy(planks[i] as GameObject);
 			i++;
 		}
 		// Clearing lets the next build index from zero again.
-		joints.Clear();
+		planks.Clear();
 	}
 
 	public virtual void Main ()
