@@ -21,7 +21,7 @@ public class BirdControl : MonoBehaviour {
     
     Vector3 rotationVect;
     
-    private Transform myTransform;
+    private Transform parentTransform;
     private float flapAnimSpeed = 2f;
     private float idleAnimSpeed = 1f;
     
@@ -50,7 +50,7 @@ public class BirdControl : MonoBehaviour {
 	    
 	    // Movement applies to the parent, so the bird mesh can keep its own local offset and
 	    // animation.
-	    myTransform = transform.parent;
+	    parentTransform = transform.parent;
 	    animation.CrossFade("Planeo");
 	    timerLimit = Random.Range(60f,180f);
 	    soundTime = Random.Range(120f,240f);
@@ -81,21 +81,21 @@ public class BirdControl : MonoBehaviour {
 	            currAngle += angleSpeed*Time.deltaTime;
 	            // Either comparison holds for any angle, so pitch and roll flip sign every frame
 	            // and their drift mostly cancels.
-	            if(myTransform.rotation.eulerAngles.x > 20 || myTransform.rotation.eulerAngles.x < 340)
+	            if(parentTransform.rotation.eulerAngles.x > 20 || parentTransform.rotation.eulerAngles.x < 340)
 	                rotationVect.x = -rotationVect.x;
-	            if(myTransform.rotation.eulerAngles.z > 20 || myTransform.rotation.eulerAngles.z < 340)
+	            if(parentTransform.rotation.eulerAngles.z > 20 || parentTransform.rotation.eulerAngles.z < 340)
 	                rotationVect.z = -rotationVect.z;
-	            myTransform.Rotate(rotationVect*angleSpeed*Time.deltaTime);    
+	            parentTransform.Rotate(rotationVect*angleSpeed*Time.deltaTime);    
 	        }else{
 	            currDistance += linearSpeed * Time.deltaTime;
 	        }
-	       	myTransform.position += myTransform.forward*Time.deltaTime*linearSpeed;
+	       	parentTransform.position += parentTransform.forward*Time.deltaTime*linearSpeed;
 	    }
 	    // Below three quarters of the shared bird floor, the bird also climbs at linearSpeed until
 	    // it is back above it.
-	    if(myTransform.position.y < (GUISettingss.birdLimitY * 0.75f))
+	    if(parentTransform.position.y < (GUISettingss.birdLimitY * 0.75f))
 	    {
-	    	myTransform.position = new Vector3(myTransform.position.x,myTransform.position.y + Time.deltaTime * linearSpeed, myTransform.position.z);
+	    	parentTransform.position = new Vector3(parentTransform.position.x,parentTransform.position.y + Time.deltaTime * linearSpeed, parentTransform.position.z);
 	    }
 	    timer = Time.time - offsetTime;
 	    if(timer > timerLimit)
