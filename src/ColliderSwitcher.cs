@@ -27,10 +27,10 @@ public class ColliderSwitcher : MonoBehaviour
 		else{
 			// A track name without a leading number throws, and the catch then takes the new set,
 			// as for custom tracks.
-			string[] tempTrack = GUISettingss.trackName.Split(' ');
+			string[] nameWords = GUISettingss.trackName.Split(' ');
 			try{
-				int num = UnityBuiltins.parseInt(tempTrack[0]);
-				if(num >= numLimitOnline){
+				int trackNumber = UnityBuiltins.parseInt(nameWords[0]);
+				if(trackNumber >= numLimitOnline){
 					ChangeChildren(colliderNew.transform, true);
 				}else{
 					ChangeChildren(colliderOld.transform, true);
@@ -41,14 +41,14 @@ public class ColliderSwitcher : MonoBehaviour
 		}
 	}
 
-	public virtual void ChangeChildren (Transform trs, bool val)
+	public virtual void ChangeChildren (Transform trs, bool active)
 	{
-		trs.gameObject.active = val;
+		trs.gameObject.active = active;
 		i = 1;
 		// Children must be named childGenName followed by 1..childCount; a gap makes Find return
 		// null and throws.
 		while(i <= trs.childCount){
-			trs.Find(this.childGenName + i.ToString()).gameObject.active = val;
+			trs.Find(this.childGenName + i.ToString()).gameObject.active = active;
 			i++;
 		}
 	}
