@@ -30,10 +30,10 @@ public class TreadmillHelper : MonoBehaviour {
 		// skipped.
 		if (!GUISettingss.isOnReplay && collision.rigidbody && !collision.rigidbody.isKinematic && !System.Object.ReferenceEquals( collision.contacts, null) && collision.contacts.Length != 0) {
 			if (collision.gameObject.layer == 11) {
-				string myObjName = collision.gameObject.name;
+				string otherName = collision.gameObject.name;
 				// On layer 11, names matching these fragments get the base force; every other body
 				// on that layer gets ten times as much (40000 with the default 4000).
-				if (myObjName.Contains("TORSO") || myObjName.Contains("TRIAL") || myObjName.Contains("DER") || myObjName.Contains("IZQ") || myObjName.Contains("CADE") || myObjName.Contains("CABE") || myObjName.Contains("Wheel")) {
+				if (otherName.Contains("TORSO") || otherName.Contains("TRIAL") || otherName.Contains("DER") || otherName.Contains("IZQ") || otherName.Contains("CADE") || otherName.Contains("CABE") || otherName.Contains("Wheel")) {
 					collision.rigidbody.AddForceAtPosition(-(myTransform.right * (torqueForce)), collision.contacts[0].point);
 				} else {
 					collision.rigidbody.AddForceAtPosition(-(myTransform.right * (torqueForce * 10)), collision.contacts[0].point);
