@@ -14,9 +14,8 @@ public class TreadmillTexture : MonoBehaviour {
 		myRenderer = renderer;
 		offsetVect = Vector2.zero;
 		isInGame = Application.loadedLevelName.Equals("Game");
-		Transform t = transform.Find("Rodillo 2");
 		// Requires a child named "Rodillo 2" carrying an AudioSource; Start throws otherwise.
-		myAudio = t.gameObject.GetComponent(typeof(AudioSource)) as AudioSource;
+		myAudio = transform.Find("Rodillo 2").gameObject.GetComponent(typeof(AudioSource)) as AudioSource;
 	}
 
 	public void Update () {
