@@ -91,7 +91,7 @@ public class TrackElementControl : MonoBehaviour
         // columns take the terrain texture. The name checks are substring matches, so any name
         // containing these words counts.
         if (gameObject.name.IndexOf ("Rock") == -1 && gameObject.name.IndexOf ("Bus") == -1 && gameObject.name.IndexOf ("Car") == -1 && !gameObject.name.Contains ("Bridge") && !gameObject.name.Contains ("Checkpoint")) {
-            myObstacle.GetComponent<Renderer>().material = ((TerrainControl)(UnityEngine.GameObject.Find ("Terrains") as GameObject).GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ();
+            myObstacle.GetComponent<Renderer>().material = (UnityEngine.GameObject.Find ("Terrains").GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ();
             if(!isForeverDynamic){
                 // The anchor columns must be named Column1 to ColumnN with no gaps. Find returns
                 // null for a missing index, and the next line would then throw.
@@ -103,7 +103,7 @@ public class TrackElementControl : MonoBehaviour
             }
                 
         } else if (gameObject.name.Contains ("Bridge")) {
-            myObstacle.GetComponent<Renderer>().material = ((TerrainControl)(UnityEngine.GameObject.Find ("Terrains") as GameObject).GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ();
+            myObstacle.GetComponent<Renderer>().material = (UnityEngine.GameObject.Find ("Terrains").GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ();
             for (int i = 1; i <= innerAnchor.childCount; i++) {
                 innerAnchor.Find ("Column" + i).GetComponent<Renderer>().material.mainTexture = myObstacle.GetComponent<Renderer>().material.mainTexture;
                 myTransform.Find ("Base").GetComponent<Renderer>().material.mainTexture = myObstacle.GetComponent<Renderer>().material.mainTexture;
@@ -114,18 +114,18 @@ public class TrackElementControl : MonoBehaviour
         if (!isForeverDynamic) {
             for (int i = 1; i <= innerAnchor.childCount; i++) {
                 innerBase = innerAnchor.Find ("Column" + i);
-                innerBase.GetComponent<Renderer>().material.mainTexture = ((TerrainControl)(UnityEngine.GameObject.Find ("Terrains") as GameObject).GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ().mainTexture;
-                innerBase.Find ("Column").GetComponent<Renderer>().material.mainTexture = ((TerrainControl)(UnityEngine.GameObject.Find ("Terrains") as GameObject).GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ().mainTexture;
+                innerBase.GetComponent<Renderer>().material.mainTexture = (UnityEngine.GameObject.Find ("Terrains").GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ().mainTexture;
+                innerBase.Find ("Column").GetComponent<Renderer>().material.mainTexture = (UnityEngine.GameObject.Find ("Terrains").GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ().mainTexture;
             }
           }
         }
 
         if (myObstacle.Find ("SubObstacle") != null) {
-            myObstacle.Find ("SubObstacle").GetComponent<Renderer>().material = ((TerrainControl)(UnityEngine.GameObject.Find ("Terrains") as GameObject).GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ();
+            myObstacle.Find ("SubObstacle").GetComponent<Renderer>().material = (UnityEngine.GameObject.Find ("Terrains").GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ();
         }
         if (!isForeverDynamic){
             if(innerAnchor.GetComponent<Renderer>() != null){
-            innerAnchor.GetComponent<Renderer>().material = ((TerrainControl)(UnityEngine.GameObject.Find ("Terrains") as GameObject).GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ();
+            innerAnchor.GetComponent<Renderer>().material = (UnityEngine.GameObject.Find ("Terrains").GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ();
             innerAnchor.GetComponent<Renderer> ().enabled = false;
             anchorRotations.eulerAngles = new Vector3 (0, 90, 0);
             }
@@ -263,7 +263,7 @@ public class TrackElementControl : MonoBehaviour
                         // Two pieces with the same name count as one.
                         foreach (GameObject iterGameOb in GUISettingss.selectedObjects) {
                             if (iterGameOb != null) {
-                                if ((iterGameOb as GameObject).name == gameObject.name) {
+                                if (iterGameOb.name == gameObject.name) {
                                     isInList = true;
                                     break;
                                 }
@@ -302,7 +302,7 @@ public class TrackElementControl : MonoBehaviour
         if (canRotatePiece && canRotate) {
             float diff = origRot.eulerAngles.z - deltaAngle;
             Vector3 eulerAngles = origRot.eulerAngles;
-            eulerAngles.z = (float)diff;
+            eulerAngles.z = diff;
             origRot.eulerAngles = eulerAngles;
             myTransform.rotation = origRot;
             // The anchor keeps a fixed world rotation of (0, 90, 0) whatever the piece's angle, so
@@ -403,7 +403,7 @@ public class TrackElementControl : MonoBehaviour
     public virtual void LateUpdate() {
         if (Input.touchCount == 1)
         {
-            Ray touchRay = Camera.main.ScreenPointToRay((Vector3)Input.GetTouch(0).position);
+            Ray touchRay = Camera.main.ScreenPointToRay(Input.GetTouch(0).position);
             RaycastHit touchResult;
             if (Input.GetTouch(0).phase == TouchPhase.Began && Physics.Raycast(touchRay, out touchResult, 10000f) && touchResult.transform == this.transform)
             {
@@ -443,7 +443,7 @@ public class TrackElementControl : MonoBehaviour
         // there.
         if (!isSelected) {
             screenSpace = Camera.main.WorldToScreenPoint (myTransform.position);
-            offsetVect = Camera.main.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, (float)screenSpace.z)) - myTransform.position;
+            offsetVect = Camera.main.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, screenSpace.z)) - myTransform.position;
             isSelected = true;
             canMove = false;
             // offsetTime starts the hold delay that MoveObject checks before any dragging happens.
@@ -458,7 +458,7 @@ public class TrackElementControl : MonoBehaviour
             int cont = 0;
             bool contient = false;
             foreach (GameObject iterGameOb in GUISettingss.selectedObjects) {
-                if ((iterGameOb as GameObject).name == gameObject.name) {
+                if (iterGameOb.name == gameObject.name) {
                     contient = true;
                     break;
                 }
@@ -473,7 +473,7 @@ public class TrackElementControl : MonoBehaviour
             }
         } else {
             screenSpace = Camera.main.WorldToScreenPoint (myTransform.position);
-            offsetVect = Camera.main.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, (float)screenSpace.z)) - myTransform.position;
+            offsetVect = Camera.main.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, screenSpace.z)) - myTransform.position;
             canMove = false;
             offsetTime = Time.time;
             GUISettingss.selectedObjects.Clear ();
@@ -503,38 +503,38 @@ public class TrackElementControl : MonoBehaviour
                 isMoving = true;
                 float diffX = 0;
                 float angle = 0;
-                pointVect = Camera.main.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, (float)screenSpace.z)) - offsetVect;
+                pointVect = Camera.main.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, screenSpace.z)) - offsetVect;
                 pointVect.z = 0;
                 // y is clamped to plus or minus maxCubeHeight, and x to plus or minus (limCamPosX
                 // - 1). pointVect is clamped along with the position, so the later on-air test
                 // compares against the clamped value.
                 if ((pointVect.y <= GUISettingss.maxCubeHeight && pointVect.y >= 0) || (pointVect.y >= -GUISettingss.maxCubeHeight && pointVect.y < 0)) {
                     Vector3 newPos = myTransform.position;
-                    newPos.y = (float)pointVect.y;
+                    newPos.y = pointVect.y;
                     myTransform.position = newPos;
                 } else if (pointVect.y > GUISettingss.maxCubeHeight && pointVect.y >= 0) {
                     Vector3 newPos = myTransform.position;
-                    newPos.y = (float)GUISettingss.maxCubeHeight;
+                    newPos.y = GUISettingss.maxCubeHeight;
                     myTransform.position = newPos;
                     pointVect.y = GUISettingss.maxCubeHeight;
                 } else if (pointVect.y < -GUISettingss.maxCubeHeight && pointVect.y < 0) {
                     Vector3 newPos = myTransform.position;
-                    newPos.y = (float)-GUISettingss.maxCubeHeight;
+                    newPos.y = -GUISettingss.maxCubeHeight;
                     myTransform.position = newPos;
                     pointVect.y = -GUISettingss.maxCubeHeight;
                 }
                 if ((pointVect.x <= GUISettingss.limCamPosX - 1 && pointVect.x >= 0) || (pointVect.x >= -GUISettingss.limCamPosX + 1 && pointVect.x < 0)) {
                     Vector3 newPos = myTransform.position;
-                    newPos.x = (float)pointVect.x;
+                    newPos.x = pointVect.x;
                     myTransform.position = newPos;
                 } else if (pointVect.x > GUISettingss.limCamPosX - 1 && pointVect.x >= 0) {
                     Vector3 newPos = myTransform.position;
-                    newPos.x = (float)(GUISettingss.limCamPosX - 1);
+                    newPos.x = GUISettingss.limCamPosX - 1;
                     myTransform.position = newPos;
                     pointVect.x = GUISettingss.limCamPosX - 1;
                 } else if (pointVect.x < -GUISettingss.limCamPosX + 1 && pointVect.x < 0) {
                     Vector3 newPos = myTransform.position;
-                    newPos.x = (float)-GUISettingss.limCamPosX + 1;
+                    newPos.x = -GUISettingss.limCamPosX + 1;
                     myTransform.position = newPos;
                     pointVect.x = -GUISettingss.limCamPosX + 1;
                 }
@@ -553,8 +553,8 @@ public class TrackElementControl : MonoBehaviour
                             // at the cursor and keeps its own rotation.
                             if (myTransform.position.y < pointVect.y) {
                                 Vector3 airPos = myTransform.position;
-                                airPos.y = (float)pointVect.y;
-                                airPos.x = (float)pointVect.x;
+                                airPos.y = pointVect.y;
+                                airPos.x = pointVect.x;
                                 myTransform.position = airPos;
                                 myTransform.rotation = origRot;
                                 isOnAir = true;
@@ -568,7 +568,7 @@ public class TrackElementControl : MonoBehaviour
                                     diffX = (GUISettingss.currentTrackPoints[i + 1].y - GUISettingss.currentTrackPoints[i - 1].y) / (GUISettingss.currentTrackPoints[i + 1].x - GUISettingss.currentTrackPoints[i - 1].x);
                                     angle = 180 / Mathf.PI * Mathf.Atan(-diffX);
                                     Vector3 newAngles = myTransform.eulerAngles;
-                                    newAngles.z = (float)-angle;
+                                    newAngles.z = -angle;
                                     myTransform.eulerAngles = newAngles;
                                     canRotate = false;
                                 }
@@ -690,12 +690,12 @@ public class TrackElementControl : MonoBehaviour
                                 if (zRest < 11f) {
                                     float newZ = origRot.eulerAngles.z - zRest;
                                     Vector3 rotEulerAngles = origRot.eulerAngles;
-                                    rotEulerAngles.z = (float)newZ;
+                                    rotEulerAngles.z = newZ;
                                     origRot.eulerAngles = rotEulerAngles;
                                 } else {
                                     float newZ = origRot.eulerAngles.z + (22.5f - zRest);
                                     Vector3 rotEulerAngles = origRot.eulerAngles;
-                                    rotEulerAngles.z = (float)newZ;
+                                    rotEulerAngles.z = newZ;
                                     origRot.eulerAngles = rotEulerAngles;
                                 }
                                 myTransform.rotation = origRot;
@@ -778,7 +778,7 @@ public class TrackElementControl : MonoBehaviour
         int contsel = 0;
         bool contselb = false;
         foreach (GameObject iterGameOb in GUISettingss.selectedObjects) {
-            if ((iterGameOb as GameObject).name == gameObject.name) {
+            if (iterGameOb.name == gameObject.name) {
                 contselb = true;
                 break;
             }
