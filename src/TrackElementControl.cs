@@ -65,12 +65,12 @@ public class TrackElementControl : MonoBehaviour
     private float step = 52f;
     private float steps;
     /// <summary>
-    /// Layer 10 is used for the bridge caster raycasts, and layer 8 (layerMask2) for finding a
+    /// Layer 10 is used for the bridge caster raycasts, and layer 8 (nearPieceLayerMask) for finding a
     /// nearby piece to parent to.
     /// </summary>
     private int layerMask = 1 << 10;
-    private int layerMask2 = 1 << 8;
-    private string[] strArr;
+    private int nearPieceLayerMask = 1 << 8;
+    private string[] nameFields;
     private bool isGrabbing = false;
     public virtual void Awake() {
         isInGame = Application.loadedLevelName.Equals ("Game");
@@ -188,15 +188,15 @@ public class TrackElementControl : MonoBehaviour
         // A connecting piece's name encodes "base*x*y*z*down", which ReleaseObject writes. Fields
         // 1 to 3 are the far end's position, and field 4 is "1" when builder.isDown is true. A
         // name with no "*" skips the rebuild.
-        string[] strArr = name.Split("*"[0]);
-        if (isConnecting && strArr.Length > 1) {
-            Vector3 colPos = new Vector3(UnityScript.Lang.UnityBuiltins.parseFloat(strArr[1]), UnityScript.Lang.UnityBuiltins.parseFloat(strArr[2]), UnityScript.Lang.UnityBuiltins.parseFloat(strArr[3]));
-            vectDist = myTransform.position - colPos;
+        string[] nameFields = name.Split("*"[0]);
+        if (isConnecting && nameFields.Length > 1) {
+            Vector3 farEndPos = new Vector3(UnityScript.Lang.UnityBuiltins.parseFloat(nameFields[1]), UnityScript.Lang.UnityBuiltins.parseFloat(nameFields[2]), UnityScript.Lang.UnityBuiltins.parseFloat(nameFields[3]));
+            vectDist = myTransform.position - farEndPos;
             // isDown has to be restored before ReleaseObject, because ReleaseObject writes the
             // flag back into the name.
-            builder.isDown = strArr[4] == "1";
+            builder.isDown = nameFields[4] == "1";
             ReleaseObject();
-            childGO.transform.position = colPos;
+            childGO.transform.position = farEndPos;
             childGO.transform.parent = null;
             builder.ForceBuild();
        }
@@ -261,9 +261,9 @@ public class TrackElementControl : MonoBehaviour
                     if (isSelected) {
                         // Selection membership is matched by name, so pieces need unique names.
                         // Two pieces with the same name count as one.
-                        foreach (GameObject iterGameOb in GUISettingss.selectedObjects) {
-                            if (iterGameOb != null) {
-                                if (iterGameOb.name == gameObject.name) {
+                        foreach (GameObject selectedObject in GUISettingss.selectedObjects) {
+                            if (selectedObject != null) {
+                                if (selectedObject.name == gameObject.name) {
                                     isInList = true;
                                     break;
                                 }
@@ -300,9 +300,9 @@ public class TrackElementControl : MonoBehaviour
                 return;
         }
         if (canRotatePiece && canRotate) {
-            float diff = origRot.eulerAngles.z - deltaAngle;
+            float newZ = origRot.eulerAngles.z - deltaAngle;
             Vector3 eulerAngles = origRot.eulerAngles;
-            eulerAngles.z = diff;
+            eulerAngles.z = newZ;
             origRot.eulerAngles = eulerAngles;
             myTransform.rotation = origRot;
             // The anchor keeps a fixed world rotation of (0, 90, 0) whatever the piece's angle, so
@@ -439,7 +439,7 @@ public class TrackElementControl : MonoBehaviour
         if (GUISettingss.isCameraReady) return;
         // For an unselected piece, a click selects it and records the grab offset, so the piece
         // does not jump to the cursor. Without Shift, the click also replaces the selection. Shift
-        // on a piece that is already selected removes it from the list, and cont is its index
+        // on a piece that is already selected removes it from the list, and listIndex is its index
         // there.
         if (!isSelected) {
             screenSpace = Camera.main.WorldToScreenPoint (myTransform.position);
@@ -455,21 +455,21 @@ public class TrackElementControl : MonoBehaviour
                 GUISettingss.selectedObjects.Clear ();
             GUISettingss.selectedObjects.Add (gameObject);
         } else if (Input.GetKey (KeyCode.LeftShift) || Input.GetKey (KeyCode.RightShift)) {
-            int cont = 0;
-            bool contient = false;
-            foreach (GameObject iterGameOb in GUISettingss.selectedObjects) {
-                if (iterGameOb.name == gameObject.name) {
-                    contient = true;
+            int listIndex = 0;
+            bool isListed = false;
+            foreach (GameObject selectedObject in GUISettingss.selectedObjects) {
+                if (selectedObject.name == gameObject.name) {
+                    isListed = true;
                     break;
                 }
-                cont++;
+                listIndex++;
             }
-            if (contient) {
+            if (isListed) {
                 isSelected = true;
                 Color cubeColor = innerCube.GetComponent<Renderer>().material.color;
                 cubeColor.a = 0;
                 innerCube.GetComponent<Renderer>().material.color = cubeColor;
-                GUISettingss.selectedObjects.RemoveAt (cont);
+                GUISettingss.selectedObjects.RemoveAt (listIndex);
             }
         } else {
             screenSpace = Camera.main.WorldToScreenPoint (myTransform.position);
@@ -501,7 +501,7 @@ public class TrackElementControl : MonoBehaviour
         } else {
             if (isSelected) {
                 isMoving = true;
-                float diffX = 0;
+                float slope = 0;
                 float angle = 0;
                 pointVect = Camera.main.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, screenSpace.z)) - offsetVect;
                 pointVect.z = 0;
@@ -565,8 +565,8 @@ public class TrackElementControl : MonoBehaviour
                                     // The slope uses the two neighbouring points. For example,
                                     // (0,0) and (10,10) give a slope of 1, atan gives -45 degrees,
                                     // and z becomes 45, which tilts the piece to follow the track.
-                                    diffX = (GUISettingss.currentTrackPoints[i + 1].y - GUISettingss.currentTrackPoints[i - 1].y) / (GUISettingss.currentTrackPoints[i + 1].x - GUISettingss.currentTrackPoints[i - 1].x);
-                                    angle = 180 / Mathf.PI * Mathf.Atan(-diffX);
+                                    slope = (GUISettingss.currentTrackPoints[i + 1].y - GUISettingss.currentTrackPoints[i - 1].y) / (GUISettingss.currentTrackPoints[i + 1].x - GUISettingss.currentTrackPoints[i - 1].x);
+                                    angle = 180 / Mathf.PI * Mathf.Atan(-slope);
                                     Vector3 newAngles = myTransform.eulerAngles;
                                     newAngles.z = -angle;
                                     myTransform.eulerAngles = newAngles;
@@ -663,7 +663,7 @@ public class TrackElementControl : MonoBehaviour
                         // Looks within 40 units on layer 8 for the nearest collider whose name
                         // differs from this one, and parents to it, so that it moves with that
                         // piece.
-                        nearColliders = Physics.OverlapSphere (myTransform.position, 40f, layerMask2);
+                        nearColliders = Physics.OverlapSphere (myTransform.position, 40f, nearPieceLayerMask);
                         firstChosen = false;
                         if (nearColliders.Length > 0) {
                             nearestTransform = null;
@@ -746,8 +746,8 @@ public class TrackElementControl : MonoBehaviour
                 // The base name is taken once, before the first "*", so repeated releases replace
                 // the coordinates instead of adding to them.
                 if (string.IsNullOrEmpty (parentOrigName)) {
-                    strArr = parentGO.name.Split ("*"[0]);
-                    parentOrigName = strArr [0];
+                    nameFields = parentGO.name.Split ("*"[0]);
+                    parentOrigName = nameFields [0];
                     parentGO.name = parentOrigName + "*" + myTransform.position.x + "*" + myTransform.position.y + "*" + myTransform.position.z + "*" + (builder.isDown ? "1" : "0");
                 } else {
                     parentGO.name = parentOrigName + "*" + myTransform.position.x + "*" + myTransform.position.y + "*" + myTransform.position.z + "*" + (builder.isDown ? "1" : "0");
@@ -755,8 +755,8 @@ public class TrackElementControl : MonoBehaviour
             } else if (isConnecting){
                 // This assumes the name already holds at least four "*" fields, as the
                 // first-release branch writes them. Only the up/down flag is rewritten.
-                strArr = gameObject.name.Split("*"[0]);
-                gameObject.name = strArr[0] + "*" + strArr[1] + "*" + strArr[2] + "*" + strArr[3] + "*" + (builder.isDown ? "1" : "0");
+                nameFields = gameObject.name.Split("*"[0]);
+                gameObject.name = nameFields[0] + "*" + nameFields[1] + "*" + nameFields[2] + "*" + nameFields[3] + "*" + (builder.isDown ? "1" : "0");
             }
             if (Input.mousePosition.y < 90) {
                 DestroyMe ();
@@ -775,19 +775,19 @@ public class TrackElementControl : MonoBehaviour
     /// by name.
     /// </summary>
     public virtual void DestroyMe() {
-        int contsel = 0;
-        bool contselb = false;
-        foreach (GameObject iterGameOb in GUISettingss.selectedObjects) {
-            if (iterGameOb.name == gameObject.name) {
-                contselb = true;
+        int listIndex = 0;
+        bool isListed = false;
+        foreach (GameObject selectedObject in GUISettingss.selectedObjects) {
+            if (selectedObject.name == gameObject.name) {
+                isListed = true;
                 break;
             }
-            contsel++;
+            listIndex++;
         }
         
 
-        if (contselb) {
-            GUISettingss.selectedObjects.RemoveAt (contsel);
+        if (isListed) {
+            GUISettingss.selectedObjects.RemoveAt (listIndex);
             Destroy (gameObject);
         }
     }
