@@ -43,7 +43,7 @@ public class LineTracer : MonoBehaviour
     private Vector3[] vertices;
     private Color[] colors;
     private Vector2[] uv;
-    private Vector3 tempVect;
+    private Vector3 cursorPoint;
     private Vector3 deltaV3;
     private Vector3 deltaV3a;
     private Vector3 deltaV3b;
@@ -63,7 +63,7 @@ public class LineTracer : MonoBehaviour
     private Vector3 newPos;
     private int[] triangles;
     private float sma;
-    private int num;
+    private int pointIndex;
     private Vector3[] tempPointsArr;
 
     public virtual void Start ()
@@ -112,10 +112,10 @@ public class LineTracer : MonoBehaviour
             subPoint = Vector3.zero;
             if(Input.GetKey(KeyCode.Mouse0))
             {
-                tempVect = Camera.main.ScreenToWorldPoint(new Vector3 (Input.mousePosition.x, Input.mousePosition.y, screenSpace.z));
-                if(IsValidPoint(tempVect))
+                cursorPoint = Camera.main.ScreenToWorldPoint(new Vector3 (Input.mousePosition.x, Input.mousePosition.y, screenSpace.z));
+                if(IsValidPoint(cursorPoint))
                 {
-                    deltaV3 = tempVect - tempPointsArr[tempPoints.length-1];
+                    deltaV3 = cursorPoint - tempPointsArr[tempPoints.length-1];
                     // Slope of the drag segment; the segment is then filled with points every
                     // minSmoothDistance in x, e.g. a 100-unit gap with step 25 adds 4 points.
                     deltaM = deltaV3.y/deltaV3.x;
@@ -329,15 +329,15 @@ public class LineTracer : MonoBehaviour
         tempPoints = new Array();
         // Matching the stored length keeps SmoothCurve from re-smoothing the loaded points.
         prevMovAvgLength = movAvgLength;
-        num = 0;
-        while(num < GUISettingss.currentTrackPoints.Length)
+        pointIndex = 0;
+        while(pointIndex < GUISettingss.currentTrackPoints.Length)
         {
             tempPoint = new LineSection();
-            tempPoint.point = GUISettingss.currentTrackPoints[num];
+            tempPoint.point = GUISettingss.currentTrackPoints[pointIndex];
             tempPoint.upDir = Vector3.up;
             tempPoints.Push(tempPoint.point);
             points.Push(tempPoint);
-            num = num + 1;
+            pointIndex = pointIndex + 1;
         }
         startingPoint.transform.position = GUISettingss.currentTrackPoints[0];
         endPoint.transform.position = GUISettingss.currentTrackPoints[GUISettingss.currentTrackPoints.Length-1];
