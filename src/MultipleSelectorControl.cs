@@ -13,8 +13,8 @@ public class MultipleSelectorControl : MonoBehaviour
 	private bool canMove;
 	private bool hasCollider;
 	private BoxCollider myCollider;
-	private float distX;
-	private float distY;
+	private float farX;
+	private float farY;
 	private GameObject subObject;
 	private int prevSize;
 	private bool canMoveMe;
@@ -22,7 +22,7 @@ public class MultipleSelectorControl : MonoBehaviour
 	private float offsetTime;
 	private Vector3 screenSpace;
 	private Vector3 pointVect;
-	private Vector3 origin;
+	private Vector3 positionSum;
 	private Vector3 offsetVect;
 	private Transform myTransform;
 	
@@ -40,47 +40,47 @@ public class MultipleSelectorControl : MonoBehaviour
 				myCollider = (BoxCollider)gameObject.AddComponent(typeof(BoxCollider));
 			}
 			// Selected pieces are children of this object so that moving it moves them together.
-			foreach(object tempObj in GUISettingss.selectedObjects)
-				(tempObj as GameObject).transform.parent = myTransform;
+			foreach(object selectedItem in GUISettingss.selectedObjects)
+				(selectedItem as GameObject).transform.parent = myTransform;
 			// The box is resized only when the selection count changes; moving pieces within the
 			// same count keeps it.
 			if(GUISettingss.selectedObjects.length != prevSize){
-				distX = (GUISettingss.selectedObjects[0] as GameObject).transform.position.x;
-				distY = (GUISettingss.selectedObjects[0] as GameObject).transform.position.y;
-				// distX and distY first take the largest x and y, minX and minY the smallest.
-				float minX = distX;
-				float minY = distY;
-				origin = Vector3.zero;
-				foreach(object tempItem in GUISettingss.selectedObjects){
-					GameObject tempObject = tempItem as GameObject;
+				farX = (GUISettingss.selectedObjects[0] as GameObject).transform.position.x;
+				farY = (GUISettingss.selectedObjects[0] as GameObject).transform.position.y;
+				// farX and farY first take the largest x and y, minX and minY the smallest.
+				float minX = farX;
+				float minY = farY;
+				positionSum = Vector3.zero;
+				foreach(object selectedItem in GUISettingss.selectedObjects){
+					GameObject selectedObject = selectedItem as GameObject;
 					// Pieces are detached while the centre is moved, so they stay in place when it
 					// shifts.
-					tempObject.transform.parent = null;
-					if(distX < tempObject.transform.position.x)
-						distX = tempObject.transform.position.x;
-					if(minX > tempObject.transform.position.x)
-						minX = tempObject.transform.position.x;
-					if(distY < tempObject.transform.position.y)
-						distY = tempObject.transform.position.y;
-					if(minY > tempObject.transform.position.y)
-						minY = tempObject.transform.position.y;
-					origin.x += tempObject.transform.position.x;
-					origin.y += tempObject.transform.position.y;
+					selectedObject.transform.parent = null;
+					if(farX < selectedObject.transform.position.x)
+						farX = selectedObject.transform.position.x;
+					if(minX > selectedObject.transform.position.x)
+						minX = selectedObject.transform.position.x;
+					if(farY < selectedObject.transform.position.y)
+						farY = selectedObject.transform.position.y;
+					if(minY > selectedObject.transform.position.y)
+						minY = selectedObject.transform.position.y;
+					positionSum.x += selectedObject.transform.position.x;
+					positionSum.y += selectedObject.transform.position.y;
 				}
 				Vector3 centerPos = myTransform.position;
 				// Centre is the mean of x and y; pieces at x 0 and 400 put it at 200.
-				centerPos.x = origin.x / GUISettingss.selectedObjects.length;
-				centerPos.y = origin.y / GUISettingss.selectedObjects.length;
+				centerPos.x = positionSum.x / GUISettingss.selectedObjects.length;
+				centerPos.y = positionSum.y / GUISettingss.selectedObjects.length;
 				myTransform.position = centerPos;
 				Vector3 boxSize = myCollider.size;
 				// Size is twice the distance from the centre to the farthest piece, then at least
 				// 600 on each side.
-				if(transform.position.x - minX > distX - transform.position.x)
-					distX = minX;
-				if(transform.position.y - minY > distY - transform.position.y)
-					distY = minY;
-				boxSize.x = Mathf.Abs(distX - transform.position.x) * 2;
-				boxSize.y = Mathf.Abs(distY - transform.position.y) * 2;
+				if(transform.position.x - minX > farX - transform.position.x)
+					farX = minX;
+				if(transform.position.y - minY > farY - transform.position.y)
+					farY = minY;
+				boxSize.x = Mathf.Abs(farX - transform.position.x) * 2;
+				boxSize.y = Mathf.Abs(farY - transform.position.y) * 2;
 				myCollider.size = boxSize;
 				subObject = null;
 				boxSize = myCollider.size;
