@@ -8,8 +8,8 @@ public class CameraControl : MonoBehaviour
     private bool isStarting;
     private GameObject moto;
     private float extrax;
-    private float extray;
-    private float extraz;
+    private float targetY;
+    private float targetZ;
     private Vector3 myStartingPos;
     private Vector3 myOriginalPos;
     private Vector3 initialDirection;
@@ -20,7 +20,7 @@ public class CameraControl : MonoBehaviour
     private float limX;
     private float limY;
     private float smoothvel;
-    private GameObject tempGobject;
+    private GameObject lookTarget;
     private Transform myTransform;
     private float myZLim = -200;
     [NonSerialized]
@@ -32,7 +32,7 @@ public class CameraControl : MonoBehaviour
         AudioListener.volume = 1;
         myTransform = this.transform;
         myStartingPos = myTransform.position;
-        tempGobject = new GameObject();
+        lookTarget = new GameObject();
         // Pan limits scale linearly with camera depth: the limit equals limCamPosX at maxCamPosZ
         // and shrinks to zero at minCamPosZ.
         mX = GUISettingss.limCamPosX/(GUISettingss.minCamPosZ - GUISettingss.maxCamPosZ);
@@ -78,15 +78,15 @@ public class CameraControl : MonoBehaviour
                 myTransform.position = pos;
                 // Aims one second ahead of the bike's vertical motion, so the camera rises before
                 // a jump peaks.
-                extray = moto.transform.position.y + moto.transform.rigidbody.velocity.y*1;
+                targetY = moto.transform.position.y + moto.transform.rigidbody.velocity.y*1;
                 pos = myTransform.position;
-                pos.y = Mathf.Lerp(myTransform.position.y, extray , 0.3f*Time.deltaTime);
+                pos.y = Mathf.Lerp(myTransform.position.y, targetY , 0.3f*Time.deltaTime);
                 myTransform.position = pos;
                 // Faster bikes pull the camera further back, e.g. speed 50 gives a target z of
                 // -150.
-                extraz = -(moto.transform.rigidbody.velocity.magnitude*1)-100;
+                targetZ = -(moto.transform.rigidbody.velocity.magnitude*1)-100;
                 pos = myTransform.position;
-                pos.z = Mathf.Lerp(myTransform.position.z, extraz, 0.3f*Time.deltaTime);
+                pos.z = Mathf.Lerp(myTransform.position.z, targetZ, 0.3f*Time.deltaTime);
                 myTransform.position = pos;
                 pos = myTransform.position;
                 pos.y = Mathf.Clamp(myTransform.position.y, -1200f, 1900f);
@@ -96,15 +96,15 @@ public class CameraControl : MonoBehaviour
                 // camera between them.
                 pos.z = Mathf.Clamp(myTransform.position.z, -1000, myZLim);
                 myTransform.position = pos;
-                tempGobject.transform.position = moto.transform.position;
+                lookTarget.transform.position = moto.transform.position;
                 // Looking at a point shifted ahead by smoothed horizontal speed, capped at 100
                 // units, leads the view in the travel direction.
                 smoothvel = Mathf.Lerp(smoothvel, moto.transform.rigidbody.velocity.x, 0.3f * Time.deltaTime);
                 smoothvel = Mathf.Clamp(smoothvel, -100, 100);
-                pos = tempGobject.transform.position;
-                pos.x = tempGobject.transform.position.x + smoothvel*1;
-                tempGobject.transform.position = pos;
-                myTransform.LookAt(tempGobject.transform);
+                pos = lookTarget.transform.position;
+                pos.x = lookTarget.transform.position.x + smoothvel*1;
+                lookTarget.transform.position = pos;
+                myTransform.LookAt(lookTarget.transform);
             }else
             {
                 // Until ready, the camera flies toward a point 300 units in front of the bike at
