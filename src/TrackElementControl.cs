@@ -65,12 +65,12 @@ public class TrackElementControl : MonoBehaviour
     private float step = 52f;
     private float steps;
     /// <summary>
-    /// Layer 10 is used for the bridge caster raycasts, and layer 8 (layerMask2) for finding a
+    /// Layer 10 is used for the bridge caster raycasts, and layer 8 (nearPieceLayerMask) for finding a
     /// nearby piece to parent to.
     /// </summary>
     private int layerMask = 1 << 10;
-    private int layerMask2 = 1 << 8;
-    private string[] strArr;
+    private int nearPieceLayerMask = 1 << 8;
+    private string[] nameFields;
     private bool isGrabbing = false;
     public virtual void Awake() {
         isInGame = Application.loadedLevelName.Equals ("Game");
@@ -91,7 +91,7 @@ public class TrackElementControl : MonoBehaviour
         // columns take the terrain texture. The name checks are substring matches, so any name
         // containing these words counts.
         if (gameObject.name.IndexOf ("Rock") == -1 && gameObject.name.IndexOf ("Bus") == -1 && gameObject.name.IndexOf ("Car") == -1 && !gameObject.name.Contains ("Bridge") && !gameObject.name.Contains ("Checkpoint")) {
-            myObstacle.GetComponent<Renderer>().material = ((TerrainControl)(UnityEngine.GameObject.Find ("Terrains") as GameObject).GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ();
+            myObstacle.GetComponent<Renderer>().material = (UnityEngine.GameObject.Find ("Terrains").GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ();
             if(!isForeverDynamic){
                 // The anchor columns must be named Column1 to ColumnN with no gaps. Find returns
                 // null for a missing index, and the next line would then throw.
@@ -103,7 +103,7 @@ public class TrackElementControl : MonoBehaviour
             }
                 
         } else if (gameObject.name.Contains ("Bridge")) {
-            myObstacle.GetComponent<Renderer>().material = ((TerrainControl)(UnityEngine.GameObject.Find ("Terrains") as GameObject).GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ();
+            myObstacle.GetComponent<Renderer>().material = (UnityEngine.GameObject.Find ("Terrains").GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ();
             for (int i = 1; i <= innerAnchor.childCount; i++) {
                 innerAnchor.Find ("Column" + i).GetComponent<Renderer>().material.mainTexture = myObstacle.GetComponent<Renderer>().material.mainTexture;
                 myTransform.Find ("Base").GetComponent<Renderer>().material.mainTexture = myObstacle.GetComponent<Renderer>().material.mainTexture;
@@ -114,18 +114,18 @@ public class TrackElementControl : MonoBehaviour
         if (!isForeverDynamic) {
             for (int i = 1; i <= innerAnchor.childCount; i++) {
                 innerBase = innerAnchor.Find ("Column" + i);
-                innerBase.GetComponent<Renderer>().material.mainTexture = ((TerrainControl)(UnityEngine.GameObject.Find ("Terrains") as GameObject).GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ().mainTexture;
-                innerBase.Find ("Column").GetComponent<Renderer>().material.mainTexture = ((TerrainControl)(UnityEngine.GameObject.Find ("Terrains") as GameObject).GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ().mainTexture;
+                innerBase.GetComponent<Renderer>().material.mainTexture = (UnityEngine.GameObject.Find ("Terrains").GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ().mainTexture;
+                innerBase.Find ("Column").GetComponent<Renderer>().material.mainTexture = (UnityEngine.GameObject.Find ("Terrains").GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ().mainTexture;
             }
           }
         }
 
         if (myObstacle.Find ("SubObstacle") != null) {
-            myObstacle.Find ("SubObstacle").GetComponent<Renderer>().material = ((TerrainControl)(UnityEngine.GameObject.Find ("Terrains") as GameObject).GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ();
+            myObstacle.Find ("SubObstacle").GetComponent<Renderer>().material = (UnityEngine.GameObject.Find ("Terrains").GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ();
         }
         if (!isForeverDynamic){
             if(innerAnchor.GetComponent<Renderer>() != null){
-            innerAnchor.GetComponent<Renderer>().material = ((TerrainControl)(UnityEngine.GameObject.Find ("Terrains") as GameObject).GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ();
+            innerAnchor.GetComponent<Renderer>().material = (UnityEngine.GameObject.Find ("Terrains").GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ();
             innerAnchor.GetComponent<Renderer> ().enabled = false;
             anchorRotations.eulerAngles = new Vector3 (0, 90, 0);
             }
@@ -188,15 +188,15 @@ public class TrackElementControl : MonoBehaviour
         // A connecting piece's name encodes "base*x*y*z*down", which ReleaseObject writes. Fields
         // 1 to 3 are the far end's position, and field 4 is "1" when builder.isDown is true. A
         // name with no "*" skips the rebuild.
-        string[] strArr = name.Split("*"[0]);
-        if (isConnecting && strArr.Length > 1) {
-            Vector3 colPos = new Vector3(UnityScript.Lang.UnityBuiltins.parseFloat(strArr[1]), UnityScript.Lang.UnityBuiltins.parseFloat(strArr[2]), UnityScript.Lang.UnityBuiltins.parseFloat(strArr[3]));
-            vectDist = myTransform.position - colPos;
+        string[] nameFields = name.Split("*"[0]);
+        if (isConnecting && nameFields.Length > 1) {
+            Vector3 farEndPos = new Vector3(UnityScript.Lang.UnityBuiltins.parseFloat(nameFields[1]), UnityScript.Lang.UnityBuiltins.parseFloat(nameFields[2]), UnityScript.Lang.UnityBuiltins.parseFloat(nameFields[3]));
+            vectDist = myTransform.position - farEndPos;
             // isDown has to be restored before ReleaseObject, because ReleaseObject writes the
             // flag back into the name.
-            builder.isDown = strArr[4] == "1";
+            builder.isDown = nameFields[4] == "1";
             ReleaseObject();
-            childGO.transform.position = colPos;
+            childGO.transform.position = farEndPos;
             childGO.transform.parent = null;
             builder.ForceBuild();
        }
@@ -261,9 +261,9 @@ public class TrackElementControl : MonoBehaviour
                     if (isSelected) {
                         // Selection membership is matched by name, so pieces need unique names.
                         // Two pieces with the same name count as one.
-                        foreach (GameObject iterGameOb in GUISettingss.selectedObjects) {
-                            if (iterGameOb != null) {
-                                if ((iterGameOb as GameObject).name == gameObject.name) {
+                        foreach (GameObject selectedObject in GUISettingss.selectedObjects) {
+                            if (selectedObject != null) {
+                                if (selectedObject.name == gameObject.name) {
                                     isInList = true;
                                     break;
                                 }
@@ -300,9 +300,9 @@ public class TrackElementControl : MonoBehaviour
                 return;
         }
         if (canRotatePiece && canRotate) {
-            float diff = origRot.eulerAngles.z - deltaAngle;
+            float newZ = origRot.eulerAngles.z - deltaAngle;
             Vector3 eulerAngles = origRot.eulerAngles;
-            eulerAngles.z = (float)diff;
+            eulerAngles.z = newZ;
             origRot.eulerAngles = eulerAngles;
             myTransform.rotation = origRot;
             // The anchor keeps a fixed world rotation of (0, 90, 0) whatever the piece's angle, so
@@ -403,7 +403,7 @@ public class TrackElementControl : MonoBehaviour
     public virtual void LateUpdate() {
         if (Input.touchCount == 1)
         {
-            Ray touchRay = Camera.main.ScreenPointToRay((Vector3)Input.GetTouch(0).position);
+            Ray touchRay = Camera.main.ScreenPointToRay(Input.GetTouch(0).position);
             RaycastHit touchResult;
             if (Input.GetTouch(0).phase == TouchPhase.Began && Physics.Raycast(touchRay, out touchResult, 10000f) && touchResult.transform == this.transform)
             {
@@ -439,11 +439,11 @@ public class TrackElementControl : MonoBehaviour
         if (GUISettingss.isCameraReady) return;
         // For an unselected piece, a click selects it and records the grab offset, so the piece
         // does not jump to the cursor. Without Shift, the click also replaces the selection. Shift
-        // on a piece that is already selected removes it from the list, and cont is its index
+        // on a piece that is already selected removes it from the list, and listIndex is its index
         // there.
         if (!isSelected) {
             screenSpace = Camera.main.WorldToScreenPoint (myTransform.position);
-            offsetVect = Camera.main.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, (float)screenSpace.z)) - myTransform.position;
+            offsetVect = Camera.main.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, screenSpace.z)) - myTransform.position;
             isSelected = true;
             canMove = false;
             // offsetTime starts the hold delay that MoveObject checks before any dragging happens.
@@ -455,25 +455,25 @@ public class TrackElementControl : MonoBehaviour
                 GUISettingss.selectedObjects.Clear ();
             GUISettingss.selectedObjects.Add (gameObject);
         } else if (Input.GetKey (KeyCode.LeftShift) || Input.GetKey (KeyCode.RightShift)) {
-            int cont = 0;
-            bool contient = false;
-            foreach (GameObject iterGameOb in GUISettingss.selectedObjects) {
-                if ((iterGameOb as GameObject).name == gameObject.name) {
-                    contient = true;
+            int listIndex = 0;
+            bool isListed = false;
+            foreach (GameObject selectedObject in GUISettingss.selectedObjects) {
+                if (selectedObject.name == gameObject.name) {
+                    isListed = true;
                     break;
                 }
-                cont++;
+                listIndex++;
             }
-            if (contient) {
+            if (isListed) {
                 isSelected = true;
                 Color cubeColor = innerCube.GetComponent<Renderer>().material.color;
                 cubeColor.a = 0;
                 innerCube.GetComponent<Renderer>().material.color = cubeColor;
-                GUISettingss.selectedObjects.RemoveAt (cont);
+                GUISettingss.selectedObjects.RemoveAt (listIndex);
             }
         } else {
             screenSpace = Camera.main.WorldToScreenPoint (myTransform.position);
-            offsetVect = Camera.main.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, (float)screenSpace.z)) - myTransform.position;
+            offsetVect = Camera.main.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, screenSpace.z)) - myTransform.position;
             canMove = false;
             offsetTime = Time.time;
             GUISettingss.selectedObjects.Clear ();
@@ -501,40 +501,40 @@ public class TrackElementControl : MonoBehaviour
         } else {
             if (isSelected) {
                 isMoving = true;
-                float diffX = 0;
+                float slope = 0;
                 float angle = 0;
-                pointVect = Camera.main.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, (float)screenSpace.z)) - offsetVect;
+                pointVect = Camera.main.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, screenSpace.z)) - offsetVect;
                 pointVect.z = 0;
                 // y is clamped to plus or minus maxCubeHeight, and x to plus or minus (limCamPosX
                 // - 1). pointVect is clamped along with the position, so the later on-air test
                 // compares against the clamped value.
                 if ((pointVect.y <= GUISettingss.maxCubeHeight && pointVect.y >= 0) || (pointVect.y >= -GUISettingss.maxCubeHeight && pointVect.y < 0)) {
                     Vector3 newPos = myTransform.position;
-                    newPos.y = (float)pointVect.y;
+                    newPos.y = pointVect.y;
                     myTransform.position = newPos;
                 } else if (pointVect.y > GUISettingss.maxCubeHeight && pointVect.y >= 0) {
                     Vector3 newPos = myTransform.position;
-                    newPos.y = (float)GUISettingss.maxCubeHeight;
+                    newPos.y = GUISettingss.maxCubeHeight;
                     myTransform.position = newPos;
                     pointVect.y = GUISettingss.maxCubeHeight;
                 } else if (pointVect.y < -GUISettingss.maxCubeHeight && pointVect.y < 0) {
                     Vector3 newPos = myTransform.position;
-                    newPos.y = (float)-GUISettingss.maxCubeHeight;
+                    newPos.y = -GUISettingss.maxCubeHeight;
                     myTransform.position = newPos;
                     pointVect.y = -GUISettingss.maxCubeHeight;
                 }
                 if ((pointVect.x <= GUISettingss.limCamPosX - 1 && pointVect.x >= 0) || (pointVect.x >= -GUISettingss.limCamPosX + 1 && pointVect.x < 0)) {
                     Vector3 newPos = myTransform.position;
-                    newPos.x = (float)pointVect.x;
+                    newPos.x = pointVect.x;
                     myTransform.position = newPos;
                 } else if (pointVect.x > GUISettingss.limCamPosX - 1 && pointVect.x >= 0) {
                     Vector3 newPos = myTransform.position;
-                    newPos.x = (float)(GUISettingss.limCamPosX - 1);
+                    newPos.x = GUISettingss.limCamPosX - 1;
                     myTransform.position = newPos;
                     pointVect.x = GUISettingss.limCamPosX - 1;
                 } else if (pointVect.x < -GUISettingss.limCamPosX + 1 && pointVect.x < 0) {
                     Vector3 newPos = myTransform.position;
-                    newPos.x = (float)-GUISettingss.limCamPosX + 1;
+                    newPos.x = -GUISettingss.limCamPosX + 1;
                     myTransform.position = newPos;
                     pointVect.x = -GUISettingss.limCamPosX + 1;
                 }
@@ -553,8 +553,8 @@ public class TrackElementControl : MonoBehaviour
                             // at the cursor and keeps its own rotation.
                             if (myTransform.position.y < pointVect.y) {
                                 Vector3 airPos = myTransform.position;
-                                airPos.y = (float)pointVect.y;
-                                airPos.x = (float)pointVect.x;
+                                airPos.y = pointVect.y;
+                                airPos.x = pointVect.x;
                                 myTransform.position = airPos;
                                 myTransform.rotation = origRot;
                                 isOnAir = true;
@@ -565,10 +565,10 @@ public class TrackElementControl : MonoBehaviour
                                     // The slope uses the two neighbouring points. For example,
                                     // (0,0) and (10,10) give a slope of 1, atan gives -45 degrees,
                                     // and z becomes 45, which tilts the piece to follow the track.
-                                    diffX = (GUISettingss.currentTrackPoints[i + 1].y - GUISettingss.currentTrackPoints[i - 1].y) / (GUISettingss.currentTrackPoints[i + 1].x - GUISettingss.currentTrackPoints[i - 1].x);
-                                    angle = 180 / Mathf.PI * Mathf.Atan(-diffX);
+                                    slope = (GUISettingss.currentTrackPoints[i + 1].y - GUISettingss.currentTrackPoints[i - 1].y) / (GUISettingss.currentTrackPoints[i + 1].x - GUISettingss.currentTrackPoints[i - 1].x);
+                                    angle = 180 / Mathf.PI * Mathf.Atan(-slope);
                                     Vector3 newAngles = myTransform.eulerAngles;
-                                    newAngles.z = (float)-angle;
+                                    newAngles.z = -angle;
                                     myTransform.eulerAngles = newAngles;
                                     canRotate = false;
                                 }
@@ -663,7 +663,7 @@ public class TrackElementControl : MonoBehaviour
                         // Looks within 40 units on layer 8 for the nearest collider whose name
                         // differs from this one, and parents to it, so that it moves with that
                         // piece.
-                        nearColliders = Physics.OverlapSphere (myTransform.position, 40f, layerMask2);
+                        nearColliders = Physics.OverlapSphere (myTransform.position, 40f, nearPieceLayerMask);
                         firstChosen = false;
                         if (nearColliders.Length > 0) {
                             nearestTransform = null;
@@ -690,12 +690,12 @@ public class TrackElementControl : MonoBehaviour
                                 if (zRest < 11f) {
                                     float newZ = origRot.eulerAngles.z - zRest;
                                     Vector3 rotEulerAngles = origRot.eulerAngles;
-                                    rotEulerAngles.z = (float)newZ;
+                                    rotEulerAngles.z = newZ;
                                     origRot.eulerAngles = rotEulerAngles;
                                 } else {
                                     float newZ = origRot.eulerAngles.z + (22.5f - zRest);
                                     Vector3 rotEulerAngles = origRot.eulerAngles;
-                                    rotEulerAngles.z = (float)newZ;
+                                    rotEulerAngles.z = newZ;
                                     origRot.eulerAngles = rotEulerAngles;
                                 }
                                 myTransform.rotation = origRot;
@@ -746,8 +746,8 @@ public class TrackElementControl : MonoBehaviour
                 // The base name is taken once, before the first "*", so repeated releases replace
                 // the coordinates instead of adding to them.
                 if (string.IsNullOrEmpty (parentOrigName)) {
-                    strArr = parentGO.name.Split ("*"[0]);
-                    parentOrigName = strArr [0];
+                    nameFields = parentGO.name.Split ("*"[0]);
+                    parentOrigName = nameFields [0];
                     parentGO.name = parentOrigName + "*" + myTransform.position.x + "*" + myTransform.position.y + "*" + myTransform.position.z + "*" + (builder.isDown ? "1" : "0");
                 } else {
                     parentGO.name = parentOrigName + "*" + myTransform.position.x + "*" + myTransform.position.y + "*" + myTransform.position.z + "*" + (builder.isDown ? "1" : "0");
@@ -755,8 +755,8 @@ public class TrackElementControl : MonoBehaviour
             } else if (isConnecting){
                 // This assumes the name already holds at least four "*" fields, as the
                 // first-release branch writes them. Only the up/down flag is rewritten.
-                strArr = gameObject.name.Split("*"[0]);
-                gameObject.name = strArr[0] + "*" + strArr[1] + "*" + strArr[2] + "*" + strArr[3] + "*" + (builder.isDown ? "1" : "0");
+                nameFields = gameObject.name.Split("*"[0]);
+                gameObject.name = nameFields[0] + "*" + nameFields[1] + "*" + nameFields[2] + "*" + nameFields[3] + "*" + (builder.isDown ? "1" : "0");
             }
             if (Input.mousePosition.y < 90) {
                 DestroyMe ();
@@ -775,19 +775,19 @@ public class TrackElementControl : MonoBehaviour
     /// by name.
     /// </summary>
     public virtual void DestroyMe() {
-        int contsel = 0;
-        bool contselb = false;
-        foreach (GameObject iterGameOb in GUISettingss.selectedObjects) {
-            if ((iterGameOb as GameObject).name == gameObject.name) {
-                contselb = true;
+        int listIndex = 0;
+        bool isListed = false;
+        foreach (GameObject selectedObject in GUISettingss.selectedObjects) {
+            if (selectedObject.name == gameObject.name) {
+                isListed = true;
                 break;
             }
-            contsel++;
+            listIndex++;
         }
         
 
-        if (contselb) {
-            GUISettingss.selectedObjects.RemoveAt (contsel);
+        if (isListed) {
+            GUISettingss.selectedObjects.RemoveAt (listIndex);
             Destroy (gameObject);
         }
     }
