@@ -7,7 +7,7 @@ public class CameraControl : MonoBehaviour
     private Vector3 direction;
     private bool isStarting;
     private GameObject moto;
-    private float extrax;
+    private float targetX;
     private float targetY;
     private float targetZ;
     private Vector3 myStartingPos;
