@@ -31,7 +31,7 @@ public class MobileSoundController : MonoBehaviour
 
 	private string songs = String.Empty;
 
-	private string theurl;
+	private string songsBaseUrl;
 
 	private float volume = 1f;
 
@@ -96,9 +96,9 @@ public class MobileSoundController : MonoBehaviour
 		}
 		if (Application.platform == RuntimePlatform.WindowsPlayer)
 		{
-			string text = Application.dataPath;
-			text = text.Replace("/", "\\");
-			songspath = text + "\\Songs";
+			string dataPath = Application.dataPath;
+			dataPath = dataPath.Replace("/", "\\");
+			songspath = dataPath + "\\Songs";
 			separator = "\\";
 			Directory.CreateDirectory(songspath);
 			File.SetAttributes(songspath, File.GetAttributes(songspath) | FileAttributes.Hidden);
@@ -119,22 +119,22 @@ public class MobileSoundController : MonoBehaviour
 	public virtual void ThreadedPlayer()
 	{
 		Mp3Player myPlayer = new Mp3Player(myName, false);
-		float num = volume;
-		bool val = false;
-		bool val2 = false;
+		float appliedVolume = volume;
+		bool lastIsPause = false;
+		bool songStopped = false;
 		hasStarted = true;
 		while (isExit != true)
 		{
-			if (num != volume)
+			if (appliedVolume != volume)
 			{
-				num = volume;
-				myPlayer.SetVolume(num);
+				appliedVolume = volume;
+				myPlayer.SetVolume(appliedVolume);
 			}
-			// val2 makes Stop run only once per ended song. Loading a new file resets it.
-			if (hasStarted && songEnded && val2 != true)
+			// songStopped makes Stop run only once per ended song. Loading a new file resets it.
+			if (hasStarted && songEnded && songStopped != true)
 			{
 				myPlayer.Stop();
-				val2 = true;
+				songStopped = true;
 			}
 			// Clearing filePath after reading it means each requested file is loaded only once.
 			// The volume is reapplied because a fresh load may reset it.
@@ -143,19 +143,19 @@ public class MobileSoundController : MonoBehaviour
 				songEnded = false;
 				myPlayer.ReadMp3File(filePath);
 				filePath = String.Empty;
-				myPlayer.SetVolume(num);
-				if (!(num <= 0f))
+				myPlayer.SetVolume(appliedVolume);
+				if (!(appliedVolume <= 0f))
 				{
 					myPlayer.Play();
 				}
-				val2 = false;
+				songStopped = false;
 			}
 			// On iOS, OnApplicationPause stores the inverse of the pause flag. Here true means
 			// resume, so Play is called.
-			if (val != isPause)
+			if (lastIsPause != isPause)
 			{
-				val = isPause;
-				if (val)
+				lastIsPause = isPause;
+				if (lastIsPause)
 				{
 					myPlayer.Play();
 				}
@@ -336,26 +336,26 @@ public class MobileSoundController : MonoBehaviour
 		song = String.Empty;
 		songfilename = String.Empty;
 		duration = 0f;
-		WWW urlsongs = new WWW("http://www.game-audio.example/audio/mmotorbikeurl.txt");
-		yield return urlsongs;
-		if (!String.IsNullOrEmpty(urlsongs.error))
+		WWW urlRequest = new WWW("http://www.game-audio.example/audio/mmotorbikeurl.txt");
+		yield return urlRequest;
+		if (!String.IsNullOrEmpty(urlRequest.error))
 		{
 			status = "failed";
 			yield break;
 		}
-		theurl = urlsongs.text;
-		WWW getsongs = new WWW("http://www.game-audio.example/audio/motorbikesongs.txt");
-		yield return getsongs;
-		if (!String.IsNullOrEmpty(getsongs.error))
+		songsBaseUrl = urlRequest.text;
+		WWW listRequest = new WWW("http://www.game-audio.example/audio/motorbikesongs.txt");
+		yield return listRequest;
+		if (!String.IsNullOrEmpty(listRequest.error))
 		{
 			status = "failed";
 			yield break;
 		}
-		songs = getsongs.text;
+		songs = listRequest.text;
 		if (Application.platform != RuntimePlatform.OSXDashboardPlayer)
 		{
 			// The list is saved so offline mode can read it on a later run.
-			File.WriteAllBytes(songspath + separator + "songs.txt", getsongs.bytes);
+			File.WriteAllBytes(songspath + separator + "songs.txt", listRequest.bytes);
 		}
 		if (songs != String.Empty)
 		{
@@ -396,8 +396,8 @@ public class MobileSoundController : MonoBehaviour
 		string[] songsarray = songs.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
 		string choosesong = songsarray[UnityEngine.Random.Range(0, songsarray.Length)];
 		string[] songparam = choosesong.Split(","[0]);
-		string thename = SongFileName(songparam[0].Replace(" ", String.Empty));
-		songfilename = thename + ".mp3";
+		string songBaseName = SongFileName(songparam[0].Replace(" ", String.Empty));
+		songfilename = songBaseName + ".mp3";
 		// Picks again while the line was already played, or, when offline, while it has no cached
 		// file. A line without a cached file counts as played, so the history also clears once
 		// every cached song has played. The yield lets a frame pass between attempts.
@@ -409,8 +409,8 @@ public class MobileSoundController : MonoBehaviour
 				playedSongs.Clear();
 			choosesong = songsarray[UnityEngine.Random.Range(0, songsarray.Length)];
 			songparam = choosesong.Split(","[0]);
-			thename = SongFileName(songparam[0].Replace(" ", String.Empty));
-			songfilename = thename + ".mp3";
+			songBaseName = SongFileName(songparam[0].Replace(" ", String.Empty));
+			songfilename = songBaseName + ".mp3";
 			yield return null;
 		}
 		// Once every line has been played (or skipped), the history is cleared so songs can repeat.
@@ -430,7 +430,7 @@ public class MobileSoundController : MonoBehaviour
 		byte[] data = null;
 		if (Application.platform == RuntimePlatform.OSXDashboardPlayer)
 		{
-			www = new WWW(theurl + songfilename);
+			www = new WWW(songsBaseUrl + songfilename);
 			yield return www;
 		}
 		else if (Application.platform == RuntimePlatform.IPhonePlayer)
@@ -461,7 +461,7 @@ public class MobileSoundController : MonoBehaviour
 			}
 			else
 			{
-				www = new WWW(theurl + songfilename);
+				www = new WWW(songsBaseUrl + songfilename);
 				yield return www;
 				StartCoroutine(SaveSong());
 			}
@@ -494,7 +494,7 @@ public class MobileSoundController : MonoBehaviour
 			}
 			else
 			{
-				www = new WWW(theurl + songfilename);
+				www = new WWW(songsBaseUrl + songfilename);
 				yield return www;
 				StartCoroutine(SaveSong());
 			}
@@ -519,7 +519,7 @@ public class MobileSoundController : MonoBehaviour
 		}
 		else
 		{
-			www = new WWW(theurl + songfilename);
+			www = new WWW(songsBaseUrl + songfilename);
 			yield return www;
 			StartCoroutine(SaveSong());
 		}
@@ -546,13 +546,13 @@ public class MobileSoundController : MonoBehaviour
 	/// <summary>
 	/// Compares whole list lines, so duplicate lines count as the same song.
 	/// </summary>
-	public virtual bool played(object songnumber)
+	public virtual bool played(object songLine)
 	{
 		bool result = false;
 		int i = 0;
 		while (i < playedSongs.length)
 		{
-			if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(playedSongs[i], songnumber))
+			if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(playedSongs[i], songLine))
 			{
 				result = true;
 			}
