@@ -139,7 +139,7 @@ public class GUISettingss : MonoBehaviour
 	[NonSerialized]
 	public static float volumeFX=1;
 	[NonSerialized]
-	public static float volumeBG=(float)0.5;
+	public static float volumeBG=0.5f;
 
 	// Some bolean settings
 	[NonSerialized]
@@ -453,7 +453,7 @@ public class GUISettingss : MonoBehaviour
 	{
 		//By changing the GUI.matrix we will scale all the control buttons
 		//Our designed valus dimensions are on a 1024 width screen, so we just have tho make some calculations to adjust to the other resolutions
-		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0, new Vector3(0, 1, 0)), new Vector3((float)Screen.width / (float)widthLimit, (float)Screen.width / (float)widthLimit, 1));
+		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0, new Vector3(0, 1, 0)), new Vector3((float)Screen.width / widthLimit, (float)Screen.width / widthLimit, 1));
 
 		int width = widthLimit;				//New width
 		// Example: 1280x800 gives 800 * 1024 / 1280 = 640 GUI units of height.
