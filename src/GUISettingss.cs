@@ -209,13 +209,13 @@ public class GUISettingss : MonoBehaviour
 	public static bool isOnReplay = false;
 	private float rating;
 	private int i;
-	private string pair;
-	private string trackRanking;
+	private string timedTrackName;
+	private string ratingTrackName;
 	private string hash;
-	private WWW getrating;
-	private string trackName2 = string.Empty;
+	private WWW ratingRequest;
+	private string trackLabel = string.Empty;
 	private char firstChar;
-	private int char2Int;
+	private int letterNumber;
 	private bool isButtonPressed=false;
 	private bool isAllLoaded=false;
 	private int totalCount; 					//Amount of objects in the level
@@ -434,16 +434,16 @@ public class GUISettingss : MonoBehaviour
 	//This method will help us to move smootly the touch
 	public IEnumerator AnimateGroup()
 	{
-		float tTime = Time.time;
+		float startTime = Time.time;
 		// Several copies of this coroutine can run at once if the group changes again within 1.5
 		// s; each writes groupOffset toward the current settingsGroup, so all of them converge on
 		// the same target.
-		while (Time.time < tTime + 1.5f)							//Wait 1.5 seconds
+		while (Time.time < startTime + 1.5f)							//Wait 1.5 seconds
 		{	
 			// SmoothStep is fed the current offset as its start each frame, so the motion eases in
 			// repeatedly rather than following one curve. With t = 0.5 * elapsed, t reaches 0.75
 			// when the 1.5 s loop ends, so the final frame may stop short of the exact target.
-			groupOffset = (int)Mathf.SmoothStep(groupOffset, ((settingsGroup - 1) * (-550)), (0.5f * (Time.time - tTime)));		//Update the groupOffset value
+			groupOffset = (int)Mathf.SmoothStep(groupOffset, ((settingsGroup - 1) * (-550)), (0.5f * (Time.time - startTime)));		//Update the groupOffset value
 			yield return null;
 		}
 	}
@@ -514,7 +514,7 @@ public class GUISettingss : MonoBehaviour
 		GUI.enabled = true;
 
 		GUI.skin = skinrest;
-		GUI.Label(new Rect(wind - 240, height * 0.5f - 70, 180, 30), trackName2);
+		GUI.Label(new Rect(wind - 240, height * 0.5f - 70, 180, 30), trackLabel);
 		GUI.Label(new Rect(wind - 50, height * 0.5f - 70, 110, 30), trackAuthor);
 		if (rating > 0 && (trackType==Track.ONLINE_TYPE))
 		{
@@ -671,10 +671,10 @@ public class GUISettingss : MonoBehaviour
 
 		// Track files use underscores in place of spaces, so this name is used for both the
 		// download and the saved file.
-		string innerTName = trackName.Replace(" ", "_");
+		string trackFileName = trackName.Replace(" ", "_");
 
 		FixTrackName();
-		TrackDownloader.GetInstance().StartCoroutine(TrackDownloader.GetInstance().DownloadTrack(innerTName));
+		TrackDownloader.GetInstance().StartCoroutine(TrackDownloader.GetInstance().DownloadTrack(trackFileName));
 
 		// Waits until the download finishes, fails, or a mouse press cancels it; a cancel is
 		// recorded as an error so the offline fallback below runs.
@@ -692,7 +692,7 @@ public class GUISettingss : MonoBehaviour
 		{
 			if (!TrackDownloader.GetInstance().errorLoading)						//If there is no problem in the download the load the online track
 			{
-				track = new Track(innerTName, TrackDownloader.GetInstance().trackData);
+				track = new Track(trackFileName, TrackDownloader.GetInstance().trackData);
 				if (track.LoadOnlineTrack())
 				{													//If succesfully loaded load the track image
 					Destroy(trackImage);
@@ -701,7 +701,7 @@ public class GUISettingss : MonoBehaviour
 					isImageLoaded = true;
 					isOnlineTrackLoaded = true;			//Allow the update to continue
 
-					track.trackName = innerTName;
+					track.trackName = trackFileName;
 					track.SaveOnlineTrack();			//Overwrite the current file (it will delete the last one)
 					// The track content was replaced, so any best time stored for the old version
 					// is dropped.
@@ -712,10 +712,10 @@ public class GUISettingss : MonoBehaviour
 			else 										//If there is a problem in the connection
 			{
 				if (track == null)
-					track = new Track(innerTName, trackType);						//Create our Track class object
+					track = new Track(trackFileName, trackType);						//Create our Track class object
 				else
 				{
-					track.trackName = innerTName;
+					track.trackName = trackFileName;
 					track.trackType = trackType;
 				}
 
@@ -735,12 +735,12 @@ public class GUISettingss : MonoBehaviour
 					listIndex = 0;
 					trackType = Track.ORIGINAL_TYPE;
 					trackName = trackList[listIndex];
-					innerTName = trackName.Replace(" ", "_");
+					trackFileName = trackName.Replace(" ", "_");
 					if (track == null)
-						track = new Track(innerTName, Track.ORIGINAL_TYPE);				//Create our Track class object
+						track = new Track(trackFileName, Track.ORIGINAL_TYPE);				//Create our Track class object
 					else
 					{
-						track.trackName = innerTName;
+						track.trackName = trackFileName;
 						track.trackType = Track.ORIGINAL_TYPE;
 					}
 
@@ -764,22 +764,22 @@ public class GUISettingss : MonoBehaviour
 	/// </summary>
 	public void UpdateTempTrackImage() //This is the way to get the templates to appear		
 	{
-		string tTName = string.Empty;		
+		string trackFileName = string.Empty;		
 		
 		if (longOnlineTrackList != null && longOnlineTrackList.Length > listIndex)
 		{
 			// Entries in the long list have the form "name|author|..."; field 1 is the author. An
 			// entry without a "|" throws here.
-			string[] s = longOnlineTrackList[listIndex].Split("|"[0]);
-			trackAuthor = "by: " + s[1].Trim();
+			string[] entryFields = longOnlineTrackList[listIndex].Split("|"[0]);
+			trackAuthor = "by: " + entryFields[1].Trim();
 		}
 
 		if(onlineTrackList !=null && onlineTrackList.Length > listIndex)
 			trackName = onlineTrackList[listIndex];
 		
 		FixTrackName();
-		tTName = trackName.Replace(" ", "_");					//Substitute the blank spaces for a "_"
-		track = new Track(tTName, trackType);						//Create our Track class object
+		trackFileName = trackName.Replace(" ", "_");					//Substitute the blank spaces for a "_"
+		track = new Track(trackFileName, trackType);						//Create our Track class object
 
 		if (track.LoadOfflineTrack())
 		{
@@ -808,14 +808,14 @@ public class GUISettingss : MonoBehaviour
 	{
 		// Hides the stars until GetRating fills in a value for the new track.
 		rating = -1;
-		string tTName = string.Empty;
+		string trackFileName = string.Empty;
 		if (trackType == Track.ONLINE_TYPE)			//Only download, if the track is online
 		{
 
 			if (longOnlineTrackList != null && longOnlineTrackList.Length > listIndex)
 			{
-				string[] s = longOnlineTrackList[listIndex].Split("|"[0]);
-				trackAuthor = "by: " + s[1].Trim();
+				string[] entryFields = longOnlineTrackList[listIndex].Split("|"[0]);
+				trackAuthor = "by: " + entryFields[1].Trim();
 			}
 
 			if(onlineTrackList !=null && onlineTrackList.Length > listIndex)
@@ -830,13 +830,13 @@ public class GUISettingss : MonoBehaviour
 					yield break;
 			}
 
-			tTName = trackName.Replace(" ", "_");				//Substitute the blank spaces for a "_"
+			trackFileName = trackName.Replace(" ", "_");				//Substitute the blank spaces for a "_"
 			FixTrackName();
 			if (track == null)
-				track = new Track(tTName, trackType);						//Create our Track class object
+				track = new Track(trackFileName, trackType);						//Create our Track class object
 			else
 			{
-				track.trackName = tTName;
+				track.trackName = trackFileName;
 				track.trackType = trackType;
 			}
 
@@ -865,7 +865,7 @@ public class GUISettingss : MonoBehaviour
 				Destroy(trackImage);
 				trackImage = (Texture2D)Instantiate(loadingImage);
 				isOnlineTrackLoaded = false;
-				TrackDownloader.GetInstance().StartCoroutine(TrackDownloader.GetInstance().DownloadTrack(tTName));
+				TrackDownloader.GetInstance().StartCoroutine(TrackDownloader.GetInstance().DownloadTrack(trackFileName));
 
 				while (!TrackDownloader.GetInstance().isTrackLoaded)
 				{
@@ -882,7 +882,7 @@ public class GUISettingss : MonoBehaviour
 					yield break;
 				if (!TrackDownloader.GetInstance().errorLoading)				//If there was a problem, we are gonna use the previous image or the no image (one of the three original)
 				{
-					track = new Track(tTName, TrackDownloader.GetInstance().trackData);
+					track = new Track(trackFileName, TrackDownloader.GetInstance().trackData);
 					if (track.LoadOnlineTrack())
 					{						//We get the images
 						Destroy(trackImage);
@@ -897,7 +897,7 @@ public class GUISettingss : MonoBehaviour
 
 						isImageLoaded = true;
 						isOnlineTrackLoaded = true;
-						track.trackName = tTName;
+						track.trackName = trackFileName;
 						track.SaveOnlineTrack();
 						trackAuthor = "by: " + track.author;
 						selectedTerrain = track.terrainIndex;
@@ -907,13 +907,13 @@ public class GUISettingss : MonoBehaviour
 				{
 					trackType = Track.ORIGINAL_TYPE;
 					trackName = trackList[listIndex];
-					trackName2 = string.Copy(trackName);
-					tTName = trackName.Replace(" ", "_");				//Substitute the blank spaces for a "_"
+					trackLabel = string.Copy(trackName);
+					trackFileName = trackName.Replace(" ", "_");				//Substitute the blank spaces for a "_"
 					if (track == null)
-						track = new Track(tTName, Track.ORIGINAL_TYPE);						//Create our Track class object
+						track = new Track(trackFileName, Track.ORIGINAL_TYPE);						//Create our Track class object
 					else
 					{
-						track.trackName = tTName;
+						track.trackName = trackFileName;
 						track.trackType = Track.ORIGINAL_TYPE;
 					}
 
@@ -953,14 +953,14 @@ public class GUISettingss : MonoBehaviour
 			}
 
 			trackName = trackList[listIndex];
-			tTName = trackName.Replace(" ", "_");
+			trackFileName = trackName.Replace(" ", "_");
 
-			trackName2 = string.Copy(trackName);
+			trackLabel = string.Copy(trackName);
 			if (track == null)
-				track = new Track(tTName, trackType);						//Create our Track class object
+				track = new Track(trackFileName, trackType);						//Create our Track class object
 			else
 			{
-				track.trackName = tTName;
+				track.trackName = trackFileName;
 				track.trackType = trackType;
 			}
 
@@ -995,13 +995,13 @@ public class GUISettingss : MonoBehaviour
 					yield break;
 			}
 			trackName = customTrackList[listIndex];
-			tTName = trackName.Replace(" ", "_");
-			trackName2 = string.Copy(trackName);
+			trackFileName = trackName.Replace(" ", "_");
+			trackLabel = string.Copy(trackName);
 			if (track == null)
-				track = new Track(tTName, trackType);						//Create our Track class object
+				track = new Track(trackFileName, trackType);						//Create our Track class object
 			else
 			{
-				track.trackName = tTName;
+				track.trackName = trackFileName;
 				track.trackType = trackType;
 			}
 
@@ -1030,14 +1030,14 @@ public class GUISettingss : MonoBehaviour
 	//Much faster way to find out if a track has been completed, previously we were reading all the files ; now we just get the name from the long string ; This could be a time consuming task
 	public bool IsTrackCompleted()
 	{
-		pair = string.Empty;
+		timedTrackName = string.Empty;
 		// trackTimeList entries are "trackName|time" strings, compared against the display name
-		// with spaces, not underscores. i and pair are fields, so this loop must not run
+		// with spaces, not underscores. i and timedTrackName are fields, so this loop must not run
 		// interleaved with another method that uses them.
 		for (i = 0; i < trackTimeList.length; i++)
 		{
-			pair = ((string)trackTimeList[i]).Split("|"[0])[0];
-			if (pair.Equals(trackName))
+			timedTrackName = ((string)trackTimeList[i]).Split("|"[0])[0];
+			if (timedTrackName.Equals(trackName))
 				return true;
 		}
 		return false;
@@ -1046,11 +1046,11 @@ public class GUISettingss : MonoBehaviour
 	//Resets the time of a completed track
 	public void ResetCompletedTrack()
 	{
-		pair = string.Empty;
+		timedTrackName = string.Empty;
 		for (i = 0; i < trackTimeList.length; i++)
 		{
-			pair = ((string)trackTimeList[i]).Split("|"[0])[0];
-			if (pair.Equals(trackName))
+			timedTrackName = ((string)trackTimeList[i]).Split("|"[0])[0];
+			if (timedTrackName.Equals(trackName))
 			{
 				// Only the first matching entry is removed.
 				trackTimeList.RemoveAt(i);
@@ -1062,18 +1062,18 @@ public class GUISettingss : MonoBehaviour
 	//It will verify that the index matches the track name
 	public void GetIndexFromName()
 	{
-		string[] t = null;
+		string[] activeList = null;
 		if (trackType == Track.ORIGINAL_TYPE)			//We get the track list according to the type then
-			t = trackList;
+			activeList = trackList;
 		else if (trackType == Track.ONLINE_TYPE)
-			t = onlineTrackList;
+			activeList = onlineTrackList;
 		else
-			t = customTrackList;
+			activeList = customTrackList;
 
 		listIndex = 0;
 		// If the name is not in the list, index 0 is kept.
-		for (int index = 0; index < t.Length; index++)
-			if (t[index].Equals(trackName))
+		for (int index = 0; index < activeList.Length; index++)
+			if (activeList[index].Equals(trackName))
 			{
 				listIndex = index;
 				break;
@@ -1113,14 +1113,14 @@ public class GUISettingss : MonoBehaviour
 		}
 		// The request uses the index at this moment; the check after the response discards the
 		// value if the user has moved to another track meanwhile.
-		trackRanking = onlineTrackList[listIndex].Replace(" ", "_");
-		hash = Md5.Md5Sum(trackRanking + "RATING_SALT_PLACEHOLDER");
-		getrating = new WWW("http://www.ratings.example/Motorbike/GetRating.php?Track=" + Uri.EscapeDataString(trackRanking) + "&Hash=" + hash);
-		yield return getrating;
+		ratingTrackName = onlineTrackList[listIndex].Replace(" ", "_");
+		hash = Md5.Md5Sum(ratingTrackName + "RATING_SALT_PLACEHOLDER");
+		ratingRequest = new WWW("http://www.ratings.example/Motorbike/GetRating.php?Track=" + Uri.EscapeDataString(ratingTrackName) + "&Hash=" + hash);
+		yield return ratingRequest;
 		// Throws if listIndex is out of range or the list has been replaced by a shorter one. The
 		// server writes the rating with a decimal point; a response that is no number counts as none.
-		if (trackRanking.Equals(onlineTrackList[listIndex].Replace(" ", "_")))
-			rating = getrating.error != null || !float.TryParse(getrating.text, NumberStyles.Float, CultureInfo.InvariantCulture, out float parsed)?-1:parsed;
+		if (ratingTrackName.Equals(onlineTrackList[listIndex].Replace(" ", "_")))
+			rating = ratingRequest.error != null || !float.TryParse(ratingRequest.text, NumberStyles.Float, CultureInfo.InvariantCulture, out float parsed)?-1:parsed;
 		else
 			rating = -1;
 		RatingToStars();
@@ -1130,13 +1130,13 @@ public class GUISettingss : MonoBehaviour
 
 	public void FixTrackName()		//To fix those names that start with numbers
 	{
-		trackName2 = string.Copy(trackName);
-		firstChar = trackName2[0];
+		trackLabel = string.Copy(trackName);
+		firstChar = trackLabel[0];
 		// Subtracting 64 maps 'A' to 1, 'B' to 2 and so on. Digits and other characters below 'A'
 		// give 0 or less and are left unchanged. Example: "Basics" becomes "2asics". Throws if
 		// trackName is empty.
-		char2Int = Convert.ToInt32(firstChar) - 64;
-		if(char2Int > 0)
-			trackName2 = char2Int.ToString() + trackName2.Substring(1);
+		letterNumber = Convert.ToInt32(firstChar) - 64;
+		if(letterNumber > 0)
+			trackLabel = letterNumber.ToString() + trackLabel.Substring(1);
 	}
 }
