@@ -459,32 +459,32 @@ public class GUISettingss : MonoBehaviour
 		// Example: 1280x800 gives 800 * 1024 / 1280 = 640 GUI units of height.
 		int height = Screen.height * widthLimit / Screen.width;		//New height according to the resolution formula
 
-		int wind = 1000;
-		// The group is 2000 units wide and centred on wind, shifted by groupOffset, so the three
-		// panels at roughly wind-840, wind-240 and wind+400 slide in and out together.
-		GUI.BeginGroup(new Rect(groupOffset - wind + width * 0.5f, 40, 2*wind, height));				//Put the group
+		int groupCenter = 1000;
+		// The group is 2000 units wide and centred on groupCenter, shifted by groupOffset, so the three
+		// panels at roughly groupCenter-840, groupCenter-240 and groupCenter+400 slide in and out together.
+		GUI.BeginGroup(new Rect(groupOffset - groupCenter + width * 0.5f, 40, 2*groupCenter, height));				//Put the group
 
 		// Rider And Bike ////////////////////
 		GUI.skin = skinrest;
-		if (GUI.Button(new Rect(wind - 840, height * 0.5f - 120, 120, 60), "Rider"))
+		if (GUI.Button(new Rect(groupCenter - 840, height * 0.5f - 120, 120, 60), "Rider"))
 		{
 			pilot = pilot + 1;
 			if (pilot >= selPilot.Length)
 				pilot = 0;
 		}
-		if (GUI.Button(new Rect(wind - 840, height * 0.5f - 40, 120, 60), "Outfit"))
+		if (GUI.Button(new Rect(groupCenter - 840, height * 0.5f - 40, 120, 60), "Outfit"))
 		{
 			riderStyle = riderStyle + 1;
 			if (riderStyle > 3)
 				riderStyle = 0;
 		}
-		if (GUI.Button(new Rect(wind - 840, height * 0.5f + 40, 120, 60), "Bike"))
+		if (GUI.Button(new Rect(groupCenter - 840, height * 0.5f + 40, 120, 60), "Bike"))
 		{
 			bike = bike + 1;
 			if (bike > 1)
 				bike = 0;
 		}
-		if (GUI.Button(new Rect(wind - 840, height * 0.5f + 120, 120, 60), "Color"))
+		if (GUI.Button(new Rect(groupCenter - 840, height * 0.5f + 120, 120, 60), "Color"))
 		{
 			bikeStyle = bikeStyle + 1;
 			if (bikeStyle > 4)
@@ -492,7 +492,7 @@ public class GUISettingss : MonoBehaviour
 		}
 
 		GUI.skin = null;
-		GUI.DrawTexture(new Rect(wind - 700, height * 0.5f - 180, 400, 400), rendTexture);
+		GUI.DrawTexture(new Rect(groupCenter - 700, height * 0.5f - 180, 400, 400), rendTexture);
 
 		// Tracks ///////////////////////////
 
@@ -501,43 +501,43 @@ public class GUISettingss : MonoBehaviour
 		// turn three one-item grids into a single index: a grid whose item is not selected gets a
 		// value outside its range and returns it unchanged, and a click returns 0, which the
 		// offset maps to that button's index.
-		trackType = GUI.SelectionGrid(new Rect(wind - 240, height * 0.5f - 140, 100, 60), trackType, new string[] { trackTypes[0] }, 1);
+		trackType = GUI.SelectionGrid(new Rect(groupCenter - 240, height * 0.5f - 140, 100, 60), trackType, new string[] { trackTypes[0] }, 1);
 		GUI.skin = skincenter;
 		// The Online button stays disabled until an online list with entries exists; Custom stays
 		// disabled while there are no custom tracks.
 		GUI.enabled = isOnlineListLoaded;
-		trackType = 1 + GUI.SelectionGrid(new Rect(wind - 140, height * 0.5f - 140, 100, 60), trackType - 1, new string[] { trackTypes[1] }, 1);
+		trackType = 1 + GUI.SelectionGrid(new Rect(groupCenter - 140, height * 0.5f - 140, 100, 60), trackType - 1, new string[] { trackTypes[1] }, 1);
 		GUI.enabled = true;
 		GUI.skin = skinright;
 		GUI.enabled = (customTrackList.Length > 0);
-		trackType = 2 + GUI.SelectionGrid(new Rect(wind - 40, height * 0.5f - 140, 100, 60), trackType -2, new string[] { trackTypes[2] }, 1);
+		trackType = 2 + GUI.SelectionGrid(new Rect(groupCenter - 40, height * 0.5f - 140, 100, 60), trackType -2, new string[] { trackTypes[2] }, 1);
 		GUI.enabled = true;
 
 		GUI.skin = skinrest;
-		GUI.Label(new Rect(wind - 240, height * 0.5f - 70, 180, 30), trackLabel);
-		GUI.Label(new Rect(wind - 50, height * 0.5f - 70, 110, 30), trackAuthor);
+		GUI.Label(new Rect(groupCenter - 240, height * 0.5f - 70, 180, 30), trackLabel);
+		GUI.Label(new Rect(groupCenter - 50, height * 0.5f - 70, 110, 30), trackAuthor);
 		if (rating > 0 && (trackType==Track.ONLINE_TYPE))
 		{
 			GUI.skin = emptySkin;
-			GUI.Label(new Rect(wind - 128, height * 0.5f - 22, 16, 16), stars[0]);
-			GUI.Label(new Rect(wind - 112, height * 0.5f - 22, 16, 16), stars[1]);
-			GUI.Label(new Rect(wind - 96, height * 0.5f - 22, 16, 16), stars[2]);
-			GUI.Label(new Rect(wind - 80, height * 0.5f - 22, 16, 16), stars[3]);
-			GUI.Label(new Rect(wind - 64, height * 0.5f - 22, 16, 16), stars[4]);
+			GUI.Label(new Rect(groupCenter - 128, height * 0.5f - 22, 16, 16), stars[0]);
+			GUI.Label(new Rect(groupCenter - 112, height * 0.5f - 22, 16, 16), stars[1]);
+			GUI.Label(new Rect(groupCenter - 96, height * 0.5f - 22, 16, 16), stars[2]);
+			GUI.Label(new Rect(groupCenter - 80, height * 0.5f - 22, 16, 16), stars[3]);
+			GUI.Label(new Rect(groupCenter - 64, height * 0.5f - 22, 16, 16), stars[4]);
 
 		}
 
 		GUI.skin = null;
 		// The image starts the game only once a preview has finished loading; clicks during a
 		// download are ignored.
-		if (GUI.Button(new Rect(wind - 190, height * 0.5f - 5, 200, 150), trackImage) && isImageLoaded)
+		if (GUI.Button(new Rect(groupCenter - 190, height * 0.5f - 5, 200, 150), trackImage) && isImageLoaded)
 			GUINavegation.gotoGame = true;
 		GUI.skin = skinImage;
 		// Drawn over the preview with the same rectangle as a frame overlay; its click result is
 		// ignored.
-		GUI.Button(new Rect(wind - 190, height * 0.5f - 5, 200, 150), string.Empty);
+		GUI.Button(new Rect(groupCenter - 190, height * 0.5f - 5, 200, 150), string.Empty);
 		GUI.skin = skinArrowLeft;
-		if (GUI.Button(new Rect(wind - 270, height * 0.5f - 5, 70, 150), string.Empty) && isImageLoaded)									//Arrow left button
+		if (GUI.Button(new Rect(groupCenter - 270, height * 0.5f - 5, 70, 150), string.Empty) && isImageLoaded)									//Arrow left button
 		{
 			listIndex--;
 			// Set before the load starts and cleared by UpdateTrackImage or GetRating (or at once
@@ -559,7 +559,7 @@ public class GUISettingss : MonoBehaviour
 		}
 
 		GUI.skin = skinArrowRight;
-		if (GUI.Button(new Rect(wind + 20, height * 0.5f - 5, 70, 150), string.Empty) && isImageLoaded)									//Arrow right button
+		if (GUI.Button(new Rect(groupCenter + 20, height * 0.5f - 5, 70, 150), string.Empty) && isImageLoaded)									//Arrow right button
 		{
 			listIndex++;
 			isButtonPressed = true;
@@ -596,39 +596,39 @@ public class GUISettingss : MonoBehaviour
 		if (trackSliderPos > trackSliderMaxPos)
 			trackSliderPos = trackSliderMaxPos;
 		
-		trackSliderPos = GUI.HorizontalSlider(new Rect(wind - 260, height * 0.5f + 160, 340, 60), trackSliderPos, 0, trackSliderMaxPos);
+		trackSliderPos = GUI.HorizontalSlider(new Rect(groupCenter - 260, height * 0.5f + 160, 340, 60), trackSliderPos, 0, trackSliderMaxPos);
 
 		////Level settings ///////////////////////
 		GUI.skin = skinrest;
-		GUI.Label(new Rect(wind + 160, height * 0.5f - 130, 200, 30), "Landscape");
+		GUI.Label(new Rect(groupCenter + 160, height * 0.5f - 130, 200, 30), "Landscape");
 		GUI.skin = skintop;
-		selectedTerrain = GUI.SelectionGrid(new Rect(wind + 160, height * 0.5f - 100, 120, 60), selectedTerrain, new string[] { terrains[0] }, 1);
+		selectedTerrain = GUI.SelectionGrid(new Rect(groupCenter + 160, height * 0.5f - 100, 120, 60), selectedTerrain, new string[] { terrains[0] }, 1);
 		GUI.skin = skinmiddle;
 		// Same offset trick as the track-type buttons, across three grids of 1, 2 and 1 entries
 		// mapping to terrains 0-3.
-		selectedTerrain = 1 + GUI.SelectionGrid(new Rect(wind + 160, height * 0.5f - 40, 120, 120), selectedTerrain - 1, new string[] { terrains[1], terrains[2] }, 1);
+		selectedTerrain = 1 + GUI.SelectionGrid(new Rect(groupCenter + 160, height * 0.5f - 40, 120, 120), selectedTerrain - 1, new string[] { terrains[1], terrains[2] }, 1);
 		GUI.skin = skinbottom;
-		selectedTerrain = 3 + GUI.SelectionGrid(new Rect(wind + 160, height * 0.5f + 80, 120, 60), selectedTerrain - 3, new string[] { terrains[3] }, 1);
+		selectedTerrain = 3 + GUI.SelectionGrid(new Rect(groupCenter + 160, height * 0.5f + 80, 120, 60), selectedTerrain - 3, new string[] { terrains[3] }, 1);
 
 		//Game Settings ////////////////////////
 		GUI.skin = skinrest;						//Reset the skin selection
-		GUI.Label(new Rect(wind + 400, height * 0.5f - 140, 200, 30), "Sounds Volume");
-		volumeFX = GUI.HorizontalSlider(new Rect(wind + 400, height * 0.5f - 110, 200, 60), volumeFX, 0.0f, 1);
-		GUI.Label(new Rect(wind + 400, height * 0.5f - 60, 200, 30), "Music Volume");
-		volumeBG = GUI.HorizontalSlider(new Rect(wind + 400, height * 0.5f - 30, 200, 60), volumeBG, 0.0f, 0.5f);
-		fastRender = GUI.Toggle(new Rect(wind + 400, height * 0.5f + 40, 250, 60), fastRender, "Faster Render");
-		showInstructions = GUI.Toggle(new Rect(wind + 400, height * 0.5f + 120, 250, 60), showInstructions, "Show Instructions");
-		showControls = GUI.Toggle(new Rect(wind + 700, height * 0.5f - 140, 250, 60), showControls, "Show Controls");
-		horizControls = GUI.Toggle(new Rect(wind + 700, height * 0.5f - 70, 250, 60), horizControls, "Horizontal Controls");
-		invertControls = GUI.Toggle(new Rect(wind + 700, height * 0.5f - 0, 250, 60), invertControls, "Inverted Controls");
+		GUI.Label(new Rect(groupCenter + 400, height * 0.5f - 140, 200, 30), "Sounds Volume");
+		volumeFX = GUI.HorizontalSlider(new Rect(groupCenter + 400, height * 0.5f - 110, 200, 60), volumeFX, 0.0f, 1);
+		GUI.Label(new Rect(groupCenter + 400, height * 0.5f - 60, 200, 30), "Music Volume");
+		volumeBG = GUI.HorizontalSlider(new Rect(groupCenter + 400, height * 0.5f - 30, 200, 60), volumeBG, 0.0f, 0.5f);
+		fastRender = GUI.Toggle(new Rect(groupCenter + 400, height * 0.5f + 40, 250, 60), fastRender, "Faster Render");
+		showInstructions = GUI.Toggle(new Rect(groupCenter + 400, height * 0.5f + 120, 250, 60), showInstructions, "Show Instructions");
+		showControls = GUI.Toggle(new Rect(groupCenter + 700, height * 0.5f - 140, 250, 60), showControls, "Show Controls");
+		horizControls = GUI.Toggle(new Rect(groupCenter + 700, height * 0.5f - 70, 250, 60), horizControls, "Horizontal Controls");
+		invertControls = GUI.Toggle(new Rect(groupCenter + 700, height * 0.5f - 0, 250, 60), invertControls, "Inverted Controls");
 		// Analog touch control cannot be changed while accelerometer control is on.
 		if (accelControl)
 			GUI.enabled = false;
 		else
 			GUI.enabled = true;
-		analogControl = GUI.Toggle(new Rect(wind + 700, height * 0.5f + 70, 300, 60), analogControl, "Analog Touch Rider Control");
+		analogControl = GUI.Toggle(new Rect(groupCenter + 700, height * 0.5f + 70, 300, 60), analogControl, "Analog Touch Rider Control");
 		GUI.enabled = true;
-		accelControl = GUI.Toggle(new Rect(wind + 700, height * 0.5f + 140, 300, 60), accelControl, "Accelerometer Rider Control");
+		accelControl = GUI.Toggle(new Rect(groupCenter + 700, height * 0.5f + 140, 300, 60), accelControl, "Accelerometer Rider Control");
 
 		GUI.EndGroup();											//Close the group
 
