@@ -21,7 +21,7 @@ public class PlayIntroSound1 : MonoBehaviour
         GUISettingss.volumeFX = PlayerPrefs.GetFloat("VolumeFX", 1.0f);
         GUISettingss.volumeBG = PlayerPrefs.GetFloat("VolumeBG", 0.5f);
         GUISettingss.trackName = PlayerPrefs.GetString("Track", "01 - Basics_Bumps");
-        GUISettingss.trackType = PlayerPrefs.GetInt("TrackType", 0);
+        GUISettingss.trackType = PlayerPrefs.GetInt("TrackType", Track.ORIGINAL_TYPE);
         GUISettingss.selectedTerrain = PlayerPrefs.GetInt("Terrain", 0);
         if (PlayerPrefs.GetInt("ShowInstructions", 1) == 1)
         {
@@ -75,8 +75,8 @@ public class PlayIntroSound1 : MonoBehaviour
         GUISettingss.bike = PlayerPrefs.GetInt("Bike", 0);
         GUISettingss.riderStyle = PlayerPrefs.GetInt("RiderStyle", 0);
         GUISettingss.bikeStyle = PlayerPrefs.GetInt("BikeStyle", 0);
-        GUISettingss.trackTimeList = new UnityScript.Lang.Array((IEnumerable)PlayerPrefs.GetString("TrackTimes").Split(new [] {'?'}));
-        GUISettingss.ratedTracks = ((UnityScript.Lang.Array)(Array)PlayerPrefs.GetString("RatedTracks", string.Empty).Split(new [] {'\n'}));
+        GUISettingss.trackTimeList = new UnityScript.Lang.Array(PlayerPrefs.GetString("TrackTimes").Split(new [] {'?'}));
+        GUISettingss.ratedTracks = ((UnityScript.Lang.Array)PlayerPrefs.GetString("RatedTracks", string.Empty).Split(new [] {'\n'}));
         if (PlayerPrefs.GetInt("AnalogControl", 0) == 1)
         {
             GUISettingss.analogControl = true;
