@@ -22,10 +22,10 @@ public class Splash : MonoBehaviour
 		{
 		    Directory.CreateDirectory(iTrack.GetDirectoryPath());   
 		}else{
-			string[] info = Directory.GetFiles(iTrack.GetDirectoryPath(),"*.trk");
+			string[] trackFiles = Directory.GetFiles(iTrack.GetDirectoryPath(),"*.trk");
 			// Having fewer .trk files than bundled tracks counts as an incomplete copy, so the
 			// folder is rebuilt from scratch.
-			if(info.Length < tracks.Length)
+			if(trackFiles.Length < tracks.Length)
 	        {
 	            //incompleted tracks
 	            Directory.Delete(iTrack.GetDirectoryPath(),true);
