@@ -8,7 +8,7 @@ public class AdLoader : MonoBehaviour
 {
 	string adurl;
 
-	string addDirectory;
+	string adDirectory;
 	string separator;
 	Texture2D offTexture;
 
@@ -16,18 +16,18 @@ public class AdLoader : MonoBehaviour
 #if UNITY_ANDROID
 	void  Start (){
 	    if(Application.platform == RuntimePlatform.OSXEditor){
-		    addDirectory = Application.dataPath.Substring(0 , Application.dataPath.Length - 7) + "/Ads";
-		    if(!Directory.Exists(addDirectory))
+		    adDirectory = Application.dataPath.Substring(0 , Application.dataPath.Length - 7) + "/Ads";
+		    if(!Directory.Exists(adDirectory))
 		    {
-		        Directory.CreateDirectory(addDirectory);
+		        Directory.CreateDirectory(adDirectory);
 		    }
 		}
 
 	    if(Application.platform == RuntimePlatform.WindowsEditor){
-		    addDirectory = Application.dataPath + "/Ads";
-		    if(!Directory.Exists(addDirectory))
+		    adDirectory = Application.dataPath + "/Ads";
+		    if(!Directory.Exists(adDirectory))
 		    {
-		        Directory.CreateDirectory(addDirectory);
+		        Directory.CreateDirectory(adDirectory);
 		    }
 		}
     	
@@ -35,36 +35,36 @@ public class AdLoader : MonoBehaviour
 	 	       	
 	    if(Application.platform == RuntimePlatform.OSXPlayer)
 	    {
-		    addDirectory = Application.dataPath + "/Ads";
-		    if(!Directory.Exists(addDirectory))
+		    adDirectory = Application.dataPath + "/Ads";
+		    if(!Directory.Exists(adDirectory))
 		    {
-		        Directory.CreateDirectory(addDirectory);
+		        Directory.CreateDirectory(adDirectory);
 		    }
 		}
 	    if(Application.platform==RuntimePlatform.IPhonePlayer)
 	    {
-		    addDirectory = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal),"Documents") + "/Motorbike/Ads";
-		    if(!Directory.Exists(addDirectory))
+		    adDirectory = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal),"Documents") + "/Motorbike/Ads";
+		    if(!Directory.Exists(adDirectory))
 		    {
-		        Directory.CreateDirectory(addDirectory);
+		        Directory.CreateDirectory(adDirectory);
 		    }
 		}
 	    if(Application.platform==RuntimePlatform.WindowsPlayer)
 	    {
-		    addDirectory = Application.dataPath + "/Ads";
-		    if(!Directory.Exists(addDirectory))
+		    adDirectory = Application.dataPath + "/Ads";
+		    if(!Directory.Exists(adDirectory))
 		    {
-		        Directory.CreateDirectory(addDirectory);
-		        File.SetAttributes (addDirectory, File.GetAttributes (addDirectory) | FileAttributes.Hidden);
+		        Directory.CreateDirectory(adDirectory);
+		        File.SetAttributes (adDirectory, File.GetAttributes (adDirectory) | FileAttributes.Hidden);
 		    }
 		}
 
 	    if(Application.platform==RuntimePlatform.Android)
 	    {
-		    addDirectory = Application.persistentDataPath + "/Ads";
-		    if(!Directory.Exists(addDirectory))
+		    adDirectory = Application.persistentDataPath + "/Ads";
+		    if(!Directory.Exists(adDirectory))
 		    {
-		        Directory.CreateDirectory(addDirectory);
+		        Directory.CreateDirectory(adDirectory);
 		    }
 		}
 		
@@ -94,9 +94,9 @@ public class AdLoader : MonoBehaviour
 
 	    if(Application.platform!=RuntimePlatform.OSXDashboardPlayer)
 	    {
-	    	File.WriteAllBytes(addDirectory + separator + "ads.txt",request.bytes);
+	    	File.WriteAllBytes(adDirectory + separator + "ads.txt",request.bytes);
 		    if (Application.platform == RuntimePlatform.IPhonePlayer)
-		    	FileModifier.AddNoBackup(addDirectory + separator + "ads.txt");
+		    	FileModifier.AddNoBackup(adDirectory + separator + "ads.txt");
 	    }
 	    
 	    string adstext = request.text;
@@ -116,9 +116,9 @@ public class AdLoader : MonoBehaviour
 	    adurl = adValues[1];
 	    
 	    	
-	    if(File.Exists((addDirectory + separator + AdImage)))
+	    if(File.Exists((adDirectory + separator + AdImage)))
 	    {
-	        request = new WWW("file://"+addDirectory + separator + AdImage);
+	        request = new WWW("file://"+adDirectory + separator + AdImage);
 		 
 		    yield return request;
 		 
@@ -139,9 +139,9 @@ public class AdLoader : MonoBehaviour
 		    	yield break;
 		    }
 		    
-		    File.WriteAllBytes(addDirectory + separator + AdImage,request.bytes);
+		    File.WriteAllBytes(adDirectory + separator + AdImage,request.bytes);
 		    if (Application.platform == RuntimePlatform.IPhonePlayer)
-		    	FileModifier.AddNoBackup(addDirectory + separator + AdImage);
+		    	FileModifier.AddNoBackup(adDirectory + separator + AdImage);
 		    
 		    renderer.materials[1].mainTexture = request.texture;
 	    }
@@ -149,7 +149,7 @@ public class AdLoader : MonoBehaviour
 	
 	public IEnumerator LoadLocalImage()
 	{
-		string[] files = Directory.GetFiles(addDirectory,"*.jpg");
+		string[] files = Directory.GetFiles(adDirectory,"*.jpg");
 		if (files.Length < 1)
 			yield break;
 		    
@@ -159,9 +159,9 @@ public class AdLoader : MonoBehaviour
 			files[i] = files[i].Substring(files[i].LastIndexOf("/")+1);
 		}    
 		string AdImage = files[UnityEngine.Random.Range(0,files.Length)];
-		if(File.Exists((addDirectory + separator + AdImage)))
+		if(File.Exists((adDirectory + separator + AdImage)))
 	    {
-	        WWW request = new WWW("file://" + addDirectory + separator + AdImage);
+	        WWW request = new WWW("file://" + adDirectory + separator + AdImage);
 
 		    yield return request;
 
