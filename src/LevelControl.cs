@@ -165,9 +165,9 @@ public class LevelControl : MonoBehaviour
         GUISettingss.isTrackOfNewVersion = false;
         var trackFile = GUISettingss.trackName.Replace(" ", "_");
         TrackObstacle[] obstaclesData = null;
-        var objData = null as string[];
-        GameObject tmpObj = null;
-        var tmpRot = Quaternion.identity;
+        var nameParts = null as string[];
+        GameObject obstacleObj = null;
+        var obstacleRot = Quaternion.identity;
         track = new Track(trackFile, GUISettingss.trackType);
         if (GUISettingss.trackType == Track.ORIGINAL_TYPE)
         {
@@ -198,38 +198,38 @@ public class LevelControl : MonoBehaviour
                 {
                     // An obstacle name is expected to look like "prefix-index*suffix": the part
                     // before the first '*' is split on '-' and the second field is the prefab
-                    // index. A name without '-' makes objData[1] throw.
-                    objData = obstacle.name.Split("*"[0])[0].Split("-"[0]);
+                    // index. A name without '-' makes nameParts[1] throw.
+                    nameParts = obstacle.name.Split("*"[0])[0].Split("-"[0]);
                     // A prefab index beyond the terrain's object list marks the track as made with
                     // a newer object set; the scene is cleared and loading stops.
-                    if (objectsIntances.Length <= int.Parse(objData[1]))
+                    if (objectsIntances.Length <= int.Parse(nameParts[1]))
                     {
                         GUISettingss.isTrackOfNewVersion = true;
                         Reset();
                         yield break;
                     }
 
-                    tmpRot.eulerAngles = new Vector3(obstacle.rotation[0], obstacle.rotation[1], obstacle.rotation[2]);
-                    tmpObj =
+                    obstacleRot.eulerAngles = new Vector3(obstacle.rotation[0], obstacle.rotation[1], obstacle.rotation[2]);
+                    obstacleObj =
                         (GameObject)
-                        Instantiate((Object) objectsIntances[int.Parse(objData[1])],
+                        Instantiate((Object) objectsIntances[int.Parse(nameParts[1])],
                                     new Vector3(obstacle.position[0], obstacle.position[1],
-                                                obstacle.position[2] + UnityEngine.Random.Range(-0.5f, 0.5f)), tmpRot);
-                    tmpObj.name = obstacle.name;
-                    (tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isCreated = false;
-                    tmpObj.transform.localScale = Vector3.one*obstacle.scale;
+                                                obstacle.position[2] + UnityEngine.Random.Range(-0.5f, 0.5f)), obstacleRot);
+                    obstacleObj.name = obstacle.name;
+                    (obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isCreated = false;
+                    obstacleObj.transform.localScale = Vector3.one*obstacle.scale;
                     // Static obstacles are switched to static behaviour and parented under the
                     // collector that MergeMeshes later combines; everything else stays separate.
-                    if (!obstacle.isDynamic && !(tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
+                    if (!obstacle.isDynamic && !(obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
                     {
-                        (tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).ChangeBehavior();
-                        tmpObj.transform.parent = staticObjCollector;
+                        (obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).ChangeBehavior();
+                        obstacleObj.transform.parent = staticObjCollector;
                     }
                     else
                     {
-                        tmpObj.transform.parent = dynamicObjCollector;
-                        if (!(tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
-                            dynamicArr.Add(tmpObj.transform.Find("Obstacle").rigidbody);
+                        obstacleObj.transform.parent = dynamicObjCollector;
+                        if (!(obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
+                            dynamicArr.Add(obstacleObj.transform.Find("Obstacle").rigidbody);
                     }
                 }
 
@@ -262,33 +262,33 @@ public class LevelControl : MonoBehaviour
                 GUISettingss.currentTotalWeight = 0;
                 foreach (var obstacle in obstaclesData)
                 {
-                    objData = obstacle.name.Split("*"[0])[0].Split("-"[0]);
-                    if (objectsIntances.Length <= int.Parse(objData[1]))
+                    nameParts = obstacle.name.Split("*"[0])[0].Split("-"[0]);
+                    if (objectsIntances.Length <= int.Parse(nameParts[1]))
                     {
                         GUISettingss.isTrackOfNewVersion = true;
                         Reset();
                         yield break;
                     }
 
-                    tmpRot.eulerAngles = new Vector3(obstacle.rotation[0], obstacle.rotation[1], obstacle.rotation[2]);
-                    tmpObj =
+                    obstacleRot.eulerAngles = new Vector3(obstacle.rotation[0], obstacle.rotation[1], obstacle.rotation[2]);
+                    obstacleObj =
                         (GameObject)
-                        Instantiate((Object) objectsIntances[int.Parse(objData[1])],
+                        Instantiate((Object) objectsIntances[int.Parse(nameParts[1])],
                                     new Vector3(obstacle.position[0], obstacle.position[1],
-                                                obstacle.position[2] + UnityEngine.Random.Range(-0.5f, 0.5f)), tmpRot);
-                    tmpObj.name = obstacle.name;
-                    (tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isCreated = false;
-                    tmpObj.transform.localScale = Vector3.one*obstacle.scale;
-                    if (!obstacle.isDynamic && !(tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
+                                                obstacle.position[2] + UnityEngine.Random.Range(-0.5f, 0.5f)), obstacleRot);
+                    obstacleObj.name = obstacle.name;
+                    (obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isCreated = false;
+                    obstacleObj.transform.localScale = Vector3.one*obstacle.scale;
+                    if (!obstacle.isDynamic && !(obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
                     {
-                        (tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).ChangeBehavior();
-                        tmpObj.transform.parent = staticObjCollector;
+                        (obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).ChangeBehavior();
+                        obstacleObj.transform.parent = staticObjCollector;
                     }
                     else
                     {
-                        tmpObj.transform.parent = dynamicObjCollector;
-                        if (!(tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
-                            dynamicArr.Add(tmpObj.transform.Find("Obstacle").rigidbody);
+                        obstacleObj.transform.parent = dynamicObjCollector;
+                        if (!(obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
+                            dynamicArr.Add(obstacleObj.transform.Find("Obstacle").rigidbody);
                     }
                 }
 
@@ -328,35 +328,35 @@ public class LevelControl : MonoBehaviour
 
                         foreach (var obstacle in obstaclesData)
                         {
-                            objData = obstacle.name.Split("*"[0])[0].Split("-"[0]);
-                            if (objectsIntances.Length <= int.Parse(objData[1]))
+                            nameParts = obstacle.name.Split("*"[0])[0].Split("-"[0]);
+                            if (objectsIntances.Length <= int.Parse(nameParts[1]))
                             {
                                 GUISettingss.isTrackOfNewVersion = true;
                                 Reset();
                                 yield break;
                             }
 
-                            tmpRot.eulerAngles = new Vector3(obstacle.rotation[0], obstacle.rotation[1],
+                            obstacleRot.eulerAngles = new Vector3(obstacle.rotation[0], obstacle.rotation[1],
                                                              obstacle.rotation[2]);
-                            tmpObj =
+                            obstacleObj =
                                 (GameObject)
-                                Instantiate((Object) objectsIntances[int.Parse(objData[1])],
+                                Instantiate((Object) objectsIntances[int.Parse(nameParts[1])],
                                             new Vector3(obstacle.position[0], obstacle.position[1],
                                                         obstacle.position[2] + UnityEngine.Random.Range(-0.5f, 0.5f)),
-                                            tmpRot);
-                            tmpObj.name = obstacle.name;
-                            (tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isCreated = false;
-                            tmpObj.transform.localScale = Vector3.one*obstacle.scale;
-                            if (!obstacle.isDynamic && !(tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
+                                            obstacleRot);
+                            obstacleObj.name = obstacle.name;
+                            (obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isCreated = false;
+                            obstacleObj.transform.localScale = Vector3.one*obstacle.scale;
+                            if (!obstacle.isDynamic && !(obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
                             {
-                                (tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).ChangeBehavior();
-                                tmpObj.transform.parent = staticObjCollector;
+                                (obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).ChangeBehavior();
+                                obstacleObj.transform.parent = staticObjCollector;
                             }
                             else
                             {
-                                tmpObj.transform.parent = dynamicObjCollector;
-                                if (!(tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
-                                    dynamicArr.Add(tmpObj.transform.Find("Obstacle").rigidbody);
+                                obstacleObj.transform.parent = dynamicObjCollector;
+                                if (!(obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
+                                    dynamicArr.Add(obstacleObj.transform.Find("Obstacle").rigidbody);
                             }
                         }
 
@@ -390,33 +390,33 @@ public class LevelControl : MonoBehaviour
                 GUISettingss.currentTotalWeight = 0;
                 foreach (var obstacle in obstaclesData)
                 {
-                    objData = obstacle.name.Split("*"[0])[0].Split("-"[0]);
-                    if (objectsIntances.Length <= int.Parse(objData[1]))
+                    nameParts = obstacle.name.Split("*"[0])[0].Split("-"[0]);
+                    if (objectsIntances.Length <= int.Parse(nameParts[1]))
                     {
                         GUISettingss.isTrackOfNewVersion = true;
                         Reset();
                         yield break;
                     }
 
-                    tmpRot.eulerAngles = new Vector3(obstacle.rotation[0], obstacle.rotation[1], obstacle.rotation[2]);
-                    tmpObj =
+                    obstacleRot.eulerAngles = new Vector3(obstacle.rotation[0], obstacle.rotation[1], obstacle.rotation[2]);
+                    obstacleObj =
                         (GameObject)
-                        Instantiate((Object) objectsIntances[int.Parse(objData[1])],
+                        Instantiate((Object) objectsIntances[int.Parse(nameParts[1])],
                                     new Vector3(obstacle.position[0], obstacle.position[1],
-                                                obstacle.position[2] + UnityEngine.Random.Range(-0.5f, 0.5f)), tmpRot);
-                    tmpObj.name = obstacle.name;
-                    (tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isCreated = false;
-                    tmpObj.transform.localScale = Vector3.one*obstacle.scale;
-                    if (!obstacle.isDynamic && !(tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
+                                                obstacle.position[2] + UnityEngine.Random.Range(-0.5f, 0.5f)), obstacleRot);
+                    obstacleObj.name = obstacle.name;
+                    (obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isCreated = false;
+                    obstacleObj.transform.localScale = Vector3.one*obstacle.scale;
+                    if (!obstacle.isDynamic && !(obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
                     {
-                        (tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).ChangeBehavior();
-                        tmpObj.transform.parent = staticObjCollector;
+                        (obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).ChangeBehavior();
+                        obstacleObj.transform.parent = staticObjCollector;
                     }
                     else
                     {
-                        tmpObj.transform.parent = dynamicObjCollector;
-                        if (!(tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
-                            dynamicArr.Add(tmpObj.transform.Find("Obstacle").rigidbody);
+                        obstacleObj.transform.parent = dynamicObjCollector;
+                        if (!(obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
+                            dynamicArr.Add(obstacleObj.transform.Find("Obstacle").rigidbody);
                     }
                 }
 
