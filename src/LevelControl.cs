@@ -522,15 +522,15 @@ public class LevelControl : MonoBehaviour
             return;
         // Each group takes Length/4 + 1 filters and the last is clamped to the array end; with 10
         // filters the groups are 3, 3, 3 and 1.
-        int parts = (meshFilters.Length/4) + 1;
+        int partSize = (meshFilters.Length/4) + 1;
         int from = 0;
-        int length = parts;
+        int end = partSize;
         int i = 0;
         GameObject partObj = null;
         GameObject partObjForPost = null;
         Array meshArr = new Array();
         Array postMeshArr = new Array();
-        Array extraObjArr = new Array();
+        Array sourceFilters = new Array();
         Material trackMat =
             ((GameObject.Find("Terrains") as GameObject).GetComponent(typeof(TerrainControl)) as TerrainControl)
                 .GetMaterial();
@@ -541,23 +541,23 @@ public class LevelControl : MonoBehaviour
         postMat.SetTextureScale("_BumpMap", new Vector2(1, 10));
         CombineInstance[] objCI;
         CombineInstance[] postsCI;
-        for (int i1 = 0; i1 < 4; i1++)
+        for (int part = 0; part < 4; part++)
         {
-            partObj = new GameObject("Part_" + i1);
+            partObj = new GameObject("Part_" + part);
             partObj.transform.parent = staticObjCollector;
             partObj.transform.localPosition = Vector3.zero;
             partObj.AddComponent(typeof(MeshFilter));
             partObj.AddComponent(typeof(MeshRenderer));
             partObj.renderer.material = trackMat;
 
-            partObjForPost = new GameObject("Part_" + i1);
+            partObjForPost = new GameObject("Part_" + part);
             partObjForPost.transform.parent = staticPosts;
             partObjForPost.transform.localPosition = Vector3.zero;
             partObjForPost.AddComponent(typeof(MeshFilter));
             partObjForPost.AddComponent(typeof(MeshRenderer));
             partObjForPost.renderer.material = postMat;
 
-            for (i = from; i < length; i++)
+            for (i = from; i < end; i++)
             {
                 // Mines, explosives, buses, cars, rocks and tires, with their columns and anchors,
                 // are skipped and keep their own renderers, so they can still be shown on their
@@ -585,7 +585,7 @@ public class LevelControl : MonoBehaviour
                     else if(meshFilters[i].name != "CubeSelect")
                         meshArr.Push(tmpCI);
                     Destroy(meshFilters[i].renderer);
-                    extraObjArr.Add(meshFilters[i] as MeshFilter);
+                    sourceFilters.Add(meshFilters[i] as MeshFilter);
                 }
             }
 
@@ -597,10 +597,10 @@ public class LevelControl : MonoBehaviour
             (partObjForPost.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh = new Mesh();
             (partObjForPost.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh.CombineMeshes(postsCI);
 
-            from = length;
-            length += parts;
-            if (length > meshFilters.Length)
-                length = meshFilters.Length;
+            from = end;
+            end += partSize;
+            if (end > meshFilters.Length)
+                end = meshFilters.Length;
 
             postMeshArr.Clear();
             meshArr.Clear();
@@ -616,10 +616,10 @@ public class LevelControl : MonoBehaviour
         meshFilters = null;
         postsCI = null;
         objCI = null;
-        for (i = 0; i < extraObjArr.length; i++)
-            Destroy(extraObjArr[i] as MeshFilter);
-        extraObjArr.Clear();
-        extraObjArr = null;
+        for (i = 0; i < sourceFilters.length; i++)
+            Destroy(sourceFilters[i] as MeshFilter);
+        sourceFilters.Clear();
+        sourceFilters = null;
         // Frees the source meshes that are no longer referenced once the filters are gone.
         Resources.UnloadUnusedAssets();
     }
