@@ -1,9 +1,7 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
 using Array = UnityScript.Lang.Array;
-using Object = UnityEngine.Object;
 
 [Serializable]
 public class LevelControl : MonoBehaviour
@@ -34,7 +32,7 @@ public class LevelControl : MonoBehaviour
     {
         restart = false;
         Screen.showCursor = true;
-        if (!RuntimeServices.EqualityOperator(GUISettingss.selectedObjects, null))
+        if (GUISettingss.selectedObjects != null)
             GUISettingss.selectedObjects.Clear();
         GUISettingss.isOnReplay = false;
         GUISettingss.isEndReached = false;
@@ -144,7 +142,7 @@ public class LevelControl : MonoBehaviour
         // element 6; the array must hold at least 4 entries per bike.
         motoBike =
             (GameObject)
-            Instantiate((Object) bikes[GUISettingss.pilot + GUISettingss.bike*4], GUISettingss.checkpoint,
+            Instantiate(bikes[GUISettingss.pilot + GUISettingss.bike*4], GUISettingss.checkpoint,
                         GUISettingss.checkpointR);
         // Play is re-enabled only after a one-second delay so the new bike can settle before input
         // and timing begin.
@@ -212,7 +210,7 @@ public class LevelControl : MonoBehaviour
                     obstacleRot.eulerAngles = new Vector3(obstacle.rotation[0], obstacle.rotation[1], obstacle.rotation[2]);
                     obstacleObj =
                         (GameObject)
-                        Instantiate((Object) objectsIntances[int.Parse(nameParts[1])],
+                        Instantiate(objectsIntances[int.Parse(nameParts[1])],
                                     new Vector3(obstacle.position[0], obstacle.position[1],
                                                 obstacle.position[2] + UnityEngine.Random.Range(-0.5f, 0.5f)), obstacleRot);
                     obstacleObj.name = obstacle.name;
@@ -273,7 +271,7 @@ public class LevelControl : MonoBehaviour
                     obstacleRot.eulerAngles = new Vector3(obstacle.rotation[0], obstacle.rotation[1], obstacle.rotation[2]);
                     obstacleObj =
                         (GameObject)
-                        Instantiate((Object) objectsIntances[int.Parse(nameParts[1])],
+                        Instantiate(objectsIntances[int.Parse(nameParts[1])],
                                     new Vector3(obstacle.position[0], obstacle.position[1],
                                                 obstacle.position[2] + UnityEngine.Random.Range(-0.5f, 0.5f)), obstacleRot);
                     obstacleObj.name = obstacle.name;
@@ -340,7 +338,7 @@ public class LevelControl : MonoBehaviour
                                                              obstacle.rotation[2]);
                             obstacleObj =
                                 (GameObject)
-                                Instantiate((Object) objectsIntances[int.Parse(nameParts[1])],
+                                Instantiate(objectsIntances[int.Parse(nameParts[1])],
                                             new Vector3(obstacle.position[0], obstacle.position[1],
                                                         obstacle.position[2] + UnityEngine.Random.Range(-0.5f, 0.5f)),
                                             obstacleRot);
@@ -401,7 +399,7 @@ public class LevelControl : MonoBehaviour
                     obstacleRot.eulerAngles = new Vector3(obstacle.rotation[0], obstacle.rotation[1], obstacle.rotation[2]);
                     obstacleObj =
                         (GameObject)
-                        Instantiate((Object) objectsIntances[int.Parse(nameParts[1])],
+                        Instantiate(objectsIntances[int.Parse(nameParts[1])],
                                     new Vector3(obstacle.position[0], obstacle.position[1],
                                                 obstacle.position[2] + UnityEngine.Random.Range(-0.5f, 0.5f)), obstacleRot);
                     obstacleObj.name = obstacle.name;
@@ -501,7 +499,7 @@ public class LevelControl : MonoBehaviour
         // The bike is created far away at 5000 on every axis and then moved to the checkpoint.
         motoBike =
             (GameObject)
-            Instantiate((Object) bikes[GUISettingss.pilot + GUISettingss.bike*4], Vector3.one*5000,
+            Instantiate(bikes[GUISettingss.pilot + GUISettingss.bike*4], Vector3.one*5000,
                         GUISettingss.checkpointR);
         motoBike.transform.position = GUISettingss.checkpoint;
         Camera.main.transform.position = new Vector3(0, 0, GUISettingss.maxCamPosZ);
@@ -532,7 +530,7 @@ public class LevelControl : MonoBehaviour
         Array postMeshArr = new Array();
         Array sourceFilters = new Array();
         Material trackMat =
-            ((GameObject.Find("Terrains") as GameObject).GetComponent(typeof(TerrainControl)) as TerrainControl)
+            (GameObject.Find("Terrains").GetComponent(typeof(TerrainControl)) as TerrainControl)
                 .GetMaterial();
         Material postMat = new Material(trackMat);
         // Posts use a copy of the track material stretched 10 times vertically, so a tall post
