@@ -59,7 +59,7 @@ public class GameGUI : MonoBehaviour
 
 	private GameObject rider;
 
-	private int iter;
+	private int timeIndex;
 
 	private bool isTimeBeaten;
 
@@ -202,7 +202,7 @@ public class GameGUI : MonoBehaviour
 	public virtual void OnGUI()
 	{
 		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0f, new Vector3(0f, 1f, 0f)), new Vector3(1f * (float)Screen.width / (float)GUISettingss.widthLimit, 1f * (float)Screen.width / (float)GUISettingss.widthLimit, 1f));
-		int gUIWidthLimit = GUISettingss.widthLimit;
+		int widthLimit = GUISettingss.widthLimit;
 		if (GUISettingss.isTrackOfNewVersion)
 		{
 			GUI.skin = windowSkin;
@@ -214,15 +214,15 @@ public class GameGUI : MonoBehaviour
 		string empty;
 		if (!(bestTime >= 6000f))
 		{
-			Rect position = new Rect((float)(gUIWidthLimit - 210), (float)(Screen.height * GUISettingss.widthLimit / Screen.width) - 25f, 200f, 20f);
+			Rect position = new Rect((float)(widthLimit - 210), (float)(Screen.height * GUISettingss.widthLimit / Screen.width) - 25f, 200f, 20f);
 			empty = RuntimeServices.op_Addition("Best: ", FormatTime(bestTime));
 			GUIStyle style = timerStyle2;
 			GUI.Label(position, empty, style);
 		}
-		GUI.Label(new Rect((float)gUIWidthLimit * 0.5f - 300f, (float)(Screen.height * GUISettingss.widthLimit / Screen.width) - 25f, 600f, 20f), titlestate, trackStyle);
+		GUI.Label(new Rect((float)widthLimit * 0.5f - 300f, (float)(Screen.height * GUISettingss.widthLimit / Screen.width) - 25f, 600f, 20f), titlestate, trackStyle);
 		if (!isInstructionsGone && !GUISettingss.isCameraReady)
 		{
-			GUI.Label(new Rect((float)gUIWidthLimit * 0.5f - 400f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width - 200f, 800f, 400f), instructionsImage);
+			GUI.Label(new Rect((float)widthLimit * 0.5f - 400f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width - 200f, 800f, 400f), instructionsImage);
 		}
 		if (!GUISettingss.isEndReached)
 		{
@@ -234,20 +234,20 @@ public class GameGUI : MonoBehaviour
 		}
 		if (GUISettingss.trackType == Track.ONLINE_TYPE)
 		{
-			GUI.Box(new Rect((float)gUIWidthLimit * 0.5f - 250f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width - 100f + (float)yOffset, 500f, 300f), string.Empty);
+			GUI.Box(new Rect((float)widthLimit * 0.5f - 250f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width - 100f + (float)yOffset, 500f, 300f), string.Empty);
 		}
 		if (GUISettingss.trackType == Track.ORIGINAL_TYPE)
 		{
-			GUI.Box(new Rect((float)gUIWidthLimit * 0.5f - 250f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width - 100f + (float)yOffset, 500f, 240f), string.Empty);
+			GUI.Box(new Rect((float)widthLimit * 0.5f - 250f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width - 100f + (float)yOffset, 500f, 240f), string.Empty);
 		}
 		if (GUISettingss.trackType == Track.CUSTOM_TYPE)
 		{
-			GUI.Box(new Rect((float)gUIWidthLimit * 0.5f - 250f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width - 100f + (float)yOffset, 500f, 240f), string.Empty);
+			GUI.Box(new Rect((float)widthLimit * 0.5f - 250f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width - 100f + (float)yOffset, 500f, 240f), string.Empty);
 		}
-		GUI.Label(new Rect((float)gUIWidthLimit * 0.5f - 120f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width - 60f + (float)yOffset, 240f, 80f), DisplayMessage(), messageSTyle);
+		GUI.Label(new Rect((float)widthLimit * 0.5f - 120f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width - 60f + (float)yOffset, 240f, 80f), DisplayMessage(), messageSTyle);
 		StartCoroutine(UpdateTrackTime());
 		GUI.skin = leftSkin;
-		if (GUI.Button(new Rect((float)gUIWidthLimit * 0.5f - 140f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 20f + (float)yOffset, 140f, 60f), "Restart"))
+		if (GUI.Button(new Rect((float)widthLimit * 0.5f - 140f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 20f + (float)yOffset, 140f, 60f), "Restart"))
 		{
 			timecheck = false;
 			videoSaved = false;
@@ -262,7 +262,7 @@ public class GameGUI : MonoBehaviour
 			GUI.enabled = true;
 		}
 		GUI.skin = rightSkin;
-		if (GUI.Button(new Rect((float)gUIWidthLimit * 0.5f + 0f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 20f + (float)yOffset, 140f, 60f), "Next Track"))
+		if (GUI.Button(new Rect((float)widthLimit * 0.5f + 0f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 20f + (float)yOffset, 140f, 60f), "Next Track"))
 		{
 			timecheck = false;
 			GUISettingss.listIndex++;
@@ -304,33 +304,33 @@ public class GameGUI : MonoBehaviour
 		}
 		if (!rated)
 		{
-			GUI.Label(new Rect((float)gUIWidthLimit * 0.5f - 100f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 100f + (float)yOffset, 200f, 30f), "Rate this Track", messageSTyle);
+			GUI.Label(new Rect((float)widthLimit * 0.5f - 100f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 100f + (float)yOffset, 200f, 30f), "Rate this Track", messageSTyle);
 		}
 		GUI.skin = emptySkin;
-		GUI.Box(new Rect((float)gUIWidthLimit * 0.5f - 75f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), stars[0]);
-		GUI.Box(new Rect((float)gUIWidthLimit * 0.5f - 45f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), stars[1]);
-		GUI.Box(new Rect((float)gUIWidthLimit * 0.5f - 15f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), stars[2]);
-		GUI.Box(new Rect((float)gUIWidthLimit * 0.5f + 15f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), stars[3]);
-		GUI.Box(new Rect((float)gUIWidthLimit * 0.5f + 45f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), stars[4]);
+		GUI.Box(new Rect((float)widthLimit * 0.5f - 75f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), stars[0]);
+		GUI.Box(new Rect((float)widthLimit * 0.5f - 45f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), stars[1]);
+		GUI.Box(new Rect((float)widthLimit * 0.5f - 15f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), stars[2]);
+		GUI.Box(new Rect((float)widthLimit * 0.5f + 15f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), stars[3]);
+		GUI.Box(new Rect((float)widthLimit * 0.5f + 45f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), stars[4]);
 		if (!rated)
 		{
-			if (GUI.Button(new Rect((float)gUIWidthLimit * 0.5f - 75f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), string.Empty))
+			if (GUI.Button(new Rect((float)widthLimit * 0.5f - 75f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), string.Empty))
 			{
 				StartCoroutine(SetRating(1));
 			}
-			if (GUI.Button(new Rect((float)gUIWidthLimit * 0.5f - 45f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), string.Empty))
+			if (GUI.Button(new Rect((float)widthLimit * 0.5f - 45f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), string.Empty))
 			{
 				StartCoroutine(SetRating(2));
 			}
-			if (GUI.Button(new Rect((float)gUIWidthLimit * 0.5f - 15f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), string.Empty))
+			if (GUI.Button(new Rect((float)widthLimit * 0.5f - 15f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), string.Empty))
 			{
 				StartCoroutine(SetRating(3));
 			}
-			if (GUI.Button(new Rect((float)gUIWidthLimit * 0.5f + 15f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), string.Empty))
+			if (GUI.Button(new Rect((float)widthLimit * 0.5f + 15f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), string.Empty))
 			{
 				StartCoroutine(SetRating(4));
 			}
-			if (GUI.Button(new Rect((float)gUIWidthLimit * 0.5f + 45f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), string.Empty))
+			if (GUI.Button(new Rect((float)widthLimit * 0.5f + 45f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), string.Empty))
 			{
 				StartCoroutine(SetRating(5));
 			}
@@ -339,11 +339,11 @@ public class GameGUI : MonoBehaviour
 
 	public virtual bool IsTrackCompleted()
 	{
-		string empty = string.Empty;
+		string entryName = string.Empty;
 		for (int i = 0; i < GUISettingss.trackTimeList.length; i++)
 		{
-			empty = (GUISettingss.trackTimeList[i] as string).Split("|"[0])[0];
-			if (empty.Equals(GUISettingss.trackName))
+			entryName = (GUISettingss.trackTimeList[i] as string).Split("|"[0])[0];
+			if (entryName.Equals(GUISettingss.trackName))
 			{
 				return true;
 			}
@@ -365,38 +365,38 @@ public class GameGUI : MonoBehaviour
 
 	public virtual int OriginalCompleted()
 	{
-		string empty = string.Empty;
-		int num = 0;
+		string entryName = string.Empty;
+		int completed = 0;
 		for (int i = 0; i < GUISettingss.trackList.Length; i++)
 		{
 			for (int j = 0; j < GUISettingss.trackTimeList.length; j++)
 			{
-				empty = (GUISettingss.trackTimeList[j] as string).Split("|"[0])[0];
-				if (empty.Equals(GUISettingss.trackList[i]))
+				entryName = (GUISettingss.trackTimeList[j] as string).Split("|"[0])[0];
+				if (entryName.Equals(GUISettingss.trackList[i]))
 				{
-					num++;
+					completed++;
 				}
 			}
 		}
-		return num;
+		return completed;
 	}
 
 	public virtual int OnlineCompleted(int from, int to)
 	{
-		string empty = string.Empty;
-		int num = 0;
+		string entryName = string.Empty;
+		int completed = 0;
 		for (int i = from; i < to - 1; i++)
 		{
 			for (int j = 0; j < GUISettingss.trackTimeList.length; j++)
 			{
-				empty = (GUISettingss.trackTimeList[j] as string).Split("|"[0])[0];
-				if (empty.Equals(GUISettingss.onlineTrackList[i]))
+				entryName = (GUISettingss.trackTimeList[j] as string).Split("|"[0])[0];
+				if (entryName.Equals(GUISettingss.onlineTrackList[i]))
 				{
-					num++;
+					completed++;
 				}
 			}
 		}
-		return num;
+		return completed;
 	}
 
 	public virtual void DisplayLoadingErrorWindow(int windowID)
@@ -407,16 +407,16 @@ public class GameGUI : MonoBehaviour
 			Application.LoadLevel("Settings");
 		}
 		GUI.skin = null;
-		int num;
+		int closeButtonX;
 		if (isWindows)
 		{
-			num = 230;
+			closeButtonX = 230;
 		}
 		else
 		{
-			num = 5;
+			closeButtonX = 5;
 		}
-		if (GUI.Button(new Rect((float)num, 5f, 13f, 13f), string.Empty))
+		if (GUI.Button(new Rect((float)closeButtonX, 5f, 13f, 13f), string.Empty))
 		{
 			Application.LoadLevel("Settings");
 		}
@@ -433,36 +433,36 @@ public class GameGUI : MonoBehaviour
 
 	public virtual string DisplayMessage()
 	{
-		string empty;
+		string message;
 		if (isTimeBeaten)
 		{
-			empty = RuntimeServices.op_Addition("Track Completed\n\nNew best time: ", FormatTime(timer));
+			message = RuntimeServices.op_Addition("Track Completed\n\nNew best time: ", FormatTime(timer));
 		}
 		else
 		{
-			empty = RuntimeServices.op_Addition("Track Completed", bestonline);
+			message = RuntimeServices.op_Addition("Track Completed", bestonline);
 		}
-		return empty;
+		return message;
 	}
 
 	public virtual float GetTrackTime()
 	{
-		string empty = string.Empty;
-		iter = GUISettingss.trackTimeList.length;
+		string entryName = string.Empty;
+		timeIndex = GUISettingss.trackTimeList.length;
 		for (int i = 0; i < GUISettingss.trackTimeList.length; i++)
 		{
-			empty = (GUISettingss.trackTimeList[i] as string).Split("|"[0])[0];
-			if (empty.Equals(GUISettingss.trackName))
+			entryName = (GUISettingss.trackTimeList[i] as string).Split("|"[0])[0];
+			if (entryName.Equals(GUISettingss.trackName))
 			{
-				iter = i;
+				timeIndex = i;
 				break;
 			}
 		}
-		if (iter >= GUISettingss.trackTimeList.length)
+		if (timeIndex >= GUISettingss.trackTimeList.length)
 		{
 			return 6000f;
 		}
-		return UnityBuiltins.parseFloat((GUISettingss.trackTimeList[iter] as string).Split("|"[0])[1]);
+		return UnityBuiltins.parseFloat((GUISettingss.trackTimeList[timeIndex] as string).Split("|"[0])[1]);
 	}
 
 	public virtual IEnumerator UpdateTrackTime()
@@ -473,7 +473,7 @@ public class GameGUI : MonoBehaviour
 			if (!(timer >= bestTime))
 			{
 				bestTime = timer;
-				GUISettingss.trackTimeList[iter] = GUISettingss.trackName + "|" + timer.ToString();
+				GUISettingss.trackTimeList[timeIndex] = GUISettingss.trackName + "|" + timer.ToString();
 				isTimeBeaten = true;
 			}
 			if (GUISettingss.trackType != Track.CUSTOM_TYPE)
@@ -550,15 +550,15 @@ public class GameGUI : MonoBehaviour
 	{
 		string track = GUISettingss.trackName.Replace(" ", "_");
 		string hash = Md5.Md5Sum(track + "HASH_SALT_PLACEHOLDER");
-		WWW getrating = new WWW("http://www.tracks.example/Motorbike/SetRating.php?Track=" + Uri.EscapeDataString(track) + "&Rating=" + myRating + "&Hash=" + hash);
-		yield return getrating;
-		if (getrating.error != null)
+		WWW setrating = new WWW("http://www.tracks.example/Motorbike/SetRating.php?Track=" + Uri.EscapeDataString(track) + "&Rating=" + myRating + "&Hash=" + hash);
+		yield return setrating;
+		if (setrating.error != null)
 		{
 			rating = -1f;
 		}
 		else
 		{
-			rating = UnityBuiltins.parseFloat(getrating.text);
+			rating = UnityBuiltins.parseFloat(setrating.text);
 			rated = true;
 			GUISettingss.ratedTracks.Push(GUISettingss.trackName);
 		}
