@@ -211,13 +211,9 @@ public class GameGUI : MonoBehaviour
 		}
 		GUI.skin = normalSkin;
 		GUI.Label(new Rect(10f, (float)(Screen.height * GUISettingss.widthLimit / Screen.width) - 25f, 200f, 20f), "Time: " + FormatTime(timer), timerStyle);
-		string empty;
 		if (!(bestTime >= 6000f))
 		{
-			Rect position = new Rect((float)(widthLimit - 210), (float)(Screen.height * GUISettingss.widthLimit / Screen.width) - 25f, 200f, 20f);
-			empty = RuntimeServices.op_Addition("Best: ", FormatTime(bestTime));
-			GUIStyle style = timerStyle2;
-			GUI.Label(position, empty, style);
+			GUI.Label(new Rect((float)(widthLimit - 210), (float)(Screen.height * GUISettingss.widthLimit / Screen.width) - 25f, 200f, 20f), "Best: " + FormatTime(bestTime), timerStyle2);
 		}
 		GUI.Label(new Rect((float)widthLimit * 0.5f - 300f, (float)(Screen.height * GUISettingss.widthLimit / Screen.width) - 25f, 600f, 20f), titlestate, trackStyle);
 		if (!isInstructionsGone && !GUISettingss.isCameraReady)
@@ -401,7 +397,7 @@ public class GameGUI : MonoBehaviour
 
 	public virtual void DisplayLoadingErrorWindow(int windowID)
 	{
-		GUI.Label(new Rect(20f, 50f, 210f, 100f), RuntimeServices.op_Addition(RuntimeServices.op_Addition("The track ", GUISettingss.trackName), " requires a new version of Motorbike, please Update to the newest version"));
+		GUI.Label(new Rect(20f, 50f, 210f, 100f), "The track " + GUISettingss.trackName + " requires a new version of Motorbike, please Update to the newest version");
 		if (GUI.Button(new Rect(95f, 120f, 60f, 30f), "Ok"))
 		{
 			Application.LoadLevel("Settings");
@@ -436,11 +432,11 @@ public class GameGUI : MonoBehaviour
 		string message;
 		if (isTimeBeaten)
 		{
-			message = RuntimeServices.op_Addition("Track Completed\n\nNew best time: ", FormatTime(timer));
+			message = "Track Completed\n\nNew best time: " + FormatTime(timer);
 		}
 		else
 		{
-			message = RuntimeServices.op_Addition("Track Completed", bestonline);
+			message = "Track Completed" + bestonline;
 		}
 		return message;
 	}
