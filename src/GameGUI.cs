@@ -137,7 +137,7 @@ public class GameGUI : MonoBehaviour
 		bestTime = GetTrackTime();
 		isInstructionsGone = !GUISettingss.showInstructions;
 		isTimeBeaten = false;
-		loadErrorRect = new Rect((float)Camera.main.pixelWidth * 0.5f - 125f, (float)Camera.main.pixelHeight * 0.5f - 85f, 250f, 170f);
+		loadErrorRect = new Rect(Camera.main.pixelWidth * 0.5f - 125f, Camera.main.pixelHeight * 0.5f - 85f, 250f, 170f);
 		isWindows = Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor;
 		facebook = false;
 		twitter = false;
@@ -201,7 +201,7 @@ public class GameGUI : MonoBehaviour
 
 	public virtual void OnGUI()
 	{
-		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0f, new Vector3(0f, 1f, 0f)), new Vector3(1f * (float)Screen.width / (float)GUISettingss.widthLimit, 1f * (float)Screen.width / (float)GUISettingss.widthLimit, 1f));
+		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0f, new Vector3(0f, 1f, 0f)), new Vector3(1f * Screen.width / GUISettingss.widthLimit, 1f * Screen.width / GUISettingss.widthLimit, 1f));
 		int widthLimit = GUISettingss.widthLimit;
 		if (GUISettingss.isTrackOfNewVersion)
 		{
@@ -210,15 +210,15 @@ public class GameGUI : MonoBehaviour
 			return;
 		}
 		GUI.skin = normalSkin;
-		GUI.Label(new Rect(10f, (float)(Screen.height * GUISettingss.widthLimit / Screen.width) - 25f, 200f, 20f), "Time: " + FormatTime(timer), timerStyle);
+		GUI.Label(new Rect(10f, (Screen.height * GUISettingss.widthLimit / Screen.width) - 25f, 200f, 20f), "Time: " + FormatTime(timer), timerStyle);
 		if (!(bestTime >= 6000f))
 		{
-			GUI.Label(new Rect((float)(widthLimit - 210), (float)(Screen.height * GUISettingss.widthLimit / Screen.width) - 25f, 200f, 20f), "Best: " + FormatTime(bestTime), timerStyle2);
+			GUI.Label(new Rect(widthLimit - 210, (Screen.height * GUISettingss.widthLimit / Screen.width) - 25f, 200f, 20f), "Best: " + FormatTime(bestTime), timerStyle2);
 		}
-		GUI.Label(new Rect((float)widthLimit * 0.5f - 300f, (float)(Screen.height * GUISettingss.widthLimit / Screen.width) - 25f, 600f, 20f), titlestate, trackStyle);
+		GUI.Label(new Rect(widthLimit * 0.5f - 300f, (Screen.height * GUISettingss.widthLimit / Screen.width) - 25f, 600f, 20f), titlestate, trackStyle);
 		if (!isInstructionsGone && !GUISettingss.isCameraReady)
 		{
-			GUI.Label(new Rect((float)widthLimit * 0.5f - 400f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width - 200f, 800f, 400f), instructionsImage);
+			GUI.Label(new Rect(widthLimit * 0.5f - 400f, (Screen.height * GUISettingss.widthLimit) * 0.5f / Screen.width - 200f, 800f, 400f), instructionsImage);
 		}
 		if (!GUISettingss.isEndReached)
 		{
@@ -230,20 +230,20 @@ public class GameGUI : MonoBehaviour
 		}
 		if (GUISettingss.trackType == Track.ONLINE_TYPE)
 		{
-			GUI.Box(new Rect((float)widthLimit * 0.5f - 250f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width - 100f + (float)yOffset, 500f, 300f), string.Empty);
+			GUI.Box(new Rect(widthLimit * 0.5f - 250f, (Screen.height * GUISettingss.widthLimit) * 0.5f / Screen.width - 100f + yOffset, 500f, 300f), string.Empty);
 		}
 		if (GUISettingss.trackType == Track.ORIGINAL_TYPE)
 		{
-			GUI.Box(new Rect((float)widthLimit * 0.5f - 250f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width - 100f + (float)yOffset, 500f, 240f), string.Empty);
+			GUI.Box(new Rect(widthLimit * 0.5f - 250f, (Screen.height * GUISettingss.widthLimit) * 0.5f / Screen.width - 100f + yOffset, 500f, 240f), string.Empty);
 		}
 		if (GUISettingss.trackType == Track.CUSTOM_TYPE)
 		{
-			GUI.Box(new Rect((float)widthLimit * 0.5f - 250f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width - 100f + (float)yOffset, 500f, 240f), string.Empty);
+			GUI.Box(new Rect(widthLimit * 0.5f - 250f, (Screen.height * GUISettingss.widthLimit) * 0.5f / Screen.width - 100f + yOffset, 500f, 240f), string.Empty);
 		}
-		GUI.Label(new Rect((float)widthLimit * 0.5f - 120f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width - 60f + (float)yOffset, 240f, 80f), DisplayMessage(), messageSTyle);
+		GUI.Label(new Rect(widthLimit * 0.5f - 120f, (Screen.height * GUISettingss.widthLimit) * 0.5f / Screen.width - 60f + yOffset, 240f, 80f), DisplayMessage(), messageSTyle);
 		StartCoroutine(UpdateTrackTime());
 		GUI.skin = leftSkin;
-		if (GUI.Button(new Rect((float)widthLimit * 0.5f - 140f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 20f + (float)yOffset, 140f, 60f), "Restart"))
+		if (GUI.Button(new Rect(widthLimit * 0.5f - 140f, (Screen.height * GUISettingss.widthLimit) * 0.5f / Screen.width + 20f + yOffset, 140f, 60f), "Restart"))
 		{
 			timecheck = false;
 			videoSaved = false;
@@ -258,7 +258,7 @@ public class GameGUI : MonoBehaviour
 			GUI.enabled = true;
 		}
 		GUI.skin = rightSkin;
-		if (GUI.Button(new Rect((float)widthLimit * 0.5f + 0f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 20f + (float)yOffset, 140f, 60f), "Next Track"))
+		if (GUI.Button(new Rect(widthLimit * 0.5f + 0f, (Screen.height * GUISettingss.widthLimit) * 0.5f / Screen.width + 20f + yOffset, 140f, 60f), "Next Track"))
 		{
 			timecheck = false;
 			GUISettingss.listIndex++;
@@ -300,33 +300,33 @@ public class GameGUI : MonoBehaviour
 		}
 		if (!rated)
 		{
-			GUI.Label(new Rect((float)widthLimit * 0.5f - 100f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 100f + (float)yOffset, 200f, 30f), "Rate this Track", messageSTyle);
+			GUI.Label(new Rect(widthLimit * 0.5f - 100f, (Screen.height * GUISettingss.widthLimit) * 0.5f / Screen.width + 100f + yOffset, 200f, 30f), "Rate this Track", messageSTyle);
 		}
 		GUI.skin = emptySkin;
-		GUI.Box(new Rect((float)widthLimit * 0.5f - 75f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), stars[0]);
-		GUI.Box(new Rect((float)widthLimit * 0.5f - 45f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), stars[1]);
-		GUI.Box(new Rect((float)widthLimit * 0.5f - 15f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), stars[2]);
-		GUI.Box(new Rect((float)widthLimit * 0.5f + 15f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), stars[3]);
-		GUI.Box(new Rect((float)widthLimit * 0.5f + 45f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), stars[4]);
+		GUI.Box(new Rect(widthLimit * 0.5f - 75f, (Screen.height * GUISettingss.widthLimit) * 0.5f / Screen.width + 120f + yOffset, 30f, 30f), stars[0]);
+		GUI.Box(new Rect(widthLimit * 0.5f - 45f, (Screen.height * GUISettingss.widthLimit) * 0.5f / Screen.width + 120f + yOffset, 30f, 30f), stars[1]);
+		GUI.Box(new Rect(widthLimit * 0.5f - 15f, (Screen.height * GUISettingss.widthLimit) * 0.5f / Screen.width + 120f + yOffset, 30f, 30f), stars[2]);
+		GUI.Box(new Rect(widthLimit * 0.5f + 15f, (Screen.height * GUISettingss.widthLimit) * 0.5f / Screen.width + 120f + yOffset, 30f, 30f), stars[3]);
+		GUI.Box(new Rect(widthLimit * 0.5f + 45f, (Screen.height * GUISettingss.widthLimit) * 0.5f / Screen.width + 120f + yOffset, 30f, 30f), stars[4]);
 		if (!rated)
 		{
-			if (GUI.Button(new Rect((float)widthLimit * 0.5f - 75f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), string.Empty))
+			if (GUI.Button(new Rect(widthLimit * 0.5f - 75f, (Screen.height * GUISettingss.widthLimit) * 0.5f / Screen.width + 120f + yOffset, 30f, 30f), string.Empty))
 			{
 				StartCoroutine(SetRating(1));
 			}
-			if (GUI.Button(new Rect((float)widthLimit * 0.5f - 45f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), string.Empty))
+			if (GUI.Button(new Rect(widthLimit * 0.5f - 45f, (Screen.height * GUISettingss.widthLimit) * 0.5f / Screen.width + 120f + yOffset, 30f, 30f), string.Empty))
 			{
 				StartCoroutine(SetRating(2));
 			}
-			if (GUI.Button(new Rect((float)widthLimit * 0.5f - 15f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), string.Empty))
+			if (GUI.Button(new Rect(widthLimit * 0.5f - 15f, (Screen.height * GUISettingss.widthLimit) * 0.5f / Screen.width + 120f + yOffset, 30f, 30f), string.Empty))
 			{
 				StartCoroutine(SetRating(3));
 			}
-			if (GUI.Button(new Rect((float)widthLimit * 0.5f + 15f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), string.Empty))
+			if (GUI.Button(new Rect(widthLimit * 0.5f + 15f, (Screen.height * GUISettingss.widthLimit) * 0.5f / Screen.width + 120f + yOffset, 30f, 30f), string.Empty))
 			{
 				StartCoroutine(SetRating(4));
 			}
-			if (GUI.Button(new Rect((float)widthLimit * 0.5f + 45f, (float)(Screen.height * GUISettingss.widthLimit) * 0.5f / (float)Screen.width + 120f + (float)yOffset, 30f, 30f), string.Empty))
+			if (GUI.Button(new Rect(widthLimit * 0.5f + 45f, (Screen.height * GUISettingss.widthLimit) * 0.5f / Screen.width + 120f + yOffset, 30f, 30f), string.Empty))
 			{
 				StartCoroutine(SetRating(5));
 			}
@@ -412,7 +412,7 @@ public class GameGUI : MonoBehaviour
 		{
 			closeButtonX = 5;
 		}
-		if (GUI.Button(new Rect((float)closeButtonX, 5f, 13f, 13f), string.Empty))
+		if (GUI.Button(new Rect(closeButtonX, 5f, 13f, 13f), string.Empty))
 		{
 			Application.LoadLevel("Settings");
 		}
@@ -510,11 +510,11 @@ public class GameGUI : MonoBehaviour
 	{
 		for (int i = 1; i < 6; i++)
 		{
-			if (rating > (float)i - 0.25f)
+			if (rating > i - 0.25f)
 			{
 				stars[i - 1] = fullstar;
 			}
-			else if (rating > (float)i - 0.75f)
+			else if (rating > i - 0.75f)
 			{
 				stars[i - 1] = halfstar;
 			}
