@@ -211,7 +211,7 @@ public class GameGUI : MonoBehaviour
 		}
 		GUI.skin = normalSkin;
 		GUI.Label(new Rect(10f, (Screen.height * GUISettingss.widthLimit / Screen.width) - 25f, 200f, 20f), "Time: " + FormatTime(timer), timerStyle);
-		if (!(bestTime >= 6000f))
+		if (!(bestTime >= Track.NO_TIME))
 		{
 			GUI.Label(new Rect(widthLimit - 210, (Screen.height * GUISettingss.widthLimit / Screen.width) - 25f, 200f, 20f), "Best: " + FormatTime(bestTime), timerStyle2);
 		}
@@ -456,7 +456,7 @@ public class GameGUI : MonoBehaviour
 		}
 		if (timeIndex >= GUISettingss.trackTimeList.length)
 		{
-			return 6000f;
+			return Track.NO_TIME;
 		}
 		return UnityBuiltins.parseFloat((GUISettingss.trackTimeList[timeIndex] as string).Split("|"[0])[1]);
 	}
