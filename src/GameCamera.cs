@@ -6,11 +6,11 @@ public class GameCamera : MonoBehaviour
 	public float rotSmooth;
 	public float transitionDistance;
 	
-	private GameObject moto;
+	private GameObject riderHip;
 	private Vector3 motopos;
 	private float extrax;
-	private float extray;
-	private float extraz;
+	private float followY;
+	private float followZ;
 	private Vector3 myOriginalPos;
 	private Vector3 initialDirection;
 	private Transform myTransform;
@@ -19,7 +19,7 @@ public class GameCamera : MonoBehaviour
 	private float smoothvel;
 	
 	private Vector3 targetPos;
-	private Vector3 tempCamPos;
+	private Vector3 followPos;
 	
 	private float myZLim=-200;
 	
@@ -62,16 +62,16 @@ public class GameCamera : MonoBehaviour
 			{
 				////////////Piloto
 				if(GUISettingss.isPilotCrashed)
-					motopos=moto.transform.position;
+					motopos=riderHip.transform.position;
 				else
 				{
-					if(moto==null)
+					if(riderHip==null)
 					{
-						moto=GameObject.Find("Moto(Clone)/Rider/CADERA");
+						riderHip=GameObject.Find("Moto(Clone)/Rider/CADERA");
 						
 						myOriginalPos=myTransform.position;
 						
-						if(moto==null)
+						if(riderHip==null)
 						return;
 						
 						motopos=GameObject.Find("Moto(Clone)/Colliders").transform.position;
@@ -103,34 +103,34 @@ public class GameCamera : MonoBehaviour
 					
 					// The lerp factor scales with deltaTime, so the camera eases toward the bike
 					// rather than snapping.
-					tempCamPos.x=Mathf.Lerp(tempCamPos.x,motopos.x,0.4f*Time.deltaTime);
-					extray=motopos.y+moto.transform.rigidbody.velocity.y*1;
-					tempCamPos.y=Mathf.Lerp(tempCamPos.y,extray,0.3f*Time.deltaTime);	
+					followPos.x=Mathf.Lerp(followPos.x,motopos.x,0.4f*Time.deltaTime);
+					followY=motopos.y+riderHip.transform.rigidbody.velocity.y*1;
+					followPos.y=Mathf.Lerp(followPos.y,followY,0.3f*Time.deltaTime);	
 			
 					// Faster bikes push the camera further back: at speed 200 the target z is
 					// -300.
-					extraz=-(moto.transform.rigidbody.velocity.magnitude*1)-100;
-					tempCamPos.z=Mathf.Lerp(tempCamPos.z,extraz,0.3f*Time.deltaTime);
+					followZ=-(riderHip.transform.rigidbody.velocity.magnitude*1)-100;
+					followPos.z=Mathf.Lerp(followPos.z,followZ,0.3f*Time.deltaTime);
 					
-					tempCamPos.y=Mathf.Clamp(tempCamPos.y,-1200,1900);
+					followPos.y=Mathf.Clamp(followPos.y,-1200,1900);
 					
 					
 					// The upper bound myZLim runs from -200 to -1000 at 50 units per second while
 					// zoom is held, so holding zoom for 16 seconds reaches the full zoom-out.
-					tempCamPos.z=Mathf.Clamp(tempCamPos.z,-1000,myZLim);
+					followPos.z=Mathf.Clamp(followPos.z,-1000,myZLim);
 					
 					targetPos=motopos;
 					
 					// Look ahead along the x velocity, smoothed and capped at 100 units either
 					// side of the bike.
-					smoothvel=Mathf.Lerp(smoothvel,moto.transform.rigidbody.velocity.x,0.3f*Time.deltaTime);
+					smoothvel=Mathf.Lerp(smoothvel,riderHip.transform.rigidbody.velocity.x,0.3f*Time.deltaTime);
 					smoothvel=Mathf.Clamp(smoothvel,-100,100);
 					
 					targetPos.x=targetPos.x+smoothvel;
 					
 					
 					
-					myTransform.position=tempCamPos;
+					myTransform.position=followPos;
 					
 					
 					myTransform.LookAt(targetPos);
@@ -180,7 +180,7 @@ public class GameCamera : MonoBehaviour
 					
 					// Seed the follow position from where the fly-in ends, so following starts
 					// without a jump.
-					tempCamPos=myTransform.position;
+					followPos=myTransform.position;
 					
 				}
 		}
