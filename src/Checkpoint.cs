@@ -20,7 +20,7 @@ public class Checkpoint : MonoBehaviour
 	/// Seconds since the recording started when this checkpoint was hit; -1 or -10 means it
 	/// relights as soon as playback runs.
 	/// </summary>
-	private float frame = -10;
+	private float hitTime = -10;
 	private bool isInGame;
 	private bool wasActivated;
 	private int state;
@@ -39,21 +39,21 @@ public class Checkpoint : MonoBehaviour
 	{
 		if(GUISettingss.isOnReplay){
 			if(state != 0)
-				if(Time.time - Recorder.Instance.StartTime < frame){
+				if(Time.time - Recorder.Instance.StartTime < hitTime){
 					state = 0;
 					obstacleRenderer.material.mainTexture = offTexture;
 				}
 			if(Recorder.Instance.IsRestart){
 				state = 0;
 				obstacleRenderer.material.mainTexture = offTexture;
-				frame = -1;
+				hitTime = -1;
 			}
 			if(Recorder.Instance.IsPause){
 				return;
 			}
 			if(state == 0){
 				if(Recorder.Instance.IsPlayback){
-					if(Time.time - Recorder.Instance.StartTime >= frame){
+					if(Time.time - Recorder.Instance.StartTime >= hitTime){
 						state = 1;
 						obstacleRenderer.material.mainTexture = onTexture;
 						myAudio.PlayOneShot(checkSound, GUISettingss.volumeFX);
@@ -80,7 +80,7 @@ public class Checkpoint : MonoBehaviour
 					if(state != 0){
 						state = 0;
 						obstacleRenderer.material.mainTexture = offTexture;
-						frame = -1;
+						hitTime = -1;
 					}
 				}
 			}
@@ -98,7 +98,7 @@ public class Checkpoint : MonoBehaviour
 				GUISettingss.checkpoint = myTransform.position;
 				GUISettingss.checkpointR = myTransform.rotation;
 				GUISettingss.checkpoints.Add(myTransform.name);
-				frame = Time.time - Recorder.Instance.StartTime;
+				hitTime = Time.time - Recorder.Instance.StartTime;
 			}
 		}
 	}
