@@ -11,7 +11,7 @@ public class FireworkControl : MonoBehaviour
     private AudioSource myAudio;
 
     public float timeLimit = 55;
-    ParticleEmitter bikeParticleEmitter;
+    ParticleEmitter emitter;
     private float timer;
     private float offsetTime;
     
@@ -21,7 +21,7 @@ public class FireworkControl : MonoBehaviour
 	void Start ()
 	{
 	    fireworkRecorder = GameObject.Find("Fireworks").GetComponent(typeof(RecordedFirework)) as RecordedFirework;
-	    bikeParticleEmitter = (ParticleEmitter)GetComponent(typeof(ParticleEmitter));
+	    emitter = (ParticleEmitter)GetComponent(typeof(ParticleEmitter));
 	    myAudio = audio;
 	    if(myAudio)
 		    myAudio.pitch = UnityEngine.Random.Range(0.75f,1.5f);
@@ -29,7 +29,7 @@ public class FireworkControl : MonoBehaviour
 	    // recorded again.
 	    if(GUISettingss.isOnReplay)
 	    {
-	        bikeParticleEmitter.emit = true;
+	        emitter.emit = true;
 	        if(myAudio)
 	        {
 		        myAudio.volume = GUISettingss.volumeFX;
@@ -52,7 +52,7 @@ public class FireworkControl : MonoBehaviour
 	    if(timer%60 > timeLimit)
 	    {
 	        fireworkRecorder.RecordData((sbyte)myIndex,transform.position);
-	        bikeParticleEmitter.emit = true;
+	        emitter.emit = true;
 	        myAudio.volume = GUISettingss.volumeFX;
 	        myAudio.Play();
 	        // Pushing the offset far into the future makes timer negative, so it fires only once.
