@@ -21,7 +21,7 @@ public  class SoundController : MonoBehaviour
         // The terrain's shared obstacle sound replaces the clip except on tires, rocks, cars,
         // buses, checkpoints and the start and end goals.
         if (!((transform.parent.gameObject)).name.Contains("Tire") && !((transform.parent.gameObject)).name.Contains("Rock") && !((transform.parent.gameObject)).name.Contains("Car") && !((transform.parent.gameObject)).name.Contains("Bus") && !((transform.parent.gameObject)).name.Contains("Checkpoint") && ((transform.parent.gameObject)).name != "StartGoal" && ((transform.parent.gameObject)).name != "EndGoal")
-            obstacleSound = ((TerrainControl)(GameObject.Find("Terrains").GetComponent(typeof(TerrainControl)) as TerrainControl)).GetObstacleSound();
+            obstacleSound = (GameObject.Find("Terrains").GetComponent(typeof(TerrainControl)) as TerrainControl).GetObstacleSound();
         imTire = ((transform.parent.gameObject)).name.Contains("Tire");
         isIngame = Application.loadedLevelName.Equals("Game");
         myAudio = (audio);
@@ -36,13 +36,13 @@ public  class SoundController : MonoBehaviour
         {
             ContactPoint contact = collision.contacts[0];
             // Only the closing speed along the first contact's normal counts toward loudness.
-            float val = Vector3.Dot(collision.relativeVelocity, contact.normal.normalized);
-            if (val > 10)
+            float closingSpeed = Vector3.Dot(collision.relativeVelocity, contact.normal.normalized);
+            if (closingSpeed > 10)
             {
                 myAudio.pitch = UnityEngine.Random.Range(0.7f, 1.4f);
                 // Volume grows by 0.02 per unit above 10, so a closing speed of 35 gives half of
                 // volumeFX.
-                theVolume = GUISettingss.volumeFX * ((val - 10) * 0.02f);
+                theVolume = GUISettingss.volumeFX * ((closingSpeed - 10) * 0.02f);
                 myAudio.PlayOneShot(obstacleSound, theVolume);
             }
         }
@@ -71,7 +71,7 @@ public  class SoundController : MonoBehaviour
                     Vector3 dir = collision.transform.position - transform.position;
                     // The other body gets the impulse if it has a rigidbody; otherwise this tire
                     // is pushed back the other way.
-                    if (((bool)collision.rigidbody))
+                    if (collision.rigidbody)
                         collision.rigidbody.AddForce(dir.normalized * 5000000, ForceMode.Impulse);
                     else
                         myRigidbody.AddForce(-dir.normalized * 5000000, ForceMode.Impulse);
