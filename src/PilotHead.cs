@@ -30,18 +30,18 @@ public AudioClip coughSound;
 		{
 			wasParalyzed = true;
 			
-			         int set = 30;
+			         int angle = 30;
          
 			        // SoftJointLimit is a struct, so the limit is copied, changed and written
 			        // back; editing the property in place would not affect the joint.
 			        SoftJointLimit limit0 = myJoint.lowTwistLimit;
-			        limit0.limit = set;
+			        limit0.limit = angle;
 			        myJoint.lowTwistLimit = limit0;
 			
-				     set = 40;
+				     angle = 40;
 	         
 				        SoftJointLimit limit1 = myJoint.highTwistLimit;
-				        limit1.limit = set;
+				        limit1.limit = angle;
 				        myJoint.highTwistLimit = limit1;
 		}else{
 			// Restores the loose twist range only once, on the first frame after the stun ends, so
@@ -50,16 +50,16 @@ public AudioClip coughSound;
 			{
 				wasParalyzed = false;
 				
-				         int set = -10;
+				         int angle = -10;
 	         
 				        SoftJointLimit limit0 = myJoint.lowTwistLimit;
-				        limit0.limit = set;
+				        limit0.limit = angle;
 				        myJoint.lowTwistLimit = limit0;
 				
-					     set = 0;
+					     angle = 0;
 	         
 					        SoftJointLimit limit1 = myJoint.highTwistLimit;
-					        limit1.limit = set;
+					        limit1.limit = angle;
 					        myJoint.highTwistLimit = limit1;
 			}
 		}
@@ -75,10 +75,10 @@ public AudioClip coughSound;
 		//BRAINZONE 2
 		if( (bikeWheel.angularVelocity.z > 1.125f && bike.velocity.magnitude > 5))
 		{
-		         int set = 60;
+		         int angle = 60;
          
 		        SoftJointLimit limit1 = myJoint.swing2Limit;
-		        limit1.limit = set;
+		        limit1.limit = angle;
 		        myJoint.swing2Limit = limit1;
 		       
 			myRigidbody.AddTorque(transform.up * Time.deltaTime * (rotSpeed));
@@ -92,9 +92,9 @@ public AudioClip coughSound;
 	            myJoint.swing2Limit = limit0;
 	        }else{
 		         // Clamps at 0 so the swing limit never goes negative.
-		         int set = 0;
+		         int angle = 0;
 					        SoftJointLimit limit0 = myJoint.swing2Limit;
-					        limit0.limit = set;
+					        limit0.limit = angle;
 					        myJoint.swing2Limit = limit0;
 	        }
 		}
