@@ -11,9 +11,8 @@ public  class HingeSound : MonoBehaviour
     public  virtual void Start()
     {
         myAudio = (audio);
-        Transform myTransform = transform;
         // Spin is read from the parent's rigidbody, so this object needs a parent with one.
-        myRigidbody = myTransform.parent.rigidbody;
+        myRigidbody = transform.parent.rigidbody;
         audio.volume = GUISettingss.volumeFX;
         isInGame = Application.loadedLevelName.Equals("Game");
         if (isInGame)
