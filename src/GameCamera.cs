@@ -8,7 +8,7 @@ public class GameCamera : MonoBehaviour
 	
 	private GameObject riderHip;
 	private Vector3 motopos;
-	private float extrax;
+	private float followX;
 	private float followY;
 	private float followZ;
 	private Vector3 myOriginalPos;
