@@ -1,9 +1,7 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
 using Array = UnityScript.Lang.Array;
-using Object = UnityEngine.Object;
 
 [Serializable]
 public class LevelControl : MonoBehaviour
@@ -34,7 +32,7 @@ public class LevelControl : MonoBehaviour
     {
         restart = false;
         Screen.showCursor = true;
-        if (!RuntimeServices.EqualityOperator(GUISettingss.selectedObjects, null))
+        if (GUISettingss.selectedObjects != null)
             GUISettingss.selectedObjects.Clear();
         GUISettingss.isOnReplay = false;
         GUISettingss.isEndReached = false;
@@ -144,7 +142,7 @@ public class LevelControl : MonoBehaviour
         // element 6; the array must hold at least 4 entries per bike.
         motoBike =
             (GameObject)
-            Instantiate((Object) bikes[GUISettingss.pilot + GUISettingss.bike*4], GUISettingss.checkpoint,
+            Instantiate(bikes[GUISettingss.pilot + GUISettingss.bike*4], GUISettingss.checkpoint,
                         GUISettingss.checkpointR);
         // Play is re-enabled only after a one-second delay so the new bike can settle before input
         // and timing begin.
@@ -165,9 +163,9 @@ public class LevelControl : MonoBehaviour
         GUISettingss.isTrackOfNewVersion = false;
         var trackFile = GUISettingss.trackName.Replace(" ", "_");
         TrackObstacle[] obstaclesData = null;
-        var objData = null as string[];
-        GameObject tmpObj = null;
-        var tmpRot = Quaternion.identity;
+        var nameParts = null as string[];
+        GameObject obstacleObj = null;
+        var obstacleRot = Quaternion.identity;
         track = new Track(trackFile, GUISettingss.trackType);
         if (GUISettingss.trackType == Track.ORIGINAL_TYPE)
         {
@@ -198,38 +196,38 @@ public class LevelControl : MonoBehaviour
                 {
                     // An obstacle name is expected to look like "prefix-index*suffix": the part
                     // before the first '*' is split on '-' and the second field is the prefab
-                    // index. A name without '-' makes objData[1] throw.
-                    objData = obstacle.name.Split("*"[0])[0].Split("-"[0]);
+                    // index. A name without '-' makes nameParts[1] throw.
+                    nameParts = obstacle.name.Split("*"[0])[0].Split("-"[0]);
                     // A prefab index beyond the terrain's object list marks the track as made with
                     // a newer object set; the scene is cleared and loading stops.
-                    if (objectsIntances.Length <= int.Parse(objData[1]))
+                    if (objectsIntances.Length <= int.Parse(nameParts[1]))
                     {
                         GUISettingss.isTrackOfNewVersion = true;
                         Reset();
                         yield break;
                     }
 
-                    tmpRot.eulerAngles = new Vector3(obstacle.rotation[0], obstacle.rotation[1], obstacle.rotation[2]);
-                    tmpObj =
+                    obstacleRot.eulerAngles = new Vector3(obstacle.rotation[0], obstacle.rotation[1], obstacle.rotation[2]);
+                    obstacleObj =
                         (GameObject)
-                        Instantiate((Object) objectsIntances[int.Parse(objData[1])],
+                        Instantiate(objectsIntances[int.Parse(nameParts[1])],
                                     new Vector3(obstacle.position[0], obstacle.position[1],
-                                                obstacle.position[2] + UnityEngine.Random.Range(-0.5f, 0.5f)), tmpRot);
-                    tmpObj.name = obstacle.name;
-                    (tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isCreated = false;
-                    tmpObj.transform.localScale = Vector3.one*obstacle.scale;
+                                                obstacle.position[2] + UnityEngine.Random.Range(-0.5f, 0.5f)), obstacleRot);
+                    obstacleObj.name = obstacle.name;
+                    (obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isCreated = false;
+                    obstacleObj.transform.localScale = Vector3.one*obstacle.scale;
                     // Static obstacles are switched to static behaviour and parented under the
                     // collector that MergeMeshes later combines; everything else stays separate.
-                    if (!obstacle.isDynamic && !(tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
+                    if (!obstacle.isDynamic && !(obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
                     {
-                        (tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).ChangeBehavior();
-                        tmpObj.transform.parent = staticObjCollector;
+                        (obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).ChangeBehavior();
+                        obstacleObj.transform.parent = staticObjCollector;
                     }
                     else
                     {
-                        tmpObj.transform.parent = dynamicObjCollector;
-                        if (!(tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
-                            dynamicArr.Add(tmpObj.transform.Find("Obstacle").rigidbody);
+                        obstacleObj.transform.parent = dynamicObjCollector;
+                        if (!(obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
+                            dynamicArr.Add(obstacleObj.transform.Find("Obstacle").rigidbody);
                     }
                 }
 
@@ -262,33 +260,33 @@ public class LevelControl : MonoBehaviour
                 GUISettingss.currentTotalWeight = 0;
                 foreach (var obstacle in obstaclesData)
                 {
-                    objData = obstacle.name.Split("*"[0])[0].Split("-"[0]);
-                    if (objectsIntances.Length <= int.Parse(objData[1]))
+                    nameParts = obstacle.name.Split("*"[0])[0].Split("-"[0]);
+                    if (objectsIntances.Length <= int.Parse(nameParts[1]))
                     {
                         GUISettingss.isTrackOfNewVersion = true;
                         Reset();
                         yield break;
                     }
 
-                    tmpRot.eulerAngles = new Vector3(obstacle.rotation[0], obstacle.rotation[1], obstacle.rotation[2]);
-                    tmpObj =
+                    obstacleRot.eulerAngles = new Vector3(obstacle.rotation[0], obstacle.rotation[1], obstacle.rotation[2]);
+                    obstacleObj =
                         (GameObject)
-                        Instantiate((Object) objectsIntances[int.Parse(objData[1])],
+                        Instantiate(objectsIntances[int.Parse(nameParts[1])],
                                     new Vector3(obstacle.position[0], obstacle.position[1],
-                                                obstacle.position[2] + UnityEngine.Random.Range(-0.5f, 0.5f)), tmpRot);
-                    tmpObj.name = obstacle.name;
-                    (tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isCreated = false;
-                    tmpObj.transform.localScale = Vector3.one*obstacle.scale;
-                    if (!obstacle.isDynamic && !(tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
+                                                obstacle.position[2] + UnityEngine.Random.Range(-0.5f, 0.5f)), obstacleRot);
+                    obstacleObj.name = obstacle.name;
+                    (obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isCreated = false;
+                    obstacleObj.transform.localScale = Vector3.one*obstacle.scale;
+                    if (!obstacle.isDynamic && !(obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
                     {
-                        (tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).ChangeBehavior();
-                        tmpObj.transform.parent = staticObjCollector;
+                        (obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).ChangeBehavior();
+                        obstacleObj.transform.parent = staticObjCollector;
                     }
                     else
                     {
-                        tmpObj.transform.parent = dynamicObjCollector;
-                        if (!(tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
-                            dynamicArr.Add(tmpObj.transform.Find("Obstacle").rigidbody);
+                        obstacleObj.transform.parent = dynamicObjCollector;
+                        if (!(obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
+                            dynamicArr.Add(obstacleObj.transform.Find("Obstacle").rigidbody);
                     }
                 }
 
@@ -328,35 +326,35 @@ public class LevelControl : MonoBehaviour
 
                         foreach (var obstacle in obstaclesData)
                         {
-                            objData = obstacle.name.Split("*"[0])[0].Split("-"[0]);
-                            if (objectsIntances.Length <= int.Parse(objData[1]))
+                            nameParts = obstacle.name.Split("*"[0])[0].Split("-"[0]);
+                            if (objectsIntances.Length <= int.Parse(nameParts[1]))
                             {
                                 GUISettingss.isTrackOfNewVersion = true;
                                 Reset();
                                 yield break;
                             }
 
-                            tmpRot.eulerAngles = new Vector3(obstacle.rotation[0], obstacle.rotation[1],
+                            obstacleRot.eulerAngles = new Vector3(obstacle.rotation[0], obstacle.rotation[1],
                                                              obstacle.rotation[2]);
-                            tmpObj =
+                            obstacleObj =
                                 (GameObject)
-                                Instantiate((Object) objectsIntances[int.Parse(objData[1])],
+                                Instantiate(objectsIntances[int.Parse(nameParts[1])],
                                             new Vector3(obstacle.position[0], obstacle.position[1],
                                                         obstacle.position[2] + UnityEngine.Random.Range(-0.5f, 0.5f)),
-                                            tmpRot);
-                            tmpObj.name = obstacle.name;
-                            (tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isCreated = false;
-                            tmpObj.transform.localScale = Vector3.one*obstacle.scale;
-                            if (!obstacle.isDynamic && !(tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
+                                            obstacleRot);
+                            obstacleObj.name = obstacle.name;
+                            (obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isCreated = false;
+                            obstacleObj.transform.localScale = Vector3.one*obstacle.scale;
+                            if (!obstacle.isDynamic && !(obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
                             {
-                                (tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).ChangeBehavior();
-                                tmpObj.transform.parent = staticObjCollector;
+                                (obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).ChangeBehavior();
+                                obstacleObj.transform.parent = staticObjCollector;
                             }
                             else
                             {
-                                tmpObj.transform.parent = dynamicObjCollector;
-                                if (!(tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
-                                    dynamicArr.Add(tmpObj.transform.Find("Obstacle").rigidbody);
+                                obstacleObj.transform.parent = dynamicObjCollector;
+                                if (!(obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
+                                    dynamicArr.Add(obstacleObj.transform.Find("Obstacle").rigidbody);
                             }
                         }
 
@@ -390,33 +388,33 @@ public class LevelControl : MonoBehaviour
                 GUISettingss.currentTotalWeight = 0;
                 foreach (var obstacle in obstaclesData)
                 {
-                    objData = obstacle.name.Split("*"[0])[0].Split("-"[0]);
-                    if (objectsIntances.Length <= int.Parse(objData[1]))
+                    nameParts = obstacle.name.Split("*"[0])[0].Split("-"[0]);
+                    if (objectsIntances.Length <= int.Parse(nameParts[1]))
                     {
                         GUISettingss.isTrackOfNewVersion = true;
                         Reset();
                         yield break;
                     }
 
-                    tmpRot.eulerAngles = new Vector3(obstacle.rotation[0], obstacle.rotation[1], obstacle.rotation[2]);
-                    tmpObj =
+                    obstacleRot.eulerAngles = new Vector3(obstacle.rotation[0], obstacle.rotation[1], obstacle.rotation[2]);
+                    obstacleObj =
                         (GameObject)
-                        Instantiate((Object) objectsIntances[int.Parse(objData[1])],
+                        Instantiate(objectsIntances[int.Parse(nameParts[1])],
                                     new Vector3(obstacle.position[0], obstacle.position[1],
-                                                obstacle.position[2] + UnityEngine.Random.Range(-0.5f, 0.5f)), tmpRot);
-                    tmpObj.name = obstacle.name;
-                    (tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isCreated = false;
-                    tmpObj.transform.localScale = Vector3.one*obstacle.scale;
-                    if (!obstacle.isDynamic && !(tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
+                                                obstacle.position[2] + UnityEngine.Random.Range(-0.5f, 0.5f)), obstacleRot);
+                    obstacleObj.name = obstacle.name;
+                    (obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isCreated = false;
+                    obstacleObj.transform.localScale = Vector3.one*obstacle.scale;
+                    if (!obstacle.isDynamic && !(obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
                     {
-                        (tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).ChangeBehavior();
-                        tmpObj.transform.parent = staticObjCollector;
+                        (obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).ChangeBehavior();
+                        obstacleObj.transform.parent = staticObjCollector;
                     }
                     else
                     {
-                        tmpObj.transform.parent = dynamicObjCollector;
-                        if (!(tmpObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
-                            dynamicArr.Add(tmpObj.transform.Find("Obstacle").rigidbody);
+                        obstacleObj.transform.parent = dynamicObjCollector;
+                        if (!(obstacleObj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isForeverStatic)
+                            dynamicArr.Add(obstacleObj.transform.Find("Obstacle").rigidbody);
                     }
                 }
 
@@ -501,7 +499,7 @@ public class LevelControl : MonoBehaviour
         // The bike is created far away at 5000 on every axis and then moved to the checkpoint.
         motoBike =
             (GameObject)
-            Instantiate((Object) bikes[GUISettingss.pilot + GUISettingss.bike*4], Vector3.one*5000,
+            Instantiate(bikes[GUISettingss.pilot + GUISettingss.bike*4], Vector3.one*5000,
                         GUISettingss.checkpointR);
         motoBike.transform.position = GUISettingss.checkpoint;
         Camera.main.transform.position = new Vector3(0, 0, GUISettingss.maxCamPosZ);
@@ -522,17 +520,17 @@ public class LevelControl : MonoBehaviour
             return;
         // Each group takes Length/4 + 1 filters and the last is clamped to the array end; with 10
         // filters the groups are 3, 3, 3 and 1.
-        int parts = (meshFilters.Length/4) + 1;
+        int partSize = (meshFilters.Length/4) + 1;
         int from = 0;
-        int length = parts;
+        int end = partSize;
         int i = 0;
         GameObject partObj = null;
         GameObject partObjForPost = null;
         Array meshArr = new Array();
         Array postMeshArr = new Array();
-        Array extraObjArr = new Array();
+        Array sourceFilters = new Array();
         Material trackMat =
-            ((GameObject.Find("Terrains") as GameObject).GetComponent(typeof(TerrainControl)) as TerrainControl)
+            (GameObject.Find("Terrains").GetComponent(typeof(TerrainControl)) as TerrainControl)
                 .GetMaterial();
         Material postMat = new Material(trackMat);
         // Posts use a copy of the track material stretched 10 times vertically, so a tall post
@@ -541,23 +539,23 @@ public class LevelControl : MonoBehaviour
         postMat.SetTextureScale("_BumpMap", new Vector2(1, 10));
         CombineInstance[] objCI;
         CombineInstance[] postsCI;
-        for (int i1 = 0; i1 < 4; i1++)
+        for (int part = 0; part < 4; part++)
         {
-            partObj = new GameObject("Part_" + i1);
+            partObj = new GameObject("Part_" + part);
             partObj.transform.parent = staticObjCollector;
             partObj.transform.localPosition = Vector3.zero;
             partObj.AddComponent(typeof(MeshFilter));
             partObj.AddComponent(typeof(MeshRenderer));
             partObj.renderer.material = trackMat;
 
-            partObjForPost = new GameObject("Part_" + i1);
+            partObjForPost = new GameObject("Part_" + part);
             partObjForPost.transform.parent = staticPosts;
             partObjForPost.transform.localPosition = Vector3.zero;
             partObjForPost.AddComponent(typeof(MeshFilter));
             partObjForPost.AddComponent(typeof(MeshRenderer));
             partObjForPost.renderer.material = postMat;
 
-            for (i = from; i < length; i++)
+            for (i = from; i < end; i++)
             {
                 // Mines, explosives, buses, cars, rocks and tires, with their columns and anchors,
                 // are skipped and keep their own renderers, so they can still be shown on their
@@ -585,7 +583,7 @@ public class LevelControl : MonoBehaviour
                     else if(meshFilters[i].name != "CubeSelect")
                         meshArr.Push(tmpCI);
                     Destroy(meshFilters[i].renderer);
-                    extraObjArr.Add(meshFilters[i] as MeshFilter);
+                    sourceFilters.Add(meshFilters[i] as MeshFilter);
                 }
             }
 
@@ -597,10 +595,10 @@ public class LevelControl : MonoBehaviour
             (partObjForPost.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh = new Mesh();
             (partObjForPost.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh.CombineMeshes(postsCI);
 
-            from = length;
-            length += parts;
-            if (length > meshFilters.Length)
-                length = meshFilters.Length;
+            from = end;
+            end += partSize;
+            if (end > meshFilters.Length)
+                end = meshFilters.Length;
 
             postMeshArr.Clear();
             meshArr.Clear();
@@ -616,10 +614,10 @@ public class LevelControl : MonoBehaviour
         meshFilters = null;
         postsCI = null;
         objCI = null;
-        for (i = 0; i < extraObjArr.length; i++)
-            Destroy(extraObjArr[i] as MeshFilter);
-        extraObjArr.Clear();
-        extraObjArr = null;
+        for (i = 0; i < sourceFilters.length; i++)
+            Destroy(sourceFilters[i] as MeshFilter);
+        sourceFilters.Clear();
+        sourceFilters = null;
         // Frees the source meshes that are no longer referenced once the filters are gone.
         Resources.UnloadUnusedAssets();
     }
